@@ -1,0 +1,32 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class CloseSNGPopUp_Button : MonoBehaviour
+{
+    void OnEnable()
+    {
+    }
+
+
+    void OnDisable()
+    {
+    }
+
+
+    private void OnClick()
+    {
+        Singleton<PopupViewManager>.Instance.OpenNextWinner();
+
+        Transform trn = transform.root;
+        if (trn != null)
+        {
+            SNG_Winner sngWinner = trn.gameObject.GetComponent<SNG_Winner>();
+            // Leaves the room only when the place label matches this exact text, which differs
+            // from the text SNG_Winner writes for first place.
+            if (sngWinner != null && sngWinner.place.text == "1 place in Sit'n'Go")
+            {
+                Provider.Instance.ConnectionManager.GetLeaveRoom();
+            }
+        }
+    }
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// Default is 0, the value of an unset field.
+/// </summary>
+public enum CurrentState {
+	Default,
+	Login,
+	Sleep,
+	Play,
+	Waiting
+}

@@ -1,0 +1,16 @@
+using UnityEngine;
+
+/// <summary>
+/// Pairs a window type with the GameObject shown on screen for it.
+/// </summary>
+public class NotPopUp {
+
+	public GameObject window;
+    public WindowType name;
+
+    public NotPopUp(WindowType type, GameObject obj)
+    {
+        name = type;
+        window = obj;
+    }
+}

@@ -1,0 +1,126 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class OptionsViewController : MonoBehaviour
+{
+    [SerializeField]
+    private Toggle autoRebuy;
+    [SerializeField]
+    private Text autorebutText;
+    [SerializeField]
+    private Toggle blockBuddyRequest;
+    [SerializeField]
+    private Toggle blockTableGift;
+    private static OptionsViewController instance;
+
+    /// <summary>
+    /// Set in Awake with no duplicate check, so the last object to wake becomes Instance.
+    /// </summary>
+    [SerializeField]
+    public static OptionsViewController Instance
+    {
+        get
+        {
+            return OptionsViewController.instance;
+        }
+    }
+
+    private void Awake()
+    {
+        OptionsViewController.instance = this;
+    }
+
+    private void Start()
+    {
+        this.CheckRebuy(this.GetAutorebuy());
+        this.CheckBlockBuddyRequest(this.GetBlockBuddyRequest());
+        this.CheckBlockTableGift(this.GetBlockTableGift());
+        // Sit & Go unchecks and locks auto-rebuy after its saved value is applied; the saved value
+        // itself stays as it was.
+        if (Provider.Instance.ApplicationManager.currentRoom == CurrentRoom.SitnGo)
+        {
+            this.autoRebuy.interactable = false;
+            this.autoRebuy.isOn = false;
+            this.autorebutText.color = Color.gray;
+        }
+        else
+        {
+            this.autoRebuy.interactable = true;
+            this.autorebutText.color = Color.white;
+        }
+    }
+
+    private void CheckRebuy(bool check)
+    {
+        this.autoRebuy.isOn = check;
+    }
+
+    private void CheckBlockBuddyRequest(bool check)
+    {
+        this.blockBuddyRequest.isOn = check;
+    }
+
+    private void CheckBlockTableGift(bool check)
+    {
+        this.blockTableGift.isOn = check;
+    }
+
+    private bool GetAutorebuy()
+    {
+        bool flag = false;
+        if (PlayerPrefs.HasKey("AutoreBuy"))
+            flag = PlayerPrefs.GetInt("AutoreBuy") != 0;
+        return flag;
+    }
+
+    private bool GetShowMuck()
+    {
+        bool flag = false;
+        if (PlayerPrefs.HasKey("ShowMuck"))
+            flag = PlayerPrefs.GetInt("ShowMuck") != 0;
+        Debug.Log((object) ("ShowMuck: " + (object) flag));
+        return flag;
+    }
+
+    private bool GetBlockChat()
+    {
+        bool flag = false;
+        if (PlayerPrefs.HasKey("BlockChat"))
+            flag = PlayerPrefs.GetInt("BlockChat") != 0;
+        return flag;
+    }
+
+    public void SaveBlockChat(bool isOn)
+    {
+        PlayerPrefs.SetInt("BlockChat", !isOn ? 0 : 1);
+    }
+
+    private bool GetBlockBuddyRequest()
+    {
+        bool flag = false;
+        // Read from user settings held in memory, not from PlayerPrefs; any non-zero value counts
+        // as blocked.
+        flag = Singleton<DirectoryHolder>.Instance.userData.settings.block_requests != 0;
+        return flag;
+    }
+
+    private bool GetBlockTableGift()
+    {
+        bool flag = false;
+        flag = Singleton<DirectoryHolder>.Instance.userData.settings.block_gifts != 0;
+        return flag;
+    }
+
+    public void SaveBlockBuddyRequest(bool isOn)
+    {
+        // The local flag changes before the server call, whatever that call returns.
+        Singleton<DirectoryHolder>.Instance.userData.settings.block_requests = !isOn ? 0 : 1;
+        Provider.Instance.ConnectionManager.BlockBuddyRequest(isOn);
+    }
+
+    public void SaveBlockTableGift(bool isOn)
+    {
+        Singleton<DirectoryHolder>.Instance.userData.settings.block_gifts = !isOn ? 0 : 1;
+        Provider.Instance.ConnectionManager.BlockSendGift(isOn);
+    }
+}

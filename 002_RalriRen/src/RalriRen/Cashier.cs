@@ -1,0 +1,25 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Stores;
+
+
+namespace RalriRen
+{
+    public class Cashier : MonoBehaviour, IPopUpMsg
+    {
+        public Cashier()
+        {
+
+        }
+
+
+
+        /// <summary>
+        /// Both arguments are ignored. The class only satisfies IPopUpMsg.
+        /// </summary>
+        public void InitMessage(WindowState state, params string[] msg)
+        {
+            
+        }
+    }
+}

@@ -1,0 +1,154 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class RoomButtonController : SingletonCustom<RoomButtonController> 
+{
+	Rooms currentRuums;
+	Toggle currentRoomsButton;
+
+	public Toggle publicRooms;
+	public Toggle sitnGo;
+	public Toggle vipRooms;
+	public Toggle spinNGoRooms;
+
+	public Text MinOrFeeText;
+	public Text MaxOrPrizeText;
+	public Button MaxOrPrizeButton;
+
+	public Rooms GetCurrentRoom()
+	{
+		return currentRuums;
+	}
+
+	void Start () 
+	{
+		switch (Provider.Instance.ApplicationManager.currentRoom) 
+		{
+			case CurrentRoom.Public:
+				if (publicRooms != null) 
+				{
+					publicRooms.isOn = true;
+					currentRoomsButton = publicRooms;
+					currentRuums = Rooms.Public;
+					SingletonCustom<RoomsViewManager>.Instance.InitRooms (RoomsViewManager.VievState.Public);
+					MinOrFeeText.text = "MIN";
+					MaxOrPrizeText.text = "MAX";
+					MaxOrPrizeButton.interactable = true;
+				}
+			break;
+			case CurrentRoom.Vip:
+				if (vipRooms != null) 
+				{
+					vipRooms.isOn = true;
+					currentRoomsButton = vipRooms;
+					currentRuums = Rooms.Vip;
+					SingletonCustom<RoomsViewManager>.Instance.InitRooms (RoomsViewManager.VievState.Vip);
+					MinOrFeeText.text = "MIN";
+					MaxOrPrizeText.text = "MAX";
+					MaxOrPrizeButton.interactable = true;
+				}
+			break;
+			case CurrentRoom.SitnGo:
+				if (sitnGo != null) 
+				{
+					sitnGo.isOn = true;
+					currentRoomsButton = sitnGo;
+					currentRuums = Rooms.SitnGo;
+					SingletonCustom<RoomsViewManager>.Instance.InitRooms (RoomsViewManager.VievState.Sitngo);
+					MinOrFeeText.text = "FEE";
+					MaxOrPrizeText.text = "PRIZE";
+					MaxOrPrizeButton.interactable = false;
+				}
+			break;
+			case CurrentRoom.SpinNGo:
+				if (spinNGoRooms != null) 
+				{
+					spinNGoRooms.isOn = true;
+					currentRuums = Rooms.SpinNGo;
+					currentRoomsButton = spinNGoRooms;
+					SingletonCustom<RoomsViewManager>.Instance.InitRooms (RoomsViewManager.VievState.SpinNGo);
+					MinOrFeeText.text = "FEE";
+					MaxOrPrizeText.text = "PRIZE";
+					MaxOrPrizeButton.interactable = true;
+				}
+			break;
+		}
+	}
+
+	void SetButtonPosition()
+	{
+
+	}
+
+	public void SendRooms(Rooms rooms)
+	{
+		currentRoomsButton.isOn = true;
+		currentRuums = rooms;
+		switch(rooms)
+		{
+		case Rooms.Public:
+			Provider.Instance.ApplicationManager.isAllInRoom = false;
+				if (publicRooms != null) 
+				{
+					Provider.Instance.ApplicationManager.currentRoom = CurrentRoom.Public;
+					currentRoomsButton.isOn = true;
+					currentRoomsButton = publicRooms;
+					SingletonCustom<RoomsViewManager>.Instance.InitRooms (RoomsViewManager.VievState.Public);
+					MinOrFeeText.text = "MIN";
+					MinOrFeeText.alignment = TextAnchor.MiddleCenter;
+					MaxOrPrizeText.text = "MAX";
+					MaxOrPrizeText.alignment = TextAnchor.MiddleCenter;
+					MaxOrPrizeButton.interactable = true;
+				}
+			break;
+
+		case Rooms.Vip:
+			Provider.Instance.ApplicationManager.isAllInRoom = false;
+				if (vipRooms != null) 
+				{
+					Provider.Instance.ApplicationManager.currentRoom = CurrentRoom.Vip;
+					currentRoomsButton.isOn = true;
+					currentRoomsButton = vipRooms;
+					SingletonCustom<RoomsViewManager>.Instance.InitRooms (RoomsViewManager.VievState.Vip);
+					MinOrFeeText.text = "MIN";
+					MinOrFeeText.alignment = TextAnchor.MiddleCenter;
+					MaxOrPrizeText.text = "MAX";
+					MaxOrPrizeText.alignment = TextAnchor.MiddleCenter;
+					MaxOrPrizeButton.interactable = true;
+				}
+			break;
+
+		case Rooms.SitnGo:
+			Provider.Instance.ApplicationManager.isAllInRoom = false;
+				if (sitnGo != null) 
+				{
+					Provider.Instance.ApplicationManager.currentRoom = CurrentRoom.SitnGo;
+					currentRoomsButton.isOn = true;
+					currentRoomsButton = sitnGo;
+					SingletonCustom<RoomsViewManager>.Instance.InitRooms (RoomsViewManager.VievState.Sitngo);
+					MinOrFeeText.text = "FEE";
+					MinOrFeeText.alignment = TextAnchor.MiddleCenter;
+					MaxOrPrizeText.text = "PRIZE";
+					MaxOrPrizeText.alignment = TextAnchor.MiddleCenter;
+					MaxOrPrizeButton.interactable = false;
+				}
+			break;
+
+		case Rooms.SpinNGo:
+			Provider.Instance.ApplicationManager.isAllInRoom = false;
+				if (spinNGoRooms != null) 
+				{
+					Provider.Instance.ApplicationManager.currentRoom = CurrentRoom.SpinNGo;
+					currentRoomsButton.isOn = true;
+					currentRoomsButton = spinNGoRooms;
+					SingletonCustom<RoomsViewManager>.Instance.InitRooms (RoomsViewManager.VievState.SpinNGo);
+					MinOrFeeText.text = "FEE";
+					MinOrFeeText.alignment = TextAnchor.MiddleCenter;
+					MaxOrPrizeText.text = "PRIZE";
+					MaxOrPrizeText.alignment = TextAnchor.MiddleCenter;
+					MaxOrPrizeButton.interactable = true;
+				}
+			break;
+		}
+	}// ////////////////////////////////////////////////////	SendRooms
+}// //////////////////////////   End Class   /////////////////////////////////////////
