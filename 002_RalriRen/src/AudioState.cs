@@ -8,4 +8,5 @@ public enum AudioState{
     MuteMusic,
     MuteSFX,   
     MuteAll,
+    On = PlayAll,
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Xml.Linq;
 using UnityEngine;
+using iCore;
 
 /// <summary>
 /// Holds the parsed poker configuration; each section field stays null unless its element appears

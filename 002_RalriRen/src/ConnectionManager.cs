@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Newtonsoft.Json;
 using System;
+using iCore;
 
 public class ConnectionManager : MonoBehaviour
 {
@@ -1721,7 +1722,7 @@ public class ConnectionManager : MonoBehaviour
         SetRequest(GetRequest(ConstantData.CASINO_PATH + path, post), response);
     }
 
-    public void CheckBuddyState(System.Action<string> response, string[] userIds)
+    public void CheckBuddyState(System.Action<string> response, params string[] userIds)
     {
         Dictionary<string, string> post = new Dictionary<string, string>();
 

@@ -9,5 +9,6 @@ public enum CurrentRoom {
 	PvpReady,
 	PvpAccept,
 	Highroller,
-    SpinNGo
+    SpinNGo,
+    Both
 }

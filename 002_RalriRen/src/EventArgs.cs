@@ -61,4 +61,16 @@ public class SetClub : EventArgs
         position = new_position;
     }
 }
+
+public class SetPage<T> : EventArgs
+{
+    public T[] frame;
+    public FramePosition position;
+
+    public SetPage(T[] frameSet, FramePosition new_position)
+    {
+        frame = frameSet;
+        position = new_position;
+    }
+}
 #endregion

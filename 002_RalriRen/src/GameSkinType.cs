@@ -3,5 +3,5 @@
 /// </summary>
 public enum GameSkinType
 {
-    Casino, CasinoElite, CasinoGlobal
+    Casino, CasinoElite, CasinoGlobal, Gold
 }

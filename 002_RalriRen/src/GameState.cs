@@ -5,4 +5,5 @@ public enum GameState {
 	EndGame,
 	PlayGame,
 	ViewResult,
+	InProcess,
 }

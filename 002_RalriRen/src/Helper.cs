@@ -25,7 +25,7 @@ public class Helper
         // from the first "." when its key-count check passes.
         return ConvertToDecimalPrefixes(money.ToString(), limit, point);
     }
-    public string ConvertMoney(string money, int limit=0, bool point=false)
+    public string ConvertMoney(string money, int limit, bool point=false)
     {
         return ConvertToDecimalPrefixes(money, limit, point);
     }

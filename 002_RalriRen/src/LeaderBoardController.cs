@@ -4,6 +4,7 @@ using UnityEngine;
 using System;
 using UnityEngine.UI;
 using Newtonsoft.Json;
+using RalriRen;
 
 /// <summary>
 /// Singleton controller for the leaderboard screen. It fetches the friends, country and world

@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using RalriRen;
 
 /// <summary>
 /// One of the sliding leaderboard pages; it fills its frames only from pages whose position matches

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using iCore;
 
 /// <summary>
 /// Single-instance menu: a second copy destroys its own GameObject in Awake.

@@ -3,6 +3,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Newtonsoft.Json;
+using iCore;
 
 public class PlayerHandler : Singleton<PlayerHandler>
 {

@@ -3,5 +3,6 @@
 /// </summary>
 public enum Purchase {
 	Purch,
-	Gift
+	Gift,
+	Verification
 }

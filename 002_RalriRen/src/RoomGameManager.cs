@@ -7,6 +7,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.PlayerLoop;
 using UnityEngine.UI;
+using iCore;
 
 public partial class RoomGameManager : SingletonCustom<RoomGameManager>
 {
@@ -145,6 +146,16 @@ public partial class RoomGameManager : SingletonCustom<RoomGameManager>
 		}
 
 		return controller;
+	}
+
+	/// <summary>
+	/// Gift place of that user's seat; pos stays as it is when the user has no seat.
+	/// </summary>
+	public void GetPosition(int userId, ref Vector3 pos)
+	{
+		UserViewController controller = GetController(userId);
+		if (controller != null)
+			pos = controller.giftPlace.position;
 	}
 
 	public bool GetAutoWin()
@@ -599,7 +610,7 @@ public partial class RoomGameManager : SingletonCustom<RoomGameManager>
 		}
 	}
 
-	public void MoveFromBankToUser(int useId, decimal money, float delay)
+	public void MoveFromBankToUser(int useId, decimal money, float delay = 0)
 	{
 		UserViewController component = GetController(useId);
 		if (component != null && bankChips != null) {
@@ -1630,10 +1641,4 @@ public partial class RoomGameManager : SingletonCustom<RoomGameManager>
 			}
 		}
 	}
-}
-
-public enum UserImageState
-{
-	Grayscale,
-	Color
 }

@@ -55,7 +55,7 @@ public class RoomHelper : MonoBehaviour
         }
     }
 
-    public IEnumerator MoveCard(float time, Transform startPos, Transform finishPos, GameObject card, bool rotate)
+    public IEnumerator MoveCard(float time, Transform startPos, Transform finishPos, GameObject card, bool rotate = true)
     {
         float tempTime = 0;
         // Progress rises by 0.03 per step, so there are 34 steps, each waiting time/100. For time

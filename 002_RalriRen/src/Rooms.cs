@@ -8,5 +8,6 @@ Vip,
 SitnGo,
 AllIn,
 Highroller,
-SpinNGo
+SpinNGo,
+Choose
 }

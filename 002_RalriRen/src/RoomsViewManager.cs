@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
+using iCore;
 
 /// <summary>
 /// Builds the lobby table list from the rooms held in DirectoryHolder by cloning roomController

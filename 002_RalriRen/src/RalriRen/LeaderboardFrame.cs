@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI;
 using JsonFx.Json;
 
 namespace RalriRen
@@ -38,6 +39,64 @@ namespace RalriRen
         public string user_id;
         [HideInInspector]
         public string photoPath;
+
+        public Text my_name;
+        public Text level;
+        public Text balance;
+
+        [HideInInspector]
+        public bool online;
+        [HideInInspector]
+        public string gameInfo;
+
+        /// <summary>
+        /// The photo url, kept as photoPath for the 1x1 request popup.
+        /// </summary>
+        public string playerPhoto { set { photoPath = value; } }
+
+        /// <summary>
+        /// An entry shows its texts and photo; an empty slot of a short page shows none.
+        /// </summary>
+        public void ActivateBlock(bool active)
+        {
+            my_name.gameObject.SetActive(active);
+            level.gameObject.SetActive(active);
+            balance.gameObject.SetActive(active);
+            photo.SetActive(active);
+        }
+
+        /// <summary>
+        /// The own row gets false: its chips, brag and gift buttons can't be used.
+        /// </summary>
+        public void DeactivateBragSendGift(bool enable)
+        {
+            SetButtonInteractable(Button.SendChips, enable);
+            SetButtonInteractable(Button.Brag, enable);
+            SetButtonInteractable(Button.Gift, enable);
+        }
+
+        public void DeactivetaBrag(bool enable)
+        {
+            SetButtonInteractable(Button.Brag, enable);
+        }
+
+        public void EnableBragButton(bool enable)
+        {
+            int key = (int)Button.Brag;
+            if (key < buttonHolder.Length && buttonHolder[key] != null)
+            {
+                buttonHolder[key].gameObject.SetActive(enable);
+            }
+        }
+
+        public void SetDefault()
+        {
+            user_id = string.Empty;
+            photoPath = string.Empty;
+            online = false;
+            gameInfo = string.Empty;
+            ChangeState(State.Buddy);
+        }
 
         private void OnEnable()
         {
@@ -215,6 +274,15 @@ namespace RalriRen
                     // not shown.
                     return;
                 }
+            }
+        }
+
+        private void SetButtonInteractable(Button name, bool enable)
+        {
+            int key = (int)name;
+            if (key < buttonHolder.Length && buttonHolder[key] != null && buttonHolder[key].GetComponent<Selectable>() != null)
+            {
+                buttonHolder[key].GetComponent<Selectable>().interactable = enable;
             }
         }
 
