@@ -1,8 +1,70 @@
 using UnityEngine;
+using UnityEngine.UI;
 
-// SKELETON: the PURCHASE helper writes the real class.
-public class ChipsShop : SingletonCustom<ChipsShop>
+/// <summary>
+/// Chips shop for another player: one frame per chip product of the server's store settings. The
+/// player it opens for becomes the receiver of every purchase made here.
+/// </summary>
+public class ChipsShop : SingletonCustom<ChipsShop>, IPopUpMsg
 {
     public bool chipsIsInit;
-    public void InitChipsPage() { }
+
+    [SerializeField]
+    private Text playerName;
+    [SerializeField]
+    private GameObject playerPhoto;
+    [SerializeField]
+    private Transform chipsContent;
+    // Inactive template, cloned once per product.
+    [SerializeField]
+    private BuyChipsFrame chipsFrame;
+
+    /// <summary>
+    /// msg is the player's id, name and, when opened from a profile, photo.
+    /// </summary>
+    public void InitMessage(WindowState state, params string[] msg)
+    {
+        Provider.Instance.InAppManager.playerId = msg[0];
+        playerName.text = msg[1];
+        if (msg.Length > 2)
+        {
+            StartCoroutine(Singleton<DataLoadManager>.Instance.LoadPhoto(msg[2], playerPhoto));
+        }
+    }
+
+    /// <summary>
+    /// Without store settings they are asked for; the reply fills the page through InitChipsPage.
+    /// </summary>
+    private void Start()
+    {
+        if (Provider.Instance.InAppManager.inApSettings == null)
+        {
+            Provider.Instance.ConnectionManager.GetPayments("android");
+        }
+        else
+        {
+            InitChipsPage();
+        }
+    }
+
+    public void InitChipsPage()
+    {
+        InappSettings settings = Provider.Instance.InAppManager.inApSettings;
+        if (settings == null || settings.store == null)
+        {
+            return;
+        }
+
+        foreach (InappSettings.Store item in settings.store)
+        {
+            BuyChipsFrame frame = Instantiate(chipsFrame.gameObject).GetComponent<BuyChipsFrame>();
+            frame.transform.SetParent(chipsContent, false);
+            frame.name = item.code;
+            frame.chipsName.text = Provider.Instance.Helper.ConvertMoney(item.amount, MoneyDisplayMode.MODE_SHORT_CUT) + " CHIPS";
+            frame.cost.text = "$" + item.price;
+            frame.buttonBuy.InitKey(item.code, item.id);
+            frame.gameObject.SetActive(true);
+        }
+        chipsIsInit = true;
+    }
 }

@@ -1,7 +1,56 @@
 using UnityEngine;
+using UnityEngine.UI;
 
-// SKELETON: the CLUBS helper writes the real class.
+/// <summary>
+/// One club card: name, member count and badge. In a ClubFrameSet the card's button opens the club
+/// page for its club.
+/// </summary>
 public class ClubFrame : MonoBehaviour
 {
-    public void Setup(Club club) { }
+    public Text clubName;
+    public Text users;
+    public GameObject photo;
+
+    private Club club;
+
+    public void Setup(Club club)
+    {
+        this.club = club;
+        clubName.text = club.name;
+        users.text = club.users;
+
+        // A set filled while its pop-up waits in the stack is inactive and cannot run the load.
+        if (gameObject.activeInHierarchy)
+        {
+            StartCoroutine(Singleton<DataLoadManager>.Instance.LoadPhoto(GetPicPath(club.pic), photo));
+        }
+    }
+
+    /// <summary>
+    /// Ignored while the sets are moving, since hiding the find page then would stop them between
+    /// two slots.
+    /// </summary>
+    public void Click()
+    {
+        if (club != null && !Singleton<JoinClub>.Instance.isMoving)
+        {
+            Singleton<PopupViewManager>.Instance.OpenPopup(WindowType.ProClubManager, WindowState.Null, club.id);
+        }
+    }
+
+    /// <summary>
+    /// Badge url: the last "clubs" url of the configuration, "256x256/", then the picture name.
+    /// </summary>
+    public static string GetPicPath(string pic)
+    {
+        string path = string.Empty;
+
+        foreach (ConfigurationData.Urls.Url url in Singleton<ConfigurationData>.Instance.pokerConfiguration.urls.urls)
+        {
+            if (url.type == "clubs")
+                path = url.path;
+        }
+
+        return path + "256x256/" + pic;
+    }
 }

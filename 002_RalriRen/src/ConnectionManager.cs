@@ -1901,7 +1901,7 @@ public class ConnectionManager : MonoBehaviour
             }
             else
             {
-                FbPostObject msg = new FbPostObject(Facebook.Unity.AccessToken.CurrentAccessToken.UserId);
+                FbPostObject msg = new FbPostObject(Facebook.Unity.AccessToken.CurrentAccessToken != null ? Facebook.Unity.AccessToken.CurrentAccessToken.UserId : string.Empty);
                 if (Singleton<ConfigurationData>.Instance.pokerConfiguration.apps.apps.Count > 0)
                 {
                     foreach (ConfigurationData.Apps.App item in Singleton<ConfigurationData>.Instance.pokerConfiguration.apps.apps)
@@ -2311,7 +2311,7 @@ public class ConnectionManager : MonoBehaviour
     {
         Debug.Log("<color=green>CollectBonusResponce: </color>" + responce);
         Collect_TimeBonus timeBonus = JsonConvert.DeserializeObject<Collect_TimeBonus>(responce);
-        if (timeBonus != null)
+        if (timeBonus != null && timeBonus.success)
         {
             Singleton<PlayerHandler>.Instance.GetTimeBonus(timeBonus);
         }

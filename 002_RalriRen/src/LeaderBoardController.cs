@@ -515,6 +515,14 @@ public class LeaderBoardController : SingletonCustom <LeaderBoardController>
         }
     }
 
+    // Club rows have the world rows' fields, so the club ranking is shown and paged as a world one.
+    private void SetClubTop(string response)
+    {
+        ClubLeaderboard club = JsonConvert.DeserializeObject<ClubLeaderboard>(response);
+        if (club != null && club.success)
+            SetWorldTop(JsonConvert.SerializeObject(new { success = true, top_chips_world = club.top_chips_club }));
+    }
+
     private void SetupPlayerFrameWorld(WorldLeaderboard.World[] leaderboard)
     {
         for (int u = 0; u < leaderboard.Length; u++)
@@ -547,7 +555,7 @@ public class LeaderBoardController : SingletonCustom <LeaderBoardController>
     }
 
     /// <summary>
-    /// Tabs without a case here, such as ClubTop, AllBuddies and Online, do nothing.
+    /// Tabs without a case here, such as AllBuddies and Online, do nothing.
     /// </summary>
     public void LoadTabData(TabLeaderbordName name)
     {
@@ -564,6 +572,10 @@ public class LeaderBoardController : SingletonCustom <LeaderBoardController>
             case TabLeaderbordName.WorldTop:
                 EnableInvitePage(false);
                 GetWorldTop();
+                break;
+            case TabLeaderbordName.ClubTop:
+                EnableInvitePage(false);
+                Provider.Instance.ConnectionManager.GetLeaderboard(SetClubTop, PageType.Club, "all");
                 break;
             case TabLeaderbordName.Invite:
                 EnableInvitePage(true);

@@ -527,7 +527,7 @@ public class PlayerHandler : Singleton<PlayerHandler>
 						Provider.Instance.EventManager.SendOnUserVipUpdate(messagevip.buyer.id, messagevip.vip);
 						// A feed post is prepared only when this user became VIP, meaning vip is
 						// set and not "0". It needs an active Facebook access token.
-						if (messagevip.buyer.id == Singleton<PlayerHolder>.Instance.userInfo.id.ToString() && !string.IsNullOrEmpty(messagevip.vip) && messagevip.vip != "0")
+						if (messagevip.buyer.id == Singleton<PlayerHolder>.Instance.userInfo.id.ToString() && !string.IsNullOrEmpty(messagevip.vip) && messagevip.vip != "0" && Facebook.Unity.AccessToken.CurrentAccessToken != null)
 						{
 							var postContex = new FbPostObject(Facebook.Unity.AccessToken.CurrentAccessToken.UserId);
 							if (Singleton<ConfigurationData>.Instance.pokerConfiguration.apps.apps.Count > 0)

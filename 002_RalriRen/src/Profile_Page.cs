@@ -438,7 +438,7 @@ public class Profile_Page : MonoBehaviour
         Singleton<PlayerHolder>.Instance.userInfo.userName = name.Split(' ')[0];
 
         // The player record in the current game is renamed too, so game state shows the new name.
-        if (Singleton<PlayerHolder>.Instance.gameInfo.players.FindAll(pred => pred.id == Singleton<PlayerHolder>.Instance.userInfo.id).Count > 0)
+        if (Singleton<PlayerHolder>.Instance.gameInfo != null && Singleton<PlayerHolder>.Instance.gameInfo.players.FindAll(pred => pred.id == Singleton<PlayerHolder>.Instance.userInfo.id).Count > 0)
         {
             Singleton<PlayerHolder>.Instance.gameInfo.players.Find(pred => pred.id == Singleton<PlayerHolder>.Instance.userInfo.id).userName = name.Split(' ')[0];
         }

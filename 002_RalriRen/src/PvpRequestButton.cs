@@ -15,6 +15,7 @@ public class PvpRequestButton : MonoBehaviour
 
     private void OnClick()
     {
+        Singleton<PlayerHolder>.Instance.ChangeMessageReciver();
         // Antispam can block a repeat challenge to the same receiver; in that case a decline view
         // is shown instead of sending.
         if (!Provider.Instance.AntiSpamManager.BlockMyPvPAntispam(Singleton<PlayerHolder>.Instance.MessageReciverId.ToString()))

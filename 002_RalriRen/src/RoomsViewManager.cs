@@ -500,7 +500,7 @@ public class RoomsViewManager : SingletonCustom<RoomsViewManager>
             {
                 for (int j = 0; j < result2.Count; j++)
                 {
-                    result2[j].transform.SetSiblingIndex(j);
+                    result2[j].transform.SetSiblingIndex(result1.Count + j);
                 }
             }
 

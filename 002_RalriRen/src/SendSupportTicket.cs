@@ -4,6 +4,8 @@ using UnityEngine.UI;
 public class SendSupportTicket : MonoBehaviour
 {
     public GameObject dropMenu;
+    public Text category;
+    public InputField message;
 
     private void OnEnable()
     {
@@ -30,6 +32,7 @@ public class SendSupportTicket : MonoBehaviour
     {
         if (CheckFields())
         {
+            Provider.Instance.ConnectionManager.SendSupportTicket(message.text, ConvertCategory(category.text), Singleton<DirectoryHolder>.Instance.userData.email ?? string.Empty);
             Singleton<PopupViewManager>.Instance.ClosePopup();
         }
     }

@@ -95,6 +95,7 @@ namespace UnityEngine
 								return "";
 							}
 							Toggle tg = go.GetComponent<Toggle>();
+							if (!tg.interactable) return "error: " + rest + " is not interactable";
 							tg.isOn = !tg.isOn;
 							return "";
 						}
@@ -257,7 +258,7 @@ namespace UnityEngine
 					while (!QuitRequested && commands.TryDequeue(out cmd))
 					{
 						string result = Execute(cmd);
-						if (!string.IsNullOrEmpty(result)) output.WriteLine(result);
+						if (!string.IsNullOrEmpty(result)) Debug.Write(result);
 						output.Flush();
 					}
 					if (inputDone && commands.IsEmpty) break;

@@ -161,12 +161,6 @@ namespace UnityEngine
 			}
 			return default(T);
 		}
-		public T[] GetComponents<T>()
-		{
-			var list = new List<T>();
-			foreach (Component c in m_Components) if (c is T t && !c.m_Destroyed) list.Add(t);
-			return list.ToArray();
-		}
 	}
 
 	public class Component : Object
@@ -184,7 +178,6 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>() { return m_GameObject.GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
 		public T GetComponentInParent<T>() { return m_GameObject.GetComponentInParent<T>(); }
-		public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
 	}
 
 	public class Transform : Component, IEnumerable

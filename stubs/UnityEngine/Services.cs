@@ -33,7 +33,7 @@ namespace UnityEngine
 			}
 			return message == null ? "Null" : message.ToString();
 		}
-		static void Write(string line)
+		internal static void Write(string line)
 		{
 			lock (s_Lock) (Engine.LogOut ?? Console.Out).WriteLine(line);
 		}
@@ -69,10 +69,9 @@ namespace UnityEngine
 			lock (s_Lock) { JToken t = Data[key]; return t != null && t.Type == JTokenType.Integer ? (int)t : defaultValue; }
 		}
 		public static void SetInt(string key, int value) { lock (s_Lock) { Data[key] = value; Save(); } }
-		public static string GetString(string key) { return GetString(key, ""); }
-		public static string GetString(string key, string defaultValue)
+		public static string GetString(string key)
 		{
-			lock (s_Lock) { JToken t = Data[key]; return t != null && t.Type == JTokenType.String ? (string)t : defaultValue; }
+			lock (s_Lock) { JToken t = Data[key]; return t != null && t.Type == JTokenType.String ? (string)t : ""; }
 		}
 		public static void SetString(string key, string value) { lock (s_Lock) { Data[key] = value ?? ""; Save(); } }
 		public static void DeleteKey(string key) { lock (s_Lock) { Data.Remove(key); Save(); } }
@@ -200,7 +199,7 @@ namespace UnityEngine
 		public string url { get { return m_Url; } }
 		public string error { get { return m_Done ? m_Error : null; } }
 		public byte[] bytes { get { return m_Done ? m_Bytes : new byte[0]; } }
-		public string text { get { return m_Done ? System.Text.Encoding.UTF8.GetString(m_Bytes) : ""; } }
+		public string text { get { return m_Done ? System.Text.Encoding.UTF8.GetString(m_Bytes).TrimStart('\uFEFF') : ""; } }
 		public Dictionary<string, string> responseHeaders { get { return m_Done ? m_Headers : new Dictionary<string, string>(); } }
 		public Texture2D texture
 		{

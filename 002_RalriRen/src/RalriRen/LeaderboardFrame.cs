@@ -157,6 +157,7 @@ namespace RalriRen
                         // Example: "500" and "120" give 380. int.Parse throws if either value is
                         // missing or not a number.
                         int limit = int.Parse(res.limit) - int.Parse(res.send);
+                        Singleton<PopupViewManager>.Instance.OpenPopup(WindowType.SendChips, WindowState.Null, user_id, my_name.text, res.amount.ToString(), res.limit, limit.ToString());
                     }
                 }
             }

@@ -1,0 +1,155 @@
+// The start jobs (app start, guest login, time bonus, no server), driven as the Player drives them,
+// and the rules the start rests on (money formatting, postfixes, request status, error messages).
+using iCore;
+using UnityEngine;
+using Xunit;
+
+public class StartTests
+{
+    static ApplicationManager AM => Provider.Instance.ApplicationManager;
+
+    [Fact]
+    public void Start_LoadsConfigAndShowsLoginPanel_SavedGuestLogsInByItself()
+    {
+        TestHost.Start();
+        Assert.True(TestHost.RunUntil(() => TestHost.Shows("GuestLogin")), TestHost.Screen());
+        Assert.True(TestHost.Shows("FacebookLogin"));
+        Assert.False(TestHost.Shows("Loader"));
+        Assert.Equal(ApplicationState.Login, AM.state);
+        Assert.Equal("http://" + TestHost.Host, ConstantData.CASINO_PATH);
+
+        PlayerPrefs.SetInt("LoginType", 2);
+        TestHost.Start(clearPrefs: false);
+        Assert.True(TestHost.RunUntil(TestHost.StartScreenShown), TestHost.Screen());
+        Assert.False(TestHost.Shows("GuestLogin"));
+    }
+
+    [Fact]
+    public void GuestLogin_ShowsStartScreenWithTheUsersData()
+    {
+        TestHost.Server.State.Jackpot = 2500000;
+        TestHost.LoginAsGuest();
+
+        UserInfo me = Singleton<PlayerHolder>.Instance.userInfo;
+        Server.User user = TestHost.Server.State.FindUser(me.id);
+        Assert.Equal(2, PlayerPrefs.GetInt("LoginType"));
+        Assert.Equal(user.Name, StartScreenUserData.Instance.userName.text);
+        Assert.Equal(100000m, me.balance);
+        Assert.Equal("$ 100K", StartScreenUserData.Instance.moneyData.text);
+        Assert.Equal("Level: 1", StartScreenUserData.Instance.levelNumber.text);
+        Assert.Equal(TestHost.Server.State.Levels[0].Name, StartScreenUserData.Instance.levelData.text);
+        Assert.True(TestHost.RunUntil(() => StartScreenUserData.Instance.jackpotValue.text != ""), TestHost.Screen());
+        Assert.Equal("2,500K", StartScreenUserData.Instance.jackpotValue.text);
+        Assert.False(TestHost.Shows("GuestLogin"));
+        Assert.False(TestHost.Shows("SimpleLoader"));
+        Assert.Contains("UserName \"" + user.Name + "\"", TestHost.Screen());
+    }
+
+    [Fact]
+    public void TimeBonus_CountsDownThenCollects()
+    {
+        Server.ServerState state = TestHost.Server.State;
+        int wait = state.TimeBonusSeconds;
+        state.TimeBonusSeconds = 8;
+        try
+        {
+            TestHost.LoginAsGuest();
+            state.TimeBonusSeconds = 3600;
+            decimal before = Singleton<PlayerHolder>.Instance.userInfo.balance;
+
+            int first = 0;
+            Assert.True(TestHost.RunUntil(() => (first = SecondsShown()) > 0), TestHost.Screen());
+            Assert.True(TestHost.RunUntil(() => SecondsShown() < first), TestHost.Screen());
+            Assert.True(TestHost.RunUntil(() => TestHost.Shows("GetTimeBonus"), 15), TestHost.Screen());
+
+            Assert.Equal(before + state.TimeBonusAmount, Singleton<PlayerHolder>.Instance.userInfo.balance);
+            Assert.Equal(before + state.TimeBonusAmount, state.FindUser(Singleton<PlayerHolder>.Instance.userInfo.id).Balance);
+            Assert.Contains("Chips \"500 FREE CHIPS\"", TestHost.Screen());
+            Assert.Equal("", TestHost.Do("click Collect"));
+            Assert.True(TestHost.RunUntil(() => !TestHost.Shows("GetTimeBonus")));
+        }
+        finally
+        {
+            state.TimeBonusSeconds = wait;
+        }
+    }
+
+    static int SecondsShown()
+    {
+        TimeBonusTimer t = TimeBonusTimer.Instance;
+        return int.Parse(t.lMin.text + t.rMin.text) * 60 + int.Parse(t.lSec.text + t.rSec.text);
+    }
+
+    [Fact]
+    public void ServerNotThere_ConnectionErrorReloadsTheStart()
+    {
+        TestHost.Start();
+        // Nothing listens on port 1: the config cannot load.
+        ConstantData.POKER_CONFIG_PATH = "http://" + TestHost.Host + ":1/files/configs/poker.xml";
+        Assert.True(TestHost.RunUntil(() => TestHost.Shows("ConnectionError")), TestHost.Screen());
+        Assert.False(TestHost.Shows("GuestLogin"));
+        Assert.NotEqual(ApplicationState.Login, AM.state);
+
+        Provider first = Provider.Instance;
+        ConstantData.POKER_CONFIG_PATH = TestHost.ConfigUrl;
+        Assert.Equal("", TestHost.Do("click Retry"));
+        Assert.True(TestHost.RunUntil(() => Provider.Instance != first && TestHost.Shows("GuestLogin")), TestHost.Screen());
+        Assert.False(TestHost.Shows("ConnectionError"));
+    }
+}
+
+/// <summary>Rules the start rests on.</summary>
+public class StartRuleTests
+{
+    static readonly List<string> Keys = new() { "", "K", "M", "B", "T", "Q" };
+
+    [Theory]
+    [InlineData("0", MoneyDisplayMode.MODE_SHORT_CUT, "0")]
+    [InlineData("500", MoneyDisplayMode.MODE_SHORT_CUT, "500")]
+    [InlineData("100000", MoneyDisplayMode.MODE_SHORT_CUT, "100K")]
+    [InlineData("2567000", MoneyDisplayMode.MODE_SHORT_CUT, "2M")]
+    [InlineData("2500000", MoneyDisplayMode.MODE_SHORT, "2,500K")]
+    [InlineData("1000000", MoneyDisplayMode.MODE_SHORT, "1M")]
+    [InlineData("2500", MoneyDisplayMode.MODE_LONG, "2.5 K")]
+    [InlineData("2500000", MoneyDisplayMode.MODE_NUMBER, "2,500,000")]
+    public void ConvertMoney_WithTheConfigPostfixes(string amount, MoneyDisplayMode mode, string shown)
+    {
+        var helper = new Helper { convertDataKeys = Keys };
+        Assert.Equal(shown, helper.ConvertMoney(amount, mode));
+    }
+
+    [Fact]
+    public void InitPostfixes_SplitsTheConfigWithNoSuffixFirst()
+    {
+        TestHost.Start();
+        Assert.True(TestHost.RunUntil(() => TestHost.Shows("GuestLogin")), TestHost.Screen());
+        Assert.Equal(Keys, Provider.Instance.Helper.convertDataKeys);
+
+        ConfigurationData.PokerConfiguration config = Singleton<ConfigurationData>.Instance.pokerConfiguration;
+        config.money = new ConfigurationData.Money { postfixes = "K,M" };
+        Provider.Instance.ApplicationManager.InitPostfixes();
+        Assert.Equal(new List<string> { "", "K", "M" }, Provider.Instance.Helper.convertDataKeys);
+
+        config.money = null;
+        Provider.Instance.ApplicationManager.InitPostfixes();
+        Assert.Equal(new List<string> { "", "K", "M", "B", "T" }, Provider.Instance.Helper.convertDataKeys);
+    }
+
+    [Fact]
+    public void RequestStatus_SuccessSpellingsAreOneValue()
+    {
+        foreach (RequestStatus s in new[] { RequestStatus.OK, RequestStatus.Ok, RequestStatus.True, RequestStatus.Success, RequestStatus.SUCCESS })
+            Assert.Equal(1, (int)s);
+        Assert.NotEqual(RequestStatus.Ok, RequestStatus.ERROR);
+        Assert.NotEqual(RequestStatus.Ok, RequestStatus.TimeOut);
+    }
+
+    [Fact]
+    public void ErrorMsg_ServerErrorNamesHaveTheirMessages()
+    {
+        Assert.Equal("Daily Limit Reached!", ErrorMsg.GetError(Error.dailySendChipsLimitError));
+        Assert.Equal("Daily Limit Reached!", ErrorMsg.GetError(Error.PYTHON_USERS_BALANCE_ERROR));
+        Assert.Equal("You don't have enough chips!", ErrorMsg.GetError(Error.notEnoughChipsError));
+        Assert.Equal("You don't have enough chips!", ErrorMsg.GetError(Error.BALANCE_ERROR));
+    }
+}
