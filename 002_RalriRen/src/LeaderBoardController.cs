@@ -518,9 +518,10 @@ public class LeaderBoardController : SingletonCustom <LeaderBoardController>
     // Club rows have the world rows' fields, so the club ranking is shown and paged as a world one.
     private void SetClubTop(string response)
     {
-        ClubLeaderboard club = JsonConvert.DeserializeObject<ClubLeaderboard>(response);
-        if (club != null && club.success)
-            SetWorldTop(JsonConvert.SerializeObject(new { success = true, top_chips_world = club.top_chips_club }));
+        Newtonsoft.Json.Linq.JObject club = string.IsNullOrEmpty(response) ? null : Newtonsoft.Json.Linq.JObject.Parse(response);
+        if (club != null)
+            club["top_chips_world"] = club["top_chips_club"];
+        SetWorldTop(club != null ? club.ToString() : response);
     }
 
     private void SetupPlayerFrameWorld(WorldLeaderboard.World[] leaderboard)
