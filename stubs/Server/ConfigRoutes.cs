@@ -68,7 +68,7 @@ public static class ConfigRoutes
         var root = new XElement("poker",
             new XElement("apps",
                 new XElement("app", A("network", "facebook"), A("id", "0"), A("link", $"http://{h}/"), A("scope", "public_profile"),
-                    A("page_id", "0"), A("page_url", $"http://{h}/"), A("invite", "Join me at the poker tables"))),
+                    A("page_id", "0"), A("page_url", $"http://{h}/"), A("invite", files + "feeds/welcome.png"))),
             new XElement("urls",
                 new XElement("url", A("type", "i18n"), A("path", files + "i18n/")),
                 new XElement("url", A("type", "gifts"), A("path", files + "gifts/")),

@@ -64,10 +64,26 @@ namespace UnityEngine
 		public float time { get; set; }
 		public float speed { get; set; } = 1f;
 	}
+	// The only part of a clip kept here is which objects it shows and hides (its art is missing).
+	[Serializable]
+	public class AnimationClip
+	{
+		public string name;
+		public List<GameObject> show;
+		public List<GameObject> hide;
+	}
 	public class Animation : Behaviour
 	{
 		readonly Dictionary<string, AnimationState> m_States = new Dictionary<string, AnimationState>();
-		public bool Play(string animation) { return true; }
+		[SerializeField] List<AnimationClip> clips;
+		public bool Play(string animation)
+		{
+			AnimationClip clip = clips == null ? null : clips.Find(c => c.name == animation);
+			if (clip == null) return false;
+			foreach (GameObject go in clip.show) if (go != null) go.SetActive(true);
+			foreach (GameObject go in clip.hide) if (go != null) go.SetActive(false);
+			return true;
+		}
 		public AnimationState this[string name]
 		{
 			get

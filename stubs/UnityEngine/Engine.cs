@@ -322,6 +322,8 @@ namespace UnityEngine
 			}
 			foreach (Coroutine co in Coroutines.ToArray())
 				if (!co.m_Done && co.m_Wait != 3 && OwnerAlive(co) && Ready(co)) Step(co);
+			// As in Unity, objects destroyed during the frame are gone before end-of-frame coroutines.
+			ProcessDestroy();
 			InEndOfFrame = true;
 			try
 			{

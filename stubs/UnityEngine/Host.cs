@@ -173,6 +173,7 @@ namespace UnityEngine
 		}
 
 		// The most recently created match, preferring objects that carry one of the wanted components.
+		// A name that no object has may be a text that an object shows.
 		static GameObject Find(string name, out string error, params Type[] wanted)
 		{
 			GameObject best = null, any = null;
@@ -182,6 +183,22 @@ namespace UnityEngine
 				bool has = false;
 				foreach (Type t in wanted) if (go.GetComponent(t) != null) has = true;
 				if (has && (best == null || go.m_Serial > best.m_Serial)) best = go;
+			}
+			if (any == null)
+			{
+				// No object of that name: the one whose Text shows it, clicked through its nearest
+				// ancestor with the component (rows cloned from one template share a name).
+				foreach (GameObject go in Engine.Objects)
+				{
+					Text shown = go.activeInHierarchy ? go.GetComponent<Text>() : null;
+					if (shown == null || shown.text != name) continue;
+					for (Transform t = go.m_Transform; t != null; t = t.m_Parent)
+					{
+						if (!Array.Exists(wanted, w => t.m_GameObject.GetComponent(w) != null)) continue;
+						if (best == null || t.m_GameObject.m_Serial > best.m_Serial) best = t.m_GameObject;
+						break;
+					}
+				}
 			}
 			error = null;
 			if (best != null) return best;

@@ -24,11 +24,16 @@ namespace UnityEngine
 		{
 			if (message is Exception e)
 			{
+				// Where: the first frame outside the framework, as Unity's console shows the script line.
 				string where = "";
-				var st = new System.Diagnostics.StackTrace(e, false);
-				var frame = st.FrameCount > 0 ? st.GetFrame(0) : null;
-				var m = frame?.GetMethod();
-				if (m != null) where = " (at " + m.DeclaringType?.Name + "." + m.Name + ")";
+				foreach (var frame in new System.Diagnostics.StackTrace(e, false).GetFrames())
+				{
+					var m = frame.GetMethod();
+					string ns = m?.DeclaringType?.Namespace ?? "";
+					if (m == null || where.Length > 0 && (ns.StartsWith("System") || ns.StartsWith("Microsoft"))) continue;
+					where = " (at " + m.DeclaringType?.Name + "." + m.Name + ")";
+					if (!ns.StartsWith("System") && !ns.StartsWith("Microsoft")) break;
+				}
 				return e.GetType().Name + ": " + e.Message + where;
 			}
 			return message == null ? "Null" : message.ToString();

@@ -1,0 +1,296 @@
+// The purchase jobs (buy chips and VIP, chips for a friend), driven as the Player drives them
+// against the store stand-in, which answers unpaid unless the test itself says a purchase is paid;
+// then the rules they rest on (shop pages, what send_chips credits, what validate accepts).
+using System.Reflection;
+using Server;
+using SUser = Server.User;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using Xunit;
+
+public class PurchaseTests
+{
+    static ServerState State => TestHost.Server.State;
+    static SUser Me => State.FindUser(Singleton<PlayerHolder>.Instance.userInfo.id);
+
+    /// <summary>The store controller is static in InAppManager: a new run of the app starts
+    /// without one, so each test starts so too.</summary>
+    static void NewAppRun()
+    {
+        foreach (string name in new[] { "m_StoreController", "m_StoreExtensionProvider" })
+            typeof(InAppManager).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        StoreStandIn.PurchasesPaid = false;
+    }
+
+    static void LoginAsGuest()
+    {
+        NewAppRun();
+        TestHost.LoginAsGuest();
+    }
+
+    static string Popup() => Singleton<PopupViewManager>.Instance.GetOpenedPopup() is GameObject g && g != null && g.activeInHierarchy ? g.name : "";
+
+    /// <summary>Runs until that popup is the one shown.</summary>
+    static void AssertPopup(string name, double seconds = 20)
+    {
+        Assert.True(TestHost.RunUntil(() => Popup() == name, seconds), "no " + name + " popup:\n" + TestHost.Screen());
+        TestHost.Do("wait 0.1");   // its Start has run
+    }
+
+    /// <summary>The chip products of the server, as the BuyChips and ChipsShop pages show them.</summary>
+    static void AssertChipProducts(string screen)
+    {
+        foreach (StoreProduct p in State.StoreProducts)
+        {
+            Assert.Contains(p.Code, screen);
+            Assert.Contains("Cost \"$" + p.Price + "\"", screen);
+        }
+    }
+
+    static void OpenOwnProfile()
+    {
+        Assert.Equal("", TestHost.Do("click Header/Profile"));
+        AssertPopup("ProfileRoot");
+    }
+
+    [Fact]
+    public void BuyChips_EachOpenerShowsTheServersProducts_TheStoreInitIsAwaited()
+    {
+        LoginAsGuest();
+        Assert.False(Provider.Instance.InAppManager.IsInitialized());
+
+        // Before the store is ready the opener starts it and the popup follows its start.
+        Assert.Equal("", TestHost.Do("click AddChips"));
+        Assert.True(StartScreenUserData.Instance.openBeforeInitInApp);
+        AssertPopup("BuyChips");
+        Assert.True(Provider.Instance.InAppManager.IsInitialized());
+        Assert.False(StartScreenUserData.Instance.openBeforeInitInApp);
+        string screen = TestHost.Screen();
+        AssertChipProducts(screen);
+        Assert.Contains("Chips \"300K CHIPS\"", screen);
+        Assert.DoesNotContain("VipPage", screen);
+
+        // The VIP page lists the VIP packs with their prices and descriptions.
+        Assert.Equal("", TestHost.Do("click VipTab"));
+        screen = TestHost.Screen();
+        Assert.DoesNotContain("ChipsPage", screen);
+        foreach (StoreProduct p in State.VipProducts)
+        {
+            Assert.Contains(p.Code, screen);
+            Assert.Contains("Cost \"$" + p.Price + "\"", screen);
+            Assert.Contains(p.Description, screen);
+        }
+        Assert.Equal("", TestHost.Do("click BuyChips/Close"));
+
+        // The other openers of the start screen, once the store is ready: each opens at once.
+        foreach (string opener in new[] { "Games/BuyChips", "Menu/OpenGameMenu|MenuBuyChips", "Menu/OpenGameMenu|MenuBuyVip", "GetVip|BuyVipNow" })
+        {
+            foreach (string click in opener.Split('|')) Assert.Equal("", TestHost.Do("click " + click));
+            AssertPopup("BuyChips", 2);
+            bool vip = opener.EndsWith("MenuBuyVip");
+            Assert.Equal(vip, TestHost.Shows("VipPage"));
+            Assert.Equal(!vip, TestHost.Shows("ChipsPage"));
+            Assert.Equal("", TestHost.Do("click BuyChips/Close"));
+            Assert.True(TestHost.RunUntil(() => Popup() == ""), TestHost.Screen());
+        }
+
+        // The profile's button opens the chips page over the profile, which comes back after.
+        OpenOwnProfile();
+        Assert.Equal("", TestHost.Do("click Buttons/BuyChips"));
+        AssertPopup("BuyChips", 2);
+        Assert.True(TestHost.Shows("ChipsPage"));
+        Assert.Equal("", TestHost.Do("click BuyChips/Close"));
+        AssertPopup("ProfileRoot", 2);
+    }
+
+    [Fact]
+    public void BuyChips_BuyGoesToTheStore_WhichAnswersUnpaid_NothingIsCredited()
+    {
+        LoginAsGuest();
+        decimal balance = Me.Balance;
+        Assert.Equal("", TestHost.Do("click Games/BuyChips"));
+        AssertPopup("BuyChips");
+        using var log = new ClientLog();
+
+        Assert.Equal("", TestHost.Do("click chips_medium/Buy"));
+        Assert.Equal("2", Provider.Instance.InAppManager.productId);
+        Assert.True(Provider.Instance.ApplicationManager.closePause);
+        Assert.True(TestHost.RunUntil(() => log.Has("OnPurchaseFailed: FAIL. Product: 'chips_medium'")), log.Text);
+        Assert.False(Provider.Instance.ApplicationManager.closePause);
+        Assert.Equal("BuyChips", Popup());
+        TestHost.Do("wait 0.5");
+        Assert.DoesNotContain(State.Purchases.Values, p => p.BuyerId == Me.Id);
+        Assert.Equal(balance, Me.Balance);
+        Assert.Contains(State.ClientLog, e => e.UserId == Me.Id && e.Data.Contains("SEND_TO_STORE") && e.Data.Contains("chips_medium"));
+    }
+
+    [Fact]
+    public void ChipsShop_FromAFriendsProfile_ListsTheProductsForThatFriend_BuyingGoesToTheStore()
+    {
+        LoginAsGuest();
+        SUser friend = FriendOf(Me);
+        OpenFriendsProfile(friend);
+
+        Assert.Equal("", TestHost.Do("click BuyChipsForPlayer"));
+        AssertPopup("ChipsShop");
+        string screen = TestHost.Screen();
+        AssertChipProducts(screen);
+        Assert.Contains("Name \"" + friend.Name + "\"", screen);
+        Assert.Equal(friend.Id.ToString(), Provider.Instance.InAppManager.playerId);
+
+        using var log = new ClientLog();
+        Assert.Equal("", TestHost.Do("click chips_small/Buy"));
+        Assert.True(TestHost.RunUntil(() => log.Has("OnPurchaseFailed: FAIL. Product: 'chips_small'")), log.Text);
+        Assert.DoesNotContain(State.Purchases.Values, p => p.BuyerId == Me.Id);
+    }
+
+    [Fact]
+    public void PaidPurchase_ForAFriend_SendsChips_ShowsGiftSent_AndIsValidated()
+    {
+        LoginAsGuest();
+        SUser friend = FriendOf(Me);
+        decimal myBalance = Me.Balance, friendBalance = friend.Balance;
+        OpenFriendsProfile(friend);
+        Assert.Equal("", TestHost.Do("click BuyChipsForPlayer"));
+        AssertPopup("ChipsShop");
+
+        StoreStandIn.PurchasesPaid = true;
+        try
+        {
+            Assert.Equal("", TestHost.Do("click chips_large/Buy"));
+            // GiftSent waits behind the open shop and shows when the shop is closed.
+            Assert.True(TestHost.RunUntil(() => Singleton<PopupViewManager>.Instance.ContainPopup(WindowType.GiftSent)), TestHost.Screen());
+            Assert.Equal("", TestHost.Do("click ChipsShop/Close"));
+            AssertPopup("GiftSent");
+            Assert.True(TestHost.RunUntil(() => State.Purchases.Values.Any(p => p.BuyerId == Me.Id && p.Validated)), TestHost.Screen());
+        }
+        finally
+        {
+            StoreStandIn.PurchasesPaid = false;
+        }
+        PurchaseRecord purchase = State.Purchases.Values.Single(p => p.BuyerId == Me.Id);
+        Assert.Equal(friend.Id, purchase.ReceiverId);
+        Assert.Equal("3", purchase.ProductId);
+        Assert.Equal(friendBalance + 1000000, friend.Balance);
+        Assert.Equal(myBalance, Me.Balance);
+        Assert.StartsWith("chips_large:", purchase.Details);
+        Assert.Equal("android", purchase.Platform);
+        Assert.Equal("USD", purchase.Currency);
+        Assert.False(string.IsNullOrEmpty(purchase.OrderId));
+        // The receiver is cleared after the send, so the next purchase is for the player himself.
+        Assert.Equal("", Provider.Instance.InAppManager.playerId);
+    }
+
+    // ---------- rules ----------
+
+    [Fact]
+    public void ShopRules_PageByState_ReceiverByShop()
+    {
+        LoginAsGuest();
+        Assert.Equal("", TestHost.Do("click Games/BuyChips"));
+        AssertPopup("BuyChips");
+        BuyChipsController shop = BuyChipsController.Instance;
+        Assert.True(shop.chipsIsInit && shop.vipIsInit);
+        // Only BuyVip shows the VIP page; every other state shows the chips.
+        foreach (WindowState s in new[] { WindowState.BuyVip, WindowState.BuyChips, WindowState.Null, WindowState.BuyVip })
+        {
+            shop.InitMessage(s);
+            Assert.Equal(s == WindowState.BuyVip, TestHost.Shows("VipPage"));
+            Assert.Equal(s != WindowState.BuyVip, TestHost.Shows("ChipsPage"));
+        }
+        // A friend's shop makes the friend the receiver; the player's own shop clears him again.
+        Provider.Instance.InAppManager.playerId = "1234";
+        shop.InitMessage(WindowState.BuyChips);
+        Assert.Equal("", Provider.Instance.InAppManager.playerId);
+        // Each frame buys its own product: the store code and the server's product id.
+        BuyChipsFrame[] frames = shop.GetComponentsInChildren<BuyChipsFrame>();
+        Assert.Equal(State.StoreProducts.Count, frames.Length);
+        foreach (BuyChipsFrame frame in frames)
+        {
+            StoreProduct p = State.StoreProducts.Single(x => x.Code == frame.name);
+            Assert.Equal((p.Code, p.Id), (frame.buttonBuy.key, frame.buttonBuy.id));
+        }
+    }
+
+    [Fact]
+    public void ServerRules_SendChipsCreditsTheReceiver_ValidateAcceptsOnlyTheBuyersRequest()
+    {
+        _ = TestHost.Server;
+        SUser buyer = State.CreateUser("purchase-rule-" + Guid.NewGuid().ToString("N"));
+        SUser friend = State.CreateUser("purchase-rule-" + Guid.NewGuid().ToString("N"));
+        decimal b0 = buyer.Balance, f0 = friend.Balance;
+
+        // No receiver: the buyer gets the chips.
+        var own = Post("/api/v1/gifts/send_chips", ("authToken", buyer.CasinoToken), ("user_id", ""), ("id", "1"));
+        Assert.True((bool)own["success"]);
+        Assert.Equal(buyer.Id.ToString(), (string)own["receiver"]["id"]);
+        Assert.Equal(b0 + 50000, buyer.Balance);
+
+        // A friend gets the chips and, for a VIP pack, the VIP level; the buyer pays nothing here.
+        var gift = Post("/api/v1/gifts/send_chips", ("authToken", buyer.CasinoToken), ("user_id", friend.Id.ToString()), ("id", "vip_gold"));
+        Assert.True((bool)gift["success"]);
+        Assert.Equal(f0 + 500000, friend.Balance);
+        Assert.Equal(2, friend.Vip);
+        Assert.Equal(b0 + 50000, buyer.Balance);
+
+        Assert.False((bool)Post("/api/v1/gifts/send_chips", ("authToken", buyer.CasinoToken), ("id", "no-such-product"))["success"]);
+        Assert.False((bool)Post("/api/v1/gifts/send_chips", ("authToken", buyer.CasinoToken), ("user_id", "999999"), ("id", "1"))["success"]);
+        Assert.False((bool)Post("/api/v1/gifts/send_chips", ("authToken", "wrong"), ("id", "1"))["success"]);
+
+        string request = (string)gift["id"];
+        Assert.False((bool)Post("/api/v1/payments/validate/", ("authToken", friend.CasinoToken), ("request_id", request))["success"]);
+        Assert.False((bool)Post("/api/v1/payments/validate/", ("authToken", buyer.CasinoToken), ("request_id", "0"))["success"]);
+        var ok = Post("/api/v1/payments/validate/", ("authToken", buyer.CasinoToken), ("request_id", request), ("order_id", "T9"));
+        Assert.True((bool)ok["success"]);
+        Assert.Equal("vip", (string)ok["type"]);
+        Assert.True(State.Purchases[int.Parse(request)].Validated);
+        Assert.Equal("chips", (string)Post("/api/v1/payments/validate/", ("authToken", buyer.CasinoToken), ("request_id", (string)own["id"]))["type"]);
+    }
+
+    // ---------- helpers ----------
+
+    /// <summary>Another player who is the player's buddy on the server, so the profile's buddy page
+    /// lists him.</summary>
+    static SUser FriendOf(SUser me)
+    {
+        SUser friend = State.CreateUser("purchase-friend-" + Guid.NewGuid().ToString("N"));
+        lock (State.Sync)
+        {
+            me.BuddyIds.Add(friend.Id);
+            friend.BuddyIds.Add(me.Id);
+        }
+        return friend;
+    }
+
+    /// <summary>Own profile → Buddies tab → the friend's profile.</summary>
+    static void OpenFriendsProfile(SUser friend)
+    {
+        OpenOwnProfile();
+        Assert.Equal("", TestHost.Do("click Tabs/Buddies"));
+        Assert.True(TestHost.RunUntil(() => TestHost.Screen().Contains("Name \"" + friend.Name + "\"")), TestHost.Screen());
+        Assert.Equal("", TestHost.Do("click Buddy1/Open"));
+        Assert.True(TestHost.RunUntil(() => Popup() == "ProfileRoot" && TestHost.Shows("BuyChipsForPlayer")), TestHost.Screen());
+    }
+
+    internal static Newtonsoft.Json.Linq.JObject Post(string path, params (string key, string value)[] form)
+    {
+        using var http = new System.Net.Http.HttpClient();
+        var body = new System.Net.Http.FormUrlEncodedContent(form.Select(f => new KeyValuePair<string, string>(f.key, f.value)));
+        string text = http.PostAsync("http://" + TestHost.Host + path, body).Result.Content.ReadAsStringAsync().Result;
+        return Newtonsoft.Json.Linq.JObject.Parse(text);
+    }
+}
+
+/// <summary>The client's log lines (Debug.Log writes to standard output) while it is alive.</summary>
+sealed class ClientLog : IDisposable
+{
+    readonly TextWriter previous = Console.Out;
+    readonly StringWriter lines = new();
+
+    public ClientLog() { Console.SetOut(lines); }
+
+    public string Text { get { lock (lines) return lines.ToString(); } }
+    public bool Has(string text) => Text.Contains(text);
+
+    public void Dispose() => Console.SetOut(previous);
+}
