@@ -280,8 +280,9 @@ public class ApplicationManager : MonoBehaviour, IManager
     {
         Singleton<PlayerHolder>.Instance.pokerType = pokerType;
         LeaveRoomWindow();
-        // The lobby has tabs only for these kinds; a room of another kind returns to Public.
-        if (currentRoom != CurrentRoom.Public && currentRoom != CurrentRoom.Vip && currentRoom != CurrentRoom.SitnGo && currentRoom != CurrentRoom.SpinNGo)
+        // The lobby has tabs only for these kinds; a room of another kind returns to Public. An
+        // accepted 1x1 keeps PvpAccept: the lobby waits there for the new room.
+        if (currentRoom != CurrentRoom.Public && currentRoom != CurrentRoom.Vip && currentRoom != CurrentRoom.SitnGo && currentRoom != CurrentRoom.SpinNGo && currentRoom != CurrentRoom.PvpAccept)
         {
             currentRoom = CurrentRoom.Public;
         }
@@ -297,6 +298,8 @@ public class ApplicationManager : MonoBehaviour, IManager
         Singleton<PlayerHolder>.Instance.userState = UserState.StartScreen;
         ShowRoot(WindowType.StartScreen);
         StartCoroutine(Singleton<PlayerHandler>.Instance.InitStartScreenData());
+        // Joining a buddy's table looks the room up among all rooms.
+        Provider.Instance.ConnectionManager.GetRoomInfo();
     }
 
     public void PutInRoom(string roomId, decimal minBuyIn, string password, string type)
