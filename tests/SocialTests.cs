@@ -603,8 +603,7 @@ public class SocialTests : IDisposable
             int depth = (line.Length - line.TrimStart(' ').Length) / 2;
             string rest = line.TrimStart(' ');
             int q = rest.IndexOf(" \"");
-            int b = rest.IndexOf(" [");
-            int cut = q >= 0 && (b < 0 || q < b) ? q : b;
+            int cut = new[] { q, rest.IndexOf(" ["), rest.IndexOf(" <") }.Where(i => i >= 0).DefaultIfEmpty(-1).Min();
             string name = cut >= 0 ? rest[..cut] : rest;
             string text = q >= 0 ? rest[(q + 2)..rest.IndexOf('"', q + 2)] : "";
             while (stack.Count > depth) stack.RemoveAt(stack.Count - 1);

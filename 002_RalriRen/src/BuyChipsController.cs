@@ -59,23 +59,32 @@ public class BuyChipsController : SingletonCustom<BuyChipsController>, IPopUpMsg
 
     public void InitChipsPage()
     {
+        chipsIsInit = AddChipsFrames(chipsFrame, chipsContent);
+    }
+
+    /// <summary>
+    /// One frame per store product, cloned from the template; false while the store settings
+    /// have not arrived. The ChipsShop lists the same products.
+    /// </summary>
+    public static bool AddChipsFrames(BuyChipsFrame template, Transform content)
+    {
         InappSettings settings = Provider.Instance.InAppManager.inApSettings;
         if (settings == null || settings.store == null)
         {
-            return;
+            return false;
         }
 
         foreach (InappSettings.Store item in settings.store)
         {
-            BuyChipsFrame frame = Instantiate(chipsFrame.gameObject).GetComponent<BuyChipsFrame>();
-            frame.transform.SetParent(chipsContent, false);
+            BuyChipsFrame frame = Instantiate(template.gameObject).GetComponent<BuyChipsFrame>();
+            frame.transform.SetParent(content, false);
             frame.name = item.code;
             frame.chipsName.text = Provider.Instance.Helper.ConvertMoney(item.amount, MoneyDisplayMode.MODE_SHORT_CUT) + " CHIPS";
             frame.cost.text = "$" + item.price;
             frame.buttonBuy.InitKey(item.code, item.id);
             frame.gameObject.SetActive(true);
         }
-        chipsIsInit = true;
+        return true;
     }
 
     public void InitVipPage()

@@ -49,22 +49,6 @@ public class ChipsShop : SingletonCustom<ChipsShop>, IPopUpMsg
 
     public void InitChipsPage()
     {
-        InappSettings settings = Provider.Instance.InAppManager.inApSettings;
-        if (settings == null || settings.store == null)
-        {
-            return;
-        }
-
-        foreach (InappSettings.Store item in settings.store)
-        {
-            BuyChipsFrame frame = Instantiate(chipsFrame.gameObject).GetComponent<BuyChipsFrame>();
-            frame.transform.SetParent(chipsContent, false);
-            frame.name = item.code;
-            frame.chipsName.text = Provider.Instance.Helper.ConvertMoney(item.amount, MoneyDisplayMode.MODE_SHORT_CUT) + " CHIPS";
-            frame.cost.text = "$" + item.price;
-            frame.buttonBuy.InitKey(item.code, item.id);
-            frame.gameObject.SetActive(true);
-        }
-        chipsIsInit = true;
+        chipsIsInit = BuyChipsController.AddChipsFrames(chipsFrame, chipsContent);
     }
 }

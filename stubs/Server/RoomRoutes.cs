@@ -133,7 +133,7 @@ public static class RoomRoutes
                 if (s == null) return false;
                 if (s.Status == "sitout_next_round" || s.Status == "sitout_now")
                     s.Status = s.InHand ? "player" : s.Stack > 0 ? "sitin" : "no_money";
-                state.PushRoomBatch(room.Id, new (string, object)[] { ("SitBackEvent", new { status = "sitin", playerId = u.Id, roomId = room.Id }) });
+                state.PushRoomBatch(room.Id, new (string, object)[] { ("SitBackEvent", new { status = s.Status, playerId = u.Id, roomId = room.Id }) });
                 room.ScheduleStart();
                 return true;
             }));

@@ -361,8 +361,11 @@ public sealed partial class Room
             roomId = Id,
         }));
         Round = "END_GAME";
-        events.Add(("RoundEvent", new { roomId = Id, round = "END_GAME", communityCards = (string[])null, bankAmount = 0m, gameId = GameId }));
         Batch(events.ToArray());
+        // END_GAME follows a moment later, before the next hand: every RoundEvent clears the
+        // hand's winners, which the jackpot pop-up reads.
+        var endGame = ("RoundEvent", (object)new { roomId = Id, round = "END_GAME", communityCards = (string[])null, bankAmount = 0m, gameId = GameId });
+        _ = Task.Delay(TimeSpan.FromSeconds(Math.Min(0.3, State.HandPause.TotalSeconds / 2))).ContinueWith(_ => Batch(endGame));
         HandRunning = false;
         Pot = 0;
         Board.Clear();

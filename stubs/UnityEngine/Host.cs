@@ -88,15 +88,12 @@ namespace UnityEngine
 							GameObject go = Find(rest, out err, typeof(Button), typeof(Toggle));
 							if (go == null) return err;
 							Button b = go.GetComponent<Button>();
-							if (b != null)
-							{
-								if (!b.interactable) return "error: " + rest + " is not interactable";
-								b.onClick.Invoke();
-								return "";
-							}
 							Toggle tg = go.GetComponent<Toggle>();
-							if (!tg.interactable) return "error: " + rest + " is not interactable";
-							tg.isOn = !tg.isOn;
+							if ((b == null || !b.interactable) && (tg == null || !tg.interactable)) return "error: " + rest + " is not interactable";
+							Input.s_TouchFrame = Engine.FrameCount + 1;
+							Engine.RunFrame();
+							if (tg != null && tg.interactable) tg.isOn = !tg.isOn;
+							if (b != null && b.interactable) b.onClick.Invoke();
 							return "";
 						}
 					case "toggle":
@@ -240,9 +237,17 @@ namespace UnityEngine
 				else if (c is Toggle tg) sb.Append(tg.isOn ? " [on]" : " [off]");
 				else if (c is Slider s) sb.Append(" [slider ").Append(s.value.ToString(CultureInfo.InvariantCulture)).Append(']');
 				else if (c is Button b) sb.Append(b.interactable ? " [button]" : " [button] (disabled)");
+				else if (Shown(c) != null) sb.Append(" <").Append(Shown(c).name).Append('>');
 			}
 			sb.Append('\n');
 			foreach (Transform child in go.m_Transform.m_Children.ToArray()) Print(child.m_GameObject, depth + 1, sb);
+		}
+		// The sprite an Image or SpriteRenderer shows, when it has a name (cards, felts); blank
+		// placeholders are named after their field.
+		static Sprite Shown(Component c)
+		{
+			Sprite sp = c is Image i ? i.sprite : c is SpriteRenderer r ? r.sprite : null;
+			return sp != null && !string.IsNullOrEmpty(sp.name) && sp.name != "sprite" ? sp : null;
 		}
 		static string OneLine(string s) { return (s ?? "").Replace("\r", "").Replace("\n", "\\n"); }
 

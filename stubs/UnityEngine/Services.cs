@@ -108,8 +108,10 @@ namespace UnityEngine
 	public enum KeyCode { None = 0, RightArrow = 275, LeftArrow = 276 }
 	public static class Input
 	{
-		public static Touch[] touches { get { return new Touch[0]; } }
-		public static int touchCount { get { return 0; } }
+		// A console click is a tap: its touch begins in the frame before the button fires.
+		internal static long s_TouchFrame = -1;
+		public static Touch[] touches { get { return touchCount == 0 ? new Touch[0] : new[] { new Touch { phase = TouchPhase.Began } }; } }
+		public static int touchCount { get { return Engine.FrameCount == s_TouchFrame ? 1 : 0; } }
 		public static Vector3 mousePosition { get { return Vector3.zero; } }
 		public static bool GetKeyDown(KeyCode key) { return false; }
 	}
