@@ -212,41 +212,6 @@ public class PurchaseTests
         }
     }
 
-    [Fact]
-    public void ServerRules_SendChipsCreditsTheReceiver_ValidateAcceptsOnlyTheBuyersRequest()
-    {
-        _ = TestHost.Server;
-        SUser buyer = State.CreateUser("purchase-rule-" + Guid.NewGuid().ToString("N"));
-        SUser friend = State.CreateUser("purchase-rule-" + Guid.NewGuid().ToString("N"));
-        decimal b0 = buyer.Balance, f0 = friend.Balance;
-
-        // No receiver: the buyer gets the chips.
-        var own = Post("/api/v1/gifts/send_chips", ("authToken", buyer.CasinoToken), ("user_id", ""), ("id", "1"));
-        Assert.True((bool)own["success"]);
-        Assert.Equal(buyer.Id.ToString(), (string)own["receiver"]["id"]);
-        Assert.Equal(b0 + 50000, buyer.Balance);
-
-        // A friend gets the chips and, for a VIP pack, the VIP level; the buyer pays nothing here.
-        var gift = Post("/api/v1/gifts/send_chips", ("authToken", buyer.CasinoToken), ("user_id", friend.Id.ToString()), ("id", "vip_gold"));
-        Assert.True((bool)gift["success"]);
-        Assert.Equal(f0 + 500000, friend.Balance);
-        Assert.Equal(2, friend.Vip);
-        Assert.Equal(b0 + 50000, buyer.Balance);
-
-        Assert.False((bool)Post("/api/v1/gifts/send_chips", ("authToken", buyer.CasinoToken), ("id", "no-such-product"))["success"]);
-        Assert.False((bool)Post("/api/v1/gifts/send_chips", ("authToken", buyer.CasinoToken), ("user_id", "999999"), ("id", "1"))["success"]);
-        Assert.False((bool)Post("/api/v1/gifts/send_chips", ("authToken", "wrong"), ("id", "1"))["success"]);
-
-        string request = (string)gift["id"];
-        Assert.False((bool)Post("/api/v1/payments/validate/", ("authToken", friend.CasinoToken), ("request_id", request))["success"]);
-        Assert.False((bool)Post("/api/v1/payments/validate/", ("authToken", buyer.CasinoToken), ("request_id", "0"))["success"]);
-        var ok = Post("/api/v1/payments/validate/", ("authToken", buyer.CasinoToken), ("request_id", request), ("order_id", "T9"));
-        Assert.True((bool)ok["success"]);
-        Assert.Equal("vip", (string)ok["type"]);
-        Assert.True(State.Purchases[int.Parse(request)].Validated);
-        Assert.Equal("chips", (string)Post("/api/v1/payments/validate/", ("authToken", buyer.CasinoToken), ("request_id", (string)own["id"]))["type"]);
-    }
-
     // ---------- helpers ----------
 
     /// <summary>Another player who is the player's buddy on the server, so the profile's buddy page

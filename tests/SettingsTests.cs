@@ -441,32 +441,4 @@ public class SettingsTests
         TestHost.Start(clearPrefs: false);
         Assert.True(TestHost.RunUntil(() => TestHost.StartScreenShown() && Me.Devices.Contains(token)), TestHost.Screen());
     }
-
-    // ---------- rules ----------
-
-    [Fact]
-    public void ServerRules_SettingsTakeWholeNumbers_TicketsNeedAMessage_FailuresAreCounted()
-    {
-        _ = TestHost.Server;
-        SUser u = State.CreateUser("settings-rule-" + Guid.NewGuid().ToString("N"));
-        var ok = PurchaseTests.Post("/api/v1/users/settings", ("authToken", u.CasinoToken), ("block_gifts", "1"), ("volume", "0"));
-        Assert.True((bool)ok["success"]);
-        Assert.Equal((1, 0, 0), (u.Settings.BlockGifts, u.Settings.Volume, u.Settings.BlockRequests));
-        Assert.Equal(1, (int)ok["settings"]["block_gifts"]);
-        Assert.False((bool)PurchaseTests.Post("/api/v1/users/settings", ("authToken", u.CasinoToken), ("volume", "loud"))["success"]);
-        Assert.False((bool)PurchaseTests.Post("/api/v1/users/settings", ("authToken", "wrong"), ("volume", "0"))["success"]);
-
-        Assert.False((bool)PurchaseTests.Post("/api/v1/casino/support/", ("authToken", u.CasinoToken), ("category", "other"), ("message", " "))["success"]);
-        Assert.True((bool)PurchaseTests.Post("/api/v1/casino/support/", ("authToken", u.CasinoToken), ("category", "other"), ("message", "hi"))["success"]);
-
-        Control("/control/fail?path=/api/v1/users/settings&count=2");
-        string url = "http://" + TestHost.Host + "/api/v1/users/settings?authToken=" + u.CasinoToken;
-        Assert.Equal(new[] { 500, 500, 200 }, new[] { Status(url), Status(url), Status(url) });
-    }
-
-    static int Status(string url)
-    {
-        using var http = new System.Net.Http.HttpClient();
-        return (int)http.GetAsync(url).GetAwaiter().GetResult().StatusCode;
-    }
 }

@@ -42,7 +42,12 @@ public static class TestHost
     {
         _ = Server;
         EngineHost.Reset();
-        if (clearPrefs) PlayerPrefs.DeleteAll();
+        if (clearPrefs)
+        {
+            PlayerPrefs.DeleteAll();
+            // A new guest plays now: earlier tests' guests leave their tables.
+            foreach (var user in Server.State.Users.Where(u => !u.IsBot).ToList()) Server.State.LeaveTables(user);
+        }
         Program.RegisterScenes();
         ConstantData.POKER_CONFIG_PATH = ConfigUrl;
         SceneManager.LoadScene(0);

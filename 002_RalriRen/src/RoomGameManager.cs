@@ -418,7 +418,8 @@ public partial class RoomGameManager : SingletonCustom<RoomGameManager>
 				SetShape(true);
 				shapeMoney = money;
 				shapeData.text = Provider.Instance.Helper.ConvertMoney(money.ToString(), MoneyDisplayMode.MODE_FLOAT);
-				foreach (Transform chip in bankChips.transform) Destroy(chip.gameObject); // mended: the pot's chips were stacked again on every update and never cleared
+				// The pot's chips are drawn anew for the new amount.
+				foreach (Transform chip in bankChips.transform) Destroy(chip.gameObject);
 				VievChips(bankChips, money);
 			}
 			else shapeData.text = "0";

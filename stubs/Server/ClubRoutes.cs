@@ -317,20 +317,7 @@ public static class ClubRoutes
                 return ServerState.Json(new
                 {
                     success = true,
-                    top_chips_club = members.Select((m, i) => new
-                    {
-                        id = m.Id,
-                        facebook = m.FacebookId ?? "",
-                        name = m.Name ?? "",
-                        login = m.ServerLogin ?? "",
-                        photo = m.Photo ?? "",
-                        country = m.Country ?? "",
-                        level = m.Level.ToString(),
-                        balance = m.Balance,
-                        experience = m.Experience.ToString(),
-                        rank = (i + 1).ToString(),
-                        before = (i + 1).ToString(),
-                    }).ToList(),
+                    top_chips_club = state.TopRows(members),
                 });
             }
         });

@@ -459,7 +459,7 @@ public partial class ServerState
                 }).ToList(),
                 buddy = viewer.BuddyIds.Contains(target.Id),
                 online = Reachable(target),
-                club = (object)null,
+                club = ClubOf(target),
                 country = target.Country ?? "",
             };
         }
