@@ -234,7 +234,8 @@ public class PurchaseTests
         Assert.Equal("", TestHost.Do("click Tabs/Buddies"));
         Assert.True(TestHost.RunUntil(() => TestHost.Screen().Contains("Name \"" + friend.Name + "\"")), TestHost.Screen());
         Assert.Equal("", TestHost.Do("click Buddy1/Open"));
-        Assert.True(TestHost.RunUntil(() => Popup() == "ProfileRoot" && TestHost.Shows("BuyChipsForPlayer")), TestHost.Screen());
+        Assert.True(TestHost.RunUntil(() => Popup() == "ProfileRoot" && TestHost.Shows("BuyChipsForPlayer")
+            && UnityEngine.Object.FindObjectOfType<OpenChipsShop>().playerId == friend.Id.ToString()), TestHost.Screen());
     }
 
     internal static Newtonsoft.Json.Linq.JObject Post(string path, params (string key, string value)[] form)

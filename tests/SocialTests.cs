@@ -272,7 +272,7 @@ public class SocialTests : IDisposable
         string seat = SeatOf(bot.Id);
         OpenSeatMenu(seat);
         Click(seat + "/OptionsMenu/Profile");
-        WaitFor(() => TestHost.Shows("ProfileRoot") && TextOn("HandsPlayed") == "12");
+        WaitFor(() => TestHost.Shows("ProfileRoot") && TextOn("HandsPlayed") == "12" && TextOn("AchievementCount") != "");
         Assert.Equal("5", TextOn("HandsWon"));
         Assert.Equal("1/" + S.Achievements.Count, TextOn("AchievementCount"));
         Assert.True(TestHost.Shows("BuyChipsForPlayer") && !TestHost.Shows("BuyChips"));
