@@ -413,7 +413,7 @@ public class TableTests : IDisposable
     void Act(string action)
     {
         int before = moves.Count;
-        decimal stack = MySeat.GetUserStack();
+        decimal stack = MySeat.GetUserStack(), pot = Table.GetShapeData();
         IncommingMessage expected;
         switch (action)
         {
@@ -448,7 +448,7 @@ public class TableTests : IDisposable
         if (expected == IncommingMessage.Bet)
         {
             decimal put = Mine(before).First(m => m.message == expected).amount;
-            decimal want = action == "Pot" ? Table.GetShapeData() : action == "HalfPot" ? Table.GetShapeData() / 2 : put;
+            decimal want = action == "Pot" ? pot : action == "HalfPot" ? pot / 2 : put;
             Assert.Equal(want, put);
             Assert.Equal(stack - put, MySeat.GetUserStack());
         }
