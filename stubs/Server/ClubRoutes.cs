@@ -153,39 +153,30 @@ public partial class ServerState
     }
 
     /// <summary>Club shape (client class Club; all strings).</summary>
-    public object ClubShape(ClubRecord c)
+    public Dictionary<string, object> ClubShape(ClubRecord c)
     {
         lock (Sync)
-            return new
+            return new Dictionary<string, object>
             {
-                id = c.Id.ToString(),
-                user_id = c.OwnerId.ToString(),
-                name = c.Name,
-                users = c.Members.Count.ToString(),
-                is_abstract = "0",
-                create_time = c.CreateTime.ToString(),
-                pic = c.Pic,
+                ["id"] = c.Id.ToString(),
+                ["user_id"] = c.OwnerId.ToString(),
+                ["name"] = c.Name,
+                ["users"] = c.Members.Count.ToString(),
+                ["is_abstract"] = "0",
+                ["create_time"] = c.CreateTime.ToString(),
+                ["pic"] = c.Pic,
             };
     }
 
     /// <summary>ClubInfo.info shape: the Club shape plus bonus, rank, respect, multiplier.</summary>
-    public object ClubInfoShape(ClubRecord c)
+    public Dictionary<string, object> ClubInfoShape(ClubRecord c)
     {
-        lock (Sync)
-            return new
-            {
-                id = c.Id.ToString(),
-                user_id = c.OwnerId.ToString(),
-                name = c.Name,
-                users = c.Members.Count.ToString(),
-                is_abstract = "0",
-                create_time = c.CreateTime.ToString(),
-                pic = c.Pic,
-                bonus = "0",
-                rank = ClubRank(c).ToString(),
-                respect = "0",
-                multiplier = "1",
-            };
+        var info = ClubShape(c);
+        info["bonus"] = "0";
+        info["rank"] = ClubRank(c).ToString();
+        info["respect"] = "0";
+        info["multiplier"] = "1";
+        return info;
     }
 }
 
