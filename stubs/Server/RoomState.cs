@@ -175,56 +175,47 @@ public sealed partial class Room
     public Seat SeatOf(int userId) => Seats.FirstOrDefault(s => s != null && s.User.Id == userId);
     public IEnumerable<int> Watchers => State.RoomChannels.TryGetValue(Id, out var set) ? set.Keys : Enumerable.Empty<int>();
 
-    /// <summary>PocketRoom (lobby list row).</summary>
-    public object PocketRoom() => new
+    /// <summary>The fields the lobby row and the room info share.</summary>
+    Dictionary<string, object> Shape() => new()
     {
-        flags = Flags,
-        roomId = Id,
-        roomName = Name,
-        creatorId = CreatorId,
-        gameType = GameType,
-        path = "",
-        autoFold = AutoFold,
-        smallBet = SmallBet,
-        minBuyIn = MinBuyIn,
-        maxBuyIn = MaxBuyIn,
-        maxPlaces = MaxPlaces,
-        takenPlaces = TakenPlaces,
-        freePlaces = MaxPlaces - TakenPlaces,
-        joinedUsersCount = Watchers.Count(),
-        password = Password.Length > 0,
-        specialPlaces = 0,
-        payment = Payment,
-        stack = SngStack,
-        prizes = Prizes,
-        vip = Vip,
+        ["roomId"] = Id,
+        ["roomName"] = Name,
+        ["creatorId"] = CreatorId,
+        ["gameType"] = GameType,
+        ["path"] = "",
+        ["autoFold"] = AutoFold,
+        ["smallBet"] = SmallBet,
+        ["minBuyIn"] = MinBuyIn,
+        ["maxBuyIn"] = MaxBuyIn,
+        ["maxPlaces"] = MaxPlaces,
+        ["takenPlaces"] = TakenPlaces,
+        ["freePlaces"] = MaxPlaces - TakenPlaces,
+        ["joinedUsersCount"] = Watchers.Count(),
+        ["password"] = Password.Length > 0,
+        ["specialPlaces"] = 0,
+        ["payment"] = Payment,
+        ["stack"] = SngStack,
+        ["prizes"] = Prizes,
+        ["vip"] = Vip,
     };
 
-    /// <summary>RoomInfo (JoinRoomEvent, LoginEvent, RoomCreatedEvent).</summary>
-    public object RoomInfo() => new
+    /// <summary>PocketRoom (lobby list row).</summary>
+    public object PocketRoom()
     {
-        roomId = Id,
-        roomName = Name,
-        roomType = Game,
-        creatorId = CreatorId,
-        gameType = GameType,
-        path = "",
-        autoFold = AutoFold,
-        smallBet = SmallBet,
-        minBuyIn = MinBuyIn,
-        maxBuyIn = MaxBuyIn,
-        maxPlaces = MaxPlaces,
-        takenPlaces = TakenPlaces,
-        freePlaces = MaxPlaces - TakenPlaces,
-        joinedUsersCount = Watchers.Count(),
-        password = Password.Length > 0,
-        specialPlaces = 0,
-        payment = Payment.ToString(System.Globalization.CultureInfo.InvariantCulture),
-        stack = SngStack,
-        prizes = Prizes,
-        interval = 0,
-        vip = Vip,
-    };
+        var row = Shape();
+        row["flags"] = Flags;
+        return row;
+    }
+
+    /// <summary>RoomInfo (JoinRoomEvent, LoginEvent, RoomCreatedEvent): payment is a string here.</summary>
+    public object RoomInfo()
+    {
+        var info = Shape();
+        info["roomType"] = Game;
+        info["payment"] = Payment.ToString(System.Globalization.CultureInfo.InvariantCulture);
+        info["interval"] = 0;
+        return info;
+    }
 
     /// <summary>RoomUser of a seat; the pocket cards only for the viewer's own seat.</summary>
     public object RoomUser(Seat s, int viewerId = 0) => new
