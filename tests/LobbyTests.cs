@@ -293,6 +293,18 @@ public class LobbyTests
     }
 
     [Fact]
+    public void VipTable_AGuestIsRefused_TheLoaderGoes()
+    {
+        OpenLobby();
+        Assert.Equal("", TestHost.Do("click VipTab"));
+        Assert.True(TestHost.RunUntil(() => Row("Texas VIP Lounge") != null), TestHost.Screen());
+        Assert.Equal("", TestHost.Do("click Texas VIP Lounge"));
+        Assert.True(TestHost.RunUntil(() => TestHost.Shows("ViewMessage") && !TestHost.Shows("SimpleLoader")), TestHost.Screen());
+        Assert.Contains("Message \"This room is only for VIP users!\"", TestHost.Screen());
+        Assert.Equal(ApplicationState.Lobby, AM.state);
+    }
+
+    [Fact]
     public void PrivateTable_WrongPasswordShowsTheError_RightOneJoins()
     {
         OpenLobby();

@@ -131,6 +131,7 @@ public class SettingsTests
         TestHost.Do("wait 0.1");
         Assert.True(ScreenHas("BlockBuddyRequests [off]"), TestHost.Screen());
         Assert.True(ScreenHas("BlockTableGifts [on]"), TestHost.Screen());
+        Assert.True(ScreenHas("BlockChat [on]"), TestHost.Screen());
     }
 
     // ---------- servers and reconnects ----------
@@ -362,6 +363,16 @@ public class SettingsTests
         Assert.Equal("Look at my hand", Provider.Instance.FacebookPost.inputMessage);
         Assert.True(TestHost.RunUntil(() => Popup() == ""), TestHost.Screen());
         Assert.Equal(ApplicationState.Room, AM.state);
+    }
+
+    [Fact]
+    public void Facebook_ShareANewAchievement_GuestIsAskedToConnect()
+    {
+        TestHost.LoginAsGuest();
+        Control("/control/user/achievement?userId=" + Me.Id + "&achievementId=" + State.Achievements[1].Id);
+        AssertPopup("NewAchievement");
+        Click("NewAchievement/Share");
+        AssertPopup("ConnectToFacebookPopup");
     }
 
     /// <summary>The sprite the capture popup shows.</summary>

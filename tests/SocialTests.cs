@@ -260,6 +260,16 @@ public class SocialTests : IDisposable
     }
 
     [Fact]
+    public void MenuAchievements_OpensTheProfileOnItsTab_TheLoaderCloses()
+    {
+        TestHost.LoginAsGuest();
+        Click("Menu/OpenGameMenu");
+        Click("MenuAchievements");
+        WaitFor(() => TestHost.Shows("ProfileRoot") && Shown("Pages/Achievements"));
+        WaitFor(() => !TestHost.Shows("RequestLoader"));
+    }
+
+    [Fact]
     public void OtherPlayersProfile_FromTheSeatMenu()
     {
         TestHost.LoginAsGuest();
@@ -278,6 +288,7 @@ public class SocialTests : IDisposable
         Assert.True(TestHost.Shows("BuyChipsForPlayer") && !TestHost.Shows("BuyChips"));
         Assert.Equal(bot.Name, Singleton<PlayerHolder>.Instance.userProfile.info.name);
         Assert.Single(Singleton<PlayerHolder>.Instance.userProfile.gifts);
+        Assert.StartsWith("error", TestHost.Do("type UserName Maverick"));
         Assert.False(UnityEngine.Object.FindObjectOfType<Profile_Page>() == null);
         Click("Tabs/Gifts");
         WaitFor(() => Shown("Pages/Gifts") && !Shown("Pages/Profile"));

@@ -46,6 +46,17 @@ public class StartTests
     }
 
     [Fact]
+    public void JackpotButton_ShowsTheServersJackpot()
+    {
+        TestHost.Server.State.Jackpot = 2500000;
+        TestHost.LoginAsGuest();
+        Assert.Equal("", TestHost.Do("click Jackpot"));
+        Assert.True(TestHost.RunUntil(() => TestHost.Screen().Contains("Value \"2,500,000 $\"")), TestHost.Screen());
+        Assert.Equal("", TestHost.Do("click Jackpot/Close"));
+        Assert.True(TestHost.RunUntil(() => !TestHost.Shows("Value")), TestHost.Screen());
+    }
+
+    [Fact]
     public void TimeBonus_CountsDownThenCollects()
     {
         Server.ServerState state = TestHost.Server.State;

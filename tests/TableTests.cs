@@ -271,6 +271,16 @@ public class TableTests : IDisposable
     }
 
     [Fact]
+    public void SitAndGoMessage_GoesWithTheTable()
+    {
+        Join(SitAndGo, "sitngo");
+        Assert.True(TestHost.Shows("SitnGoMessage"), TestHost.Screen());
+        Ok("click Leave");
+        Assert.True(TestHost.RunUntil(() => TestHost.Shows("Lobby") && Table == null), TestHost.Screen());
+        Assert.False(TestHost.Shows("SitnGoMessage"), TestHost.Screen());
+    }
+
+    [Fact]
     public void Jackpot_WonRightAfterAHand_ShowsTheJackpotPopup()
     {
         Join(Starter);
@@ -298,8 +308,12 @@ public class TableTests : IDisposable
         Assert.Contains("true", Get("/control/jackpot?userId=" + me + "&amount=5000"));
         // The popup reads the winners of the hand (RoomGameManager.winners), which every RoundEvent clears:
         // the hand's END_GAME must come after the JackpotEvent, not in the WinnerEvent's batch.
-        Assert.True(TestHost.RunUntil(() => TextOf("JackpotWinner/Winner") == TextOf("Seat3/Name"), 10), "no jackpot popup:\n" + TestHost.Screen());
+        Winner winner = null;
+        Assert.True(TestHost.RunUntil(() => (winner = Table.winners?.FirstOrDefault(w => w.playerId == me) ?? winner) != null && TextOf("JackpotWinner/Winner") == TextOf("Seat3/Name"), 10), "no jackpot popup:\n" + TestHost.Screen());
         Assert.Equal(balance + 5000, S.FindUser(me).Balance);
+        Assert.Equal(Provider.Instance.Helper.ConvertMoney("5000", MoneyDisplayMode.MODE_SHORT), TextOf("JackpotWinner/Amount"));
+        for (int i = 0; i < winner.comboCards.Length; i++)
+            Assert.Equal(winner.comboCards[i], Find("JackpotWinner/Cards/Card" + (i + 1)).GetComponent<Image>().sprite.name);
         Ok("click JackpotWinner/Close");
         Assert.True(TestHost.RunUntil(() => !TestHost.Shows("JackpotWinner")));
     }

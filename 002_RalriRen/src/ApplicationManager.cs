@@ -244,6 +244,7 @@ public class ApplicationManager : MonoBehaviour, IManager
             Provider.Instance.EventManager.ResetRoom();
             Singleton<PopupViewManager>.Instance.ResetChats();
             Singleton<PopupViewManager>.Instance.ClearGamePopupsList();
+            Singleton<PopupViewManager>.Instance.ViewSitnGoMessage(0);
         }
     }
 

@@ -991,6 +991,10 @@ public class ConnectionManager : MonoBehaviour
             {
                 SendJoinRoomEvent(RequestStatus.Ok);
             }
+            else
+            {
+                Provider.Instance.ApplicationManager.SendSimpleLoader(false, string.Empty);
+            }
         }
         else
         {
@@ -1477,6 +1481,7 @@ public class ConnectionManager : MonoBehaviour
     {
 		Debug.Log ("Get profile responce: " + response);
         Singleton<PlayerHolder>.Instance.userProfile = JsonConvert.DeserializeObject<UserProfile>(response);
+        Singleton<PopupViewManager>.Instance.OpenRequestLoader(false);
 		if (Singleton<PlayerHolder>.Instance.userProfile != null && Singleton<PlayerHolder>.Instance.userProfile.info != null )
         {
             Singleton<PlayerHolder>.Instance.userProfile.info.name = Provider.Instance.Helper.ConvertPlayerName(Singleton<PlayerHolder>.Instance.userProfile.info.name, 20);

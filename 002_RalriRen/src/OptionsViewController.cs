@@ -11,6 +11,8 @@ public class OptionsViewController : MonoBehaviour
     private Toggle blockBuddyRequest;
     [SerializeField]
     private Toggle blockTableGift;
+    [SerializeField]
+    private Toggle blockChat;
     private static OptionsViewController instance;
 
     /// <summary>
@@ -35,6 +37,7 @@ public class OptionsViewController : MonoBehaviour
         this.CheckRebuy(this.GetAutorebuy());
         this.CheckBlockBuddyRequest(this.GetBlockBuddyRequest());
         this.CheckBlockTableGift(this.GetBlockTableGift());
+        this.blockChat.isOn = this.GetBlockChat();
         // Sit & Go unchecks and locks auto-rebuy after its saved value is applied; the saved value
         // itself stays as it was.
         if (Provider.Instance.ApplicationManager.currentRoom == CurrentRoom.SitnGo)

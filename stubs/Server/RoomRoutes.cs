@@ -6,7 +6,8 @@
 //                                "null" = any)
 //   POST /lobby/create_room      private room (2 seats unless maxPlayers), lobby RoomCreatedEvent
 //   POST /{poker|sitngo}/join_room   {result}; player JoinRoomEvent {gameInfo, roomInfo};
-//                                wrong password → {result:false} + player ErrorEvent 13
+//                                wrong password → {result:false} + player ErrorEvent 13,
+//                                VIP room and user without VIP → {result:false} + ErrorEvent 62
 //   POST /{g}/leave_room, /{g}/sit_in, /{g}/stop_playing, /{g}/room/join_waiting_list,
 //        /{g}/room/leave_waiting_list, /{g}/game/{fold,check,call,bet,raise,all_in,rebuy,
 //        sit_out,sit_back,show_muck,send_message}   (room batches, see TableEngine.cs)
@@ -70,6 +71,11 @@ public static class RoomRoutes
                 if (room == null)
                 {
                     Error(state, u, 1, "No such room", "join_room");
+                    return Result(false);
+                }
+                if (room.Vip && u.Vip == 0)
+                {
+                    Error(state, u, 62, "This room is only for VIP users", "join_room");
                     return Result(false);
                 }
                 var old = state.RoomOf(u);

@@ -156,7 +156,7 @@ public partial class ServerState
 
     public List<NewsItem> News = new()
     {
-        new NewsItem(1, "Welcome to the tables!", "", "0"),
+        new NewsItem(1, "More chips in the shop!", "action/chips/buy", "0"),
         new NewsItem(2, "Collect your free chips every few minutes", "", "0"),
     };
 

@@ -111,6 +111,7 @@ namespace UnityEngine
 							GameObject go = FindPrefix(rest, out err, out string text, typeof(InputField));
 							if (go == null) return err;
 							InputField f = go.GetComponent<InputField>();
+							if (!f.interactable) return "error: " + go.name + " is not interactable";
 							f.text = text;
 							f.onEndEdit.Invoke(f.text);
 							return "";
