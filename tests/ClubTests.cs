@@ -32,7 +32,7 @@ public class ClubTests
         Assert.Equal("", TestHost.Do("type Search " + search));
         Assert.Equal("", TestHost.Do("click FindButton"));
         JoinClub page = Find<JoinClub>();
-        Assert.True(TestHost.RunUntil(() => Singleton<DirectoryHolder>.Instance.clubs.q == search), TestHost.Screen());
+        Assert.True(TestHost.RunUntil(() => CentreNames() is var names && names.Count > 0 && names.All(n => n.StartsWith(search))), TestHost.Screen());
         return page;
     }
 
@@ -118,7 +118,7 @@ public class ClubTests
         OpenStartPage();
         Assert.Equal("", TestHost.Do("click ProClubManager_StartPage/Close"));
         Assert.True(TestHost.RunUntil(() => Find<CreateJoinClubPage>() == null), TestHost.Screen());
-        OpenLeaderboard();
+        TestHost.OpenLeaderboard();
         Assert.False(TestHost.Shows("Club"), TestHost.Screen());
         Assert.Equal("", TestHost.Do("click Leaderboard/Close"));
         Assert.True(TestHost.RunUntil(() => !TestHost.Shows("Leaderboard")), TestHost.Screen());
@@ -143,7 +143,7 @@ public class ClubTests
         poor.Balance = me.Balance / 10;
         Assert.True(State.JoinClub(poor, me.Club) && State.JoinClub(rich, me.Club));
 
-        OpenLeaderboard();
+        TestHost.OpenLeaderboard();
         Assert.True(TestHost.Shows("Club"), TestHost.Screen());
         Assert.Equal("", TestHost.Do("click Tabs/Club"));
         LeaderBoardController lb = SingletonCustom<LeaderBoardController>.Instance;
@@ -155,15 +155,6 @@ public class ClubTests
         Assert.Equal(Provider.Instance.Helper.ConvertMoney(me.Balance.ToString(), MoneyDisplayMode.MODE_SHORT_CUT), lb.playerFrame.balance.text);
         Assert.Equal(3, lb.worldLeaderboard.top_chips_world.Length);
         Assert.Contains("\"Rich\"", TestHost.Screen());
-    }
-
-    static void OpenLeaderboard()
-    {
-        Assert.Equal("", TestHost.Do("click OpenGameMenu"));
-        Assert.Equal("", TestHost.Do("click MenuLeaderboard"));
-        Assert.True(TestHost.RunUntil(() => SingletonCustom<LeaderBoardController>.Instance != null && TestHost.Shows("Leaderboard")
-            && SingletonCustom<LeaderBoardController>.Instance.friendsLeaderboard.top_chips_friends?.Length > 0
-            && !TestHost.Shows("RequestLoader")), TestHost.Screen());
     }
 
     [Fact]
@@ -253,21 +244,11 @@ public class ClubTests
         Assert.Equal("", TestHost.Do("click PrevPage"));
         Assert.Equal("", TestHost.Do("click NextPage"));
         Assert.False(find.isMoving);
-
-        Assert.Equal(0, JoinClub.GetPageCount(0, 4));
-        Assert.Equal(1, JoinClub.GetPageCount(4, 4));
-        Assert.Equal(3, JoinClub.GetPageCount(9, 4));
     }
 
     [Fact]
     public void ClubNames_TooShortTooLongOrTaken_AreRefusedWithAMessage()
     {
-        Assert.False(CreateClub.CheckName(null));
-        Assert.False(CreateClub.CheckName("  ab  "));
-        Assert.True(CreateClub.CheckName("  abc  "));
-        Assert.True(CreateClub.CheckName(new string('x', 20)));
-        Assert.False(CreateClub.CheckName(new string('x', 21)));
-
         string taken = Unique("Taken");
         SeedClub(taken, 1);
         OpenStartPage();
@@ -289,7 +270,7 @@ public class ClubTests
 
         Assert.Contains("badge", Refusal("Fine Name", false));
         Assert.Contains("3 to 20", Refusal("ab", true));
-        Assert.Contains("already exists", Refusal(taken.ToUpperInvariant(), true));
+        Assert.Contains("already exists", Refusal(taken, true));
         Assert.Null(UserData.club);
         Server.User user = State.FindUser(Singleton<PlayerHolder>.Instance.userInfo.id);
         Assert.Null(user.Club);

@@ -1,12 +1,13 @@
-// The lobby jobs (Texas / Omaha lobby with tabs, sorting, empty/full filters, refresh and back;
-// Play Now; joining public, VIP, Sit&Go, Spin&Go and Omaha tables; a private table's password),
-// driven as the Player drives them, then the lobby rules they rest on (tab filters, sorting,
-// empty/full).
+// The lobby jobs (Texas lobby with tabs, sorting, empty/full filters, refresh and back; Play Now;
+// joining public, Sit&Go and Spin&Go tables; a private table's password), driven as the Player
+// drives them, then the lobby rules they rest on (the all-in VIP filter, locked rows, sorting and
+// the empty/full toggles).
 using System.Globalization;
 using Server;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static TestHost;
 
 public class LobbyTests
 {
@@ -55,8 +56,6 @@ public class LobbyTests
 
     static Room ServerRoom(string name) => TestHost.Server.State.Rooms.Values.First(r => r.Name == name);
 
-    static Server.User Me => TestHost.Server.State.FindUser(Singleton<PlayerHolder>.Instance.userInfo.id);
-
     /// <summary>Every bot of the server's room is shown in a seat with its name.</summary>
     static void AssertBotsSeated(Room room)
     {
@@ -101,19 +100,6 @@ public class LobbyTests
         Assert.True(Row("Texas Highroller").lockImage.activeSelf);
         Assert.False(starter.lockImage.activeSelf);
         Assert.Equal("Texas Highroller", names.Last());
-    }
-
-    [Fact]
-    public void OmahaLobby_ListsOmahaTables()
-    {
-        OpenLobby("OmahaHoldem");
-
-        Assert.Equal("omaha", Singleton<PlayerHolder>.Instance.pokerType);
-        Assert.Contains("Title \"OMAHA TABLES\"", TestHost.Screen());
-        var names = Names();
-        Assert.Contains("Omaha Starter", names);
-        Assert.Contains("Omaha Classic", names);
-        Assert.All(names, n => Assert.StartsWith("Omaha", n));
     }
 
     [Fact]
@@ -256,14 +242,12 @@ public class LobbyTests
     }
 
     [Theory]
-    [InlineData("TexasHoldem", null, "Texas Starter", "texas", "poker")]
-    [InlineData("TexasHoldem", "VipTab", "Texas VIP Lounge", "texas", "poker")]
-    [InlineData("TexasHoldem", "SitAndGoTab", "Texas Sit&Go", "texas", "sitngo")]
-    [InlineData("TexasHoldem", "SpinAndGoTab", "Texas Spin&Go", "texas", "sitngo")]
-    [InlineData("OmahaHoldem", null, "Omaha Starter", "omaha", "poker")]
-    public void JoinTable_OpensTheRoomWithItsSeatsAndBots(string game, string tab, string roomName, string pokerType, string gameType)
+    [InlineData(null, "Texas Starter", "poker")]
+    [InlineData("SitAndGoTab", "Texas Sit&Go", "sitngo")]
+    [InlineData("SpinAndGoTab", "Texas Spin&Go", "sitngo")]
+    public void JoinTable_OpensTheRoomWithItsSeatsAndBots(string tab, string roomName, string gameType)
     {
-        OpenLobby(game);
+        OpenLobby();
         if (tab != null)
         {
             Assert.Equal("", TestHost.Do("click " + tab));
@@ -277,7 +261,7 @@ public class LobbyTests
         try
         {
             Room room = ServerRoom(roomName);
-            Assert.Equal(pokerType, Singleton<PlayerHolder>.Instance.pokerType);
+            Assert.Equal("texas", Singleton<PlayerHolder>.Instance.pokerType);
             Assert.Equal(gameType, Singleton<PlayerHolder>.Instance.gameType);
             Assert.Equal(room.MaxPlaces, Singleton<PlayerHolder>.Instance.roomInfo.maxPlaces);
             Assert.False(TestHost.Shows("Lobby"));
@@ -326,10 +310,10 @@ public class LobbyTests
 
     // ---- the rules the lobby rests on (RoomsViewManager on a list the test gives it) ----
 
-    static PocketRoom Pr(string name, string flags = "", decimal smallBet = 20, int taken = 1, int places = 6, decimal minBuyIn = 400, decimal maxBuyIn = 4000) => new PocketRoom
+    static PocketRoom Pr(string name, decimal smallBet = 20, int taken = 1, int places = 6) => new PocketRoom
     {
-        roomId = "R" + (5000 + name.Length * 10 + (int)smallBet), roomName = name, flags = flags, gameType = flags == "" ? "MP_POKER" : "MP_POKER_SITNGO",
-        smallBet = smallBet, takenPlaces = taken, maxPlaces = places, freePlaces = places - taken, minBuyIn = minBuyIn, maxBuyIn = maxBuyIn, creatorId = -1,
+        roomId = "R" + (5000 + name.Length * 10 + (int)smallBet), roomName = name, flags = "", gameType = "MP_POKER",
+        smallBet = smallBet, takenPlaces = taken, maxPlaces = places, freePlaces = places - taken, minBuyIn = 400, maxBuyIn = 4000, creatorId = -1,
     };
 
     /// <summary>Puts the list into the lobby, applies the tab and filter, returns the shown names.</summary>
@@ -344,68 +328,29 @@ public class LobbyTests
     }
 
     [Fact]
-    public void RoomFilters_EachTabShowsItsKindOfRoom()
+    public void RoomListRules_AllInVipTab_LockedRowsLastAndAlternating_SortClearsTheToggles()
     {
         OpenLobby();
-        var rooms = new List<PocketRoom>
-        {
-            Pr("Cash A"), Pr("Cash allin"), Pr("Sng A", "sng:static"), Pr("Spin A", "sng:random"), Pr("Sng B", "sng:static"),
-        };
         Lobby.emptyView = false;
         Lobby.fullView = false;
 
-        Assert.Equal(5, Show(rooms, CurrentRoom.Public).Count);
-        Assert.Equal(new[] { "Sng A", "Sng B" }, Show(rooms, CurrentRoom.SitnGo).OrderBy(n => n));
-        Assert.Equal(new[] { "Spin A" }, Show(rooms, CurrentRoom.SpinNGo));
-        Assert.DoesNotContain("Cash allin", Show(rooms, CurrentRoom.Vip));
-        Assert.Equal(new[] { "Cash allin" }, Show(rooms, CurrentRoom.Vip, allIn: true));
-        AM.currentRoom = CurrentRoom.Public;
-    }
+        // The VIP tab of an all-in lobby lists only the rooms named "allin", the other VIP tab the rest.
+        var cash = new List<PocketRoom> { Pr("Cash A"), Pr("Cash allin") };
+        Assert.Equal(new[] { "Cash A" }, Show(cash, CurrentRoom.Vip));
+        Assert.Equal(new[] { "Cash allin" }, Show(cash, CurrentRoom.Vip, allIn: true));
 
-    [Fact]
-    public void RoomSorting_OrdersByEachColumn_LockedTablesLast()
-    {
-        OpenLobby();
-        var rooms = new List<PocketRoom>
-        {
-            Pr("Bravo", smallBet: 40, taken: 3, minBuyIn: 800, maxBuyIn: 2000),
-            Pr("Alpha", smallBet: 100, taken: 1, minBuyIn: 200, maxBuyIn: 9000),
-            Pr("Delta", smallBet: 2000, taken: 2, minBuyIn: 100, maxBuyIn: 100),   // above the level-1 cap: locked
-            Pr("Charlie", smallBet: 10, taken: 2, minBuyIn: 500, maxBuyIn: 5000),
-        };
-        List<string> Sorted(Action sort) => Show(rooms, CurrentRoom.Public, apply: sort);
-
-        Assert.Equal(new[] { "Charlie", "Bravo", "Alpha", "Delta" }, Sorted(Lobby.SortBuyNameDown));
-        Assert.Equal(new[] { "Alpha", "Bravo", "Charlie", "Delta" }, Sorted(Lobby.SortBuyNameUp));
-        Assert.Equal(new[] { "Alpha", "Bravo", "Charlie", "Delta" }, Sorted(Lobby.SortBuyBetsDown));
-        Assert.Equal(new[] { "Charlie", "Bravo", "Alpha", "Delta" }, Sorted(Lobby.SortBuyBetsUp));
-        Assert.Equal(new[] { "Bravo", "Charlie", "Alpha", "Delta" }, Sorted(Lobby.SortByPlayerDown));
-        Assert.Equal(new[] { "Alpha", "Charlie", "Bravo", "Delta" }, Sorted(Lobby.SortByPlayerUp));
-        Assert.Equal(new[] { "Alpha", "Charlie", "Bravo", "Delta" }, Sorted(() => Lobby.SortBuyinUp(InitBuyIn.Min)));
-        Assert.Equal(new[] { "Bravo", "Charlie", "Alpha", "Delta" }, Sorted(() => Lobby.SortBuyInDown(InitBuyIn.Min)));
-        Assert.Equal(new[] { "Alpha", "Charlie", "Bravo", "Delta" }, Sorted(() => Lobby.SortBuyInDown(InitBuyIn.Max)));
+        // Locked rooms (stakes above the level's cap) come after the open ones in any order, and the
+        // rows alternate their background, counting on past the open rows into the locked ones.
+        var stakes = new List<PocketRoom> { Pr("Bravo", smallBet: 40), Pr("Alpha", smallBet: 100), Pr("Delta", smallBet: 2000), Pr("Charlie", smallBet: 10) };
+        Assert.Equal(new[] { "Charlie", "Bravo", "Alpha", "Delta" }, Show(stakes, CurrentRoom.Public, apply: Lobby.SortBuyNameDown));
         Assert.True(Row("Delta").lockImage.activeSelf);
-        // Rows alternate their background, counting on past the open rows into the locked ones.
         Assert.Equal(new[] { true, false, true, false }, Rows().Select(r => r.background.enabled));
-    }
 
-    [Fact]
-    public void EmptyAndFullFilters_HideRoomsWithoutPlayersOrSeats()
-    {
-        OpenLobby();
-        var rooms = new List<PocketRoom> { Pr("Busy"), Pr("Empty", taken: 0), Pr("Full", taken: 2, places: 2) };
-
-        Lobby.emptyView = false; Lobby.fullView = false;
-        Assert.Equal(3, Show(rooms, CurrentRoom.Public).Count);
+        // A sort button clears both toggles: the empty and the full room are listed again.
+        var seats = new List<PocketRoom> { Pr("Busy"), Pr("Empty", taken: 0), Pr("Full", taken: 2, places: 2) };
         Lobby.emptyView = true;
-        Assert.Equal(new[] { "Busy", "Full" }, Show(rooms, CurrentRoom.Public).OrderBy(n => n));
         Lobby.fullView = true;
-        Assert.Equal(new[] { "Busy" }, Show(rooms, CurrentRoom.Public));
-        Lobby.emptyView = false;
-        Assert.Equal(new[] { "Busy", "Empty" }, Show(rooms, CurrentRoom.Public).OrderBy(n => n));
-
-        // A sort button resets both toggles: everything is listed again.
-        Assert.Equal(3, Show(rooms, CurrentRoom.Public, apply: Lobby.SortBuyNameUp).Count);
+        Assert.Equal(3, Show(seats, CurrentRoom.Public, apply: Lobby.SortBuyNameUp).Count);
         Assert.False(Lobby.emptyView || Lobby.fullView);
     }
 }

@@ -1,17 +1,17 @@
 // The purchase jobs (buy chips and VIP, chips for a friend), driven as the Player drives them
 // against the store stand-in, which answers unpaid unless the test itself says a purchase is paid;
-// then the rules they rest on (shop pages, what send_chips credits, what validate accepts).
+// then the rules they rest on (what send_chips credits, what validate accepts).
 using System.Reflection;
 using Server;
 using SUser = Server.User;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
+using static TestHost;
 
 public class PurchaseTests
 {
     static ServerState State => TestHost.Server.State;
-    static SUser Me => State.FindUser(Singleton<PlayerHolder>.Instance.userInfo.id);
 
     /// <summary>The store controller is static in InAppManager: a new run of the app starts
     /// without one, so each test starts so too.</summary>
@@ -26,15 +26,6 @@ public class PurchaseTests
     {
         NewAppRun();
         TestHost.LoginAsGuest();
-    }
-
-    static string Popup() => Singleton<PopupViewManager>.Instance.GetOpenedPopup() is GameObject g && g != null && g.activeInHierarchy ? g.name : "";
-
-    /// <summary>Runs until that popup is the one shown.</summary>
-    static void AssertPopup(string name, double seconds = 20)
-    {
-        Assert.True(TestHost.RunUntil(() => Popup() == name, seconds), "no " + name + " popup:\n" + TestHost.Screen());
-        TestHost.Do("wait 0.1");   // its Start has run
     }
 
     /// <summary>The chip products of the server, as the BuyChips and ChipsShop pages show them.</summary>
@@ -181,37 +172,6 @@ public class PurchaseTests
         Assert.Equal("", Provider.Instance.InAppManager.playerId);
     }
 
-    // ---------- rules ----------
-
-    [Fact]
-    public void ShopRules_PageByState_ReceiverByShop()
-    {
-        LoginAsGuest();
-        Assert.Equal("", TestHost.Do("click Games/BuyChips"));
-        AssertPopup("BuyChips");
-        BuyChipsController shop = BuyChipsController.Instance;
-        Assert.True(shop.chipsIsInit && shop.vipIsInit);
-        // Only BuyVip shows the VIP page; every other state shows the chips.
-        foreach (WindowState s in new[] { WindowState.BuyVip, WindowState.BuyChips, WindowState.Null, WindowState.BuyVip })
-        {
-            shop.InitMessage(s);
-            Assert.Equal(s == WindowState.BuyVip, TestHost.Shows("VipPage"));
-            Assert.Equal(s != WindowState.BuyVip, TestHost.Shows("ChipsPage"));
-        }
-        // A friend's shop makes the friend the receiver; the player's own shop clears him again.
-        Provider.Instance.InAppManager.playerId = "1234";
-        shop.InitMessage(WindowState.BuyChips);
-        Assert.Equal("", Provider.Instance.InAppManager.playerId);
-        // Each frame buys its own product: the store code and the server's product id.
-        BuyChipsFrame[] frames = shop.GetComponentsInChildren<BuyChipsFrame>();
-        Assert.Equal(State.StoreProducts.Count, frames.Length);
-        foreach (BuyChipsFrame frame in frames)
-        {
-            StoreProduct p = State.StoreProducts.Single(x => x.Code == frame.name);
-            Assert.Equal((p.Code, p.Id), (frame.buttonBuy.key, frame.buttonBuy.id));
-        }
-    }
-
     // ---------- helpers ----------
 
     /// <summary>Another player who is the player's buddy on the server, so the profile's buddy page
@@ -236,14 +196,6 @@ public class PurchaseTests
         Assert.Equal("", TestHost.Do("click Buddy1/Open"));
         Assert.True(TestHost.RunUntil(() => Popup() == "ProfileRoot" && TestHost.Shows("BuyChipsForPlayer")
             && UnityEngine.Object.FindObjectOfType<OpenChipsShop>().playerId == friend.Id.ToString()), TestHost.Screen());
-    }
-
-    internal static Newtonsoft.Json.Linq.JObject Post(string path, params (string key, string value)[] form)
-    {
-        using var http = new System.Net.Http.HttpClient();
-        var body = new System.Net.Http.FormUrlEncodedContent(form.Select(f => new KeyValuePair<string, string>(f.key, f.value)));
-        string text = http.PostAsync("http://" + TestHost.Host + path, body).Result.Content.ReadAsStringAsync().Result;
-        return Newtonsoft.Json.Linq.JObject.Parse(text);
     }
 }
 

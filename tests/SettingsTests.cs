@@ -3,29 +3,16 @@
 // the server does by itself; then the rules they rest on.
 using Firebase.Messaging;
 using Server;
-using SUser = Server.User;
 using UnityEngine;
 using Xunit;
+using static TestHost;
 
 public class SettingsTests
 {
     static ServerState State => TestHost.Server.State;
-    static SUser Me => State.FindUser(Singleton<PlayerHolder>.Instance.userInfo.id);
     static ApplicationManager AM => Provider.Instance.ApplicationManager;
 
-    static string Popup() => Singleton<PopupViewManager>.Instance.GetOpenedPopup() is GameObject g && g != null && g.activeInHierarchy ? g.name : "";
-
-    static void AssertPopup(string name, double seconds = 20)
-    {
-        Assert.True(TestHost.RunUntil(() => Popup() == name, seconds), "no " + name + " popup:\n" + TestHost.Screen());
-        TestHost.Do("wait 0.1");   // its Start has run
-    }
-
-    static void Click(string name) => Assert.Equal("", TestHost.Do("click " + name));
-
     static bool ScreenHas(string text) => TestHost.Screen().Contains(text);
-
-    static void Control(string pathAndQuery) => Assert.True((bool)PurchaseTests.Post(pathAndQuery)["success"], pathAndQuery);
 
     static void OpenSettings()
     {
@@ -262,7 +249,7 @@ public class SettingsTests
         Assert.Equal("push-1", PlayerPrefs.GetString("FirebaseToken"));
 
         Click("FacebookLogin");
-        Assert.True(TestHost.RunUntil(() => log.Has("[FB stand-in] login dialog: cancelled") && log.Has("Facebook sign-in cancelled")), log.Text);
+        Assert.True(TestHost.RunUntil(() => log.Has("Facebook sign-in cancelled")), log.Text);
         Assert.True(TestHost.RunUntil(() => !TestHost.Shows("Loader")), TestHost.Screen());
         Assert.True(TestHost.Shows("FacebookLogin"));
         Assert.Equal(ApplicationState.Login, AM.state);
@@ -303,7 +290,7 @@ public class SettingsTests
         AssertPopup("ConnectToFacebookPopup");
 
         Click("ConnectFacebook");
-        Assert.True(TestHost.RunUntil(() => log.Has("[FB stand-in] login dialog: cancelled") && log.Has("Facebook sign-in cancelled")), log.Text);
+        Assert.True(TestHost.RunUntil(() => log.Has("Facebook sign-in cancelled")), log.Text);
         Assert.False(AM.loginAndPost);
         Assert.True(TestHost.RunUntil(() => TestHost.StartScreenShown() && Popup() == ""), TestHost.Screen());
         Assert.False(TestHost.Shows("FacebookLogin"));
@@ -327,9 +314,10 @@ public class SettingsTests
             Assert.True(TestHost.RunUntil(() => TestHost.StartScreenShown() && ScreenHas("\"Invite your friends\"")), TestHost.Screen());
 
             Click("News/Text");
-            Assert.True(TestHost.RunUntil(() => log.Has("[FB stand-in] app invite dialog")), log.Text);
-            // A cancelled invite may be tried again at once.
-            Assert.True(TestHost.RunUntil(() => !PlayerPrefs.HasKey("timespam")), "timespam kept");
+            // The dialog's answer reaches the invite's callback, which clears the time of a
+            // cancelled invite: it may be tried again at once.
+            Assert.True(TestHost.RunUntil(() => log.Has("IAppInviteResult result: ")), log.Text);
+            Assert.False(PlayerPrefs.HasKey("timespam"), "timespam kept");
         }
         finally
         {

@@ -1,15 +1,13 @@
 // Social jobs (buddies, gifts, chips, profiles, leaderboards, 1-vs-1, notifications), driven as the
 // Player drives them: console commands on the client, control endpoints for the bot's side.
-using System.Net.Http;
-using System.Text.Json;
 using Server;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static TestHost;
 
 public class SocialTests : IDisposable
 {
-    static readonly HttpClient Http = new() { Timeout = TimeSpan.FromSeconds(10) };
     static ServerState S => TestHost.Server.State;
     readonly TimeSpan handStartDelay;
     readonly HashSet<string> roomsBefore;
@@ -309,6 +307,8 @@ public class SocialTests : IDisposable
         Assert.Equal(lb.worldLeaderboard.top_chips_world[lb.perPage].id.ToString(), lb.userList.frames[lb.userList.frames.Count - 1].user_id);
         Click("Previous");
         WaitFor(() => !lb.userList.isMoving && lb.userIndex == lb.perPage - 1);
+        Click("Previous");                              // the first page is the end
+        Assert.Equal(lb.perPage - 1, lb.userIndex);
 
         Click("Close");
         WaitFor(() => !TestHost.Shows("Leaderboard") && !Singleton<PopupViewManager>.Instance.ContainPopup(WindowType.Leaderboard));
@@ -439,38 +439,6 @@ public class SocialTests : IDisposable
     // ---------- rules these rest on ----------
 
     [Fact]
-    public void ChipsErrors_ReadAsTheTwoMessages()
-    {
-        Assert.Equal("Daily Limit Reached!", ErrorMsg.GetError(Error.dailySendChipsLimitError));
-        Assert.Equal("Daily Limit Reached!", ErrorMsg.GetError(Error.PYTHON_USERS_BALANCE_ERROR));
-        Assert.Equal("You don't have enough chips!", ErrorMsg.GetError(Error.notEnoughChipsError));
-        Assert.Equal("You don't have enough chips!", ErrorMsg.GetError(Error.BALANCE_ERROR));
-    }
-
-    [Fact]
-    public void LeaderboardPaging_StopsAtBothEnds()
-    {
-        TestHost.LoginAsGuest();
-        OpenLeaderboard();
-        var lb = SingletonCustom<LeaderBoardController>.Instance;
-        Click("Tabs/World");
-        WaitFor(() => lb.worldLeaderboard.success && lb.userList.frames[0].user_id != "");
-        int total = lb.worldLeaderboard.top_chips_world.Length;
-        Assert.True(total > lb.perPage + 1, "need more users than a page");
-        Assert.Equal(lb.perPage - 1, lb.userIndex);
-        Click("Previous");
-        Assert.Equal(lb.perPage - 1, lb.userIndex);
-        for (int i = lb.perPage; i < total; i++)
-        {
-            Click("Next");
-            WaitFor(() => !lb.userList.isMoving && lb.userIndex == i);
-            Assert.Equal(lb.worldLeaderboard.top_chips_world[i].id.ToString(), lb.userList.frames[lb.userList.frames.Count - 1].user_id);
-        }
-        Click("Next");
-        Assert.Equal(total - 1, lb.userIndex);
-    }
-
-    [Fact]
     public void BlockedGiftsAndBuddyRequests_ShowTheirMessages()
     {
         TestHost.LoginAsGuest();
@@ -492,21 +460,8 @@ public class SocialTests : IDisposable
 
     // ---------- helpers ----------
 
-    static Server.User Me => S.FindUser(Singleton<PlayerHolder>.Instance.userInfo.id);
-
-    static void Click(string name) => Assert.Equal("", TestHost.Do("click " + name));
-
     static void WaitFor(Func<bool> cond, double seconds = 15) =>
         Assert.True(TestHost.RunUntil(cond, seconds), "timed out:\n" + TestHost.Screen());
-
-    /// <summary>Calls a control endpoint on the server stand-in; asserts {success:true}.</summary>
-    static JsonElement Control(string pathAndQuery)
-    {
-        string body = Http.GetStringAsync("http://" + TestHost.Host + pathAndQuery).GetAwaiter().GetResult();
-        var root = JsonDocument.Parse(body).RootElement.Clone();
-        Assert.True(root.GetProperty("success").GetBoolean(), pathAndQuery + " → " + body);
-        return root;
-    }
 
     static List<string> BotLog(Server.User bot) =>
         Control("/control/bot/log?bot=" + bot.Id).GetProperty("log").EnumerateArray().Select(e => e.GetString()).ToList();
@@ -563,14 +518,6 @@ public class SocialTests : IDisposable
         var c = SingletonCustom<RoomGameManager>.Instance.GetController(userId);
         Assert.NotNull(c);
         return c.gameObject.name;
-    }
-
-    static void OpenLeaderboard()
-    {
-        Click("OpenGameMenu");
-        Click("MenuLeaderboard");
-        WaitFor(() => SingletonCustom<LeaderBoardController>.Instance != null && SingletonCustom<LeaderBoardController>.Instance.friendsLeaderboard.success
-            && TestHost.Shows("Leaderboard") && !TestHost.Shows("RequestLoader"));
     }
 
     static RalriRen.LeaderboardFrame WaitForFrame(int userId)

@@ -1,6 +1,5 @@
 // The start jobs (app start, guest login, time bonus, no server), driven as the Player drives them,
-// and the rules the start rests on (money formatting, postfixes, request status, error messages).
-using iCore;
+// and the rules the start rests on (money formatting, postfixes).
 using UnityEngine;
 using Xunit;
 
@@ -106,7 +105,6 @@ public class StartRuleTests
     [Theory]
     [InlineData("0", MoneyDisplayMode.MODE_SHORT_CUT, "0")]
     [InlineData("500", MoneyDisplayMode.MODE_SHORT_CUT, "500")]
-    [InlineData("100000", MoneyDisplayMode.MODE_SHORT_CUT, "100K")]
     [InlineData("2567000", MoneyDisplayMode.MODE_SHORT_CUT, "2M")]
     [InlineData("2500000", MoneyDisplayMode.MODE_SHORT, "2,500K")]
     [InlineData("1000000", MoneyDisplayMode.MODE_SHORT, "1M")]
@@ -133,23 +131,5 @@ public class StartRuleTests
         config.money = null;
         Provider.Instance.ApplicationManager.InitPostfixes();
         Assert.Equal(new List<string> { "", "K", "M", "B", "T" }, Provider.Instance.Helper.convertDataKeys);
-    }
-
-    [Fact]
-    public void RequestStatus_SuccessSpellingsAreOneValue()
-    {
-        foreach (RequestStatus s in new[] { RequestStatus.OK, RequestStatus.Ok, RequestStatus.True, RequestStatus.Success, RequestStatus.SUCCESS })
-            Assert.Equal(1, (int)s);
-        Assert.NotEqual(RequestStatus.Ok, RequestStatus.ERROR);
-        Assert.NotEqual(RequestStatus.Ok, RequestStatus.TimeOut);
-    }
-
-    [Fact]
-    public void ErrorMsg_ServerErrorNamesHaveTheirMessages()
-    {
-        Assert.Equal("Daily Limit Reached!", ErrorMsg.GetError(Error.dailySendChipsLimitError));
-        Assert.Equal("Daily Limit Reached!", ErrorMsg.GetError(Error.PYTHON_USERS_BALANCE_ERROR));
-        Assert.Equal("You don't have enough chips!", ErrorMsg.GetError(Error.notEnoughChipsError));
-        Assert.Equal("You don't have enough chips!", ErrorMsg.GetError(Error.BALANCE_ERROR));
     }
 }

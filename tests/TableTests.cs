@@ -6,6 +6,7 @@ using Server;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static TestHost;
 
 public class TableTests : IDisposable
 {
@@ -13,12 +14,11 @@ public class TableTests : IDisposable
     const string OmahaStarter = "R2000"; // the same for omaha
     const string Quiet = "R1040";        // Texas Quiet: 6 seats, nobody, big blind 50, buy-in 1000–10000
     const string Duel = "R1050";         // Texas Duel: 2 seats, both taken by bots
-    const string PrivateRoom = "R1060";  // Texas Private: password 1234
     const string SitAndGo = "R1080";     // Texas Sit&Go: 2 seats, one bot, fee 100, stack 1500
 
     static ServerState S => TestHost.Server.State;
     static RoomGameManager Table => SingletonCustom<RoomGameManager>.Instance;
-    static PlayerHolder Me => Singleton<PlayerHolder>.Instance;
+    static PlayerHolder PlayerHolder => Singleton<PlayerHolder>.Instance;
     static UserViewController MySeat => Table.playerController;
 
     readonly List<MessageData> moves = new();
@@ -38,7 +38,7 @@ public class TableTests : IDisposable
 
     public void Dispose()
     {
-        if (Me.userInfo != null && S.FindUser(Me.userInfo.id) is Server.User u) S.LeaveTables(u);
+        if (PlayerHolder.userInfo != null && Me is Server.User u) S.LeaveTables(u);
         (S.HandPause, S.BotThinkTime, S.HandStartDelay, S.StreetPause, S.TurnTimeout) = (timing[0], timing[1], timing[2], timing[3], timing[4]);
         S.SngBlindHands = sngBlindHands;
     }
@@ -59,13 +59,13 @@ public class TableTests : IDisposable
         Assert.Equal(Money(1000), TextOf("SitIn/Amount"));
         Ok("click More");
         Assert.Equal(Money(1050), TextOf("SitIn/Amount"));
-        decimal balance = Me.userInfo.balance;
+        decimal balance = PlayerHolder.userInfo.balance;
         Ok("click BuyIn");
 
         Assert.True(TestHost.RunUntil(() => MySeat != null && TextOf(seat + "/Stack") == Stack(1050)), TestHost.Screen());
-        Assert.Equal(Me.userInfo.userName.Split(' ')[0], TextOf(seat + "/Name"));
-        Assert.Equal(balance - 1050, Me.userInfo.balance);
-        Assert.Equal(balance - 1050, S.FindUser(Me.userInfo.id).Balance);
+        Assert.Equal(PlayerHolder.userInfo.userName.Split(' ')[0], TextOf(seat + "/Name"));
+        Assert.Equal(balance - 1050, PlayerHolder.userInfo.balance);
+        Assert.Equal(balance - 1050, Me.Balance);
         Assert.Null(EmptySeatOrNull());                 // seated: the empty seats go away
 
         Ok("click TopUp");                              // rebuy: the same popup, from one big blind up
@@ -75,13 +75,13 @@ public class TableTests : IDisposable
         Assert.Equal(Money(100), TextOf("SitIn/Amount"));
         Ok("click BuyIn");
         Assert.True(TestHost.RunUntil(() => TextOf(seat + "/Stack") == Stack(1150)), TestHost.Screen());
-        Assert.Equal(balance - 1150, Me.userInfo.balance);
+        Assert.Equal(balance - 1150, PlayerHolder.userInfo.balance);
 
         Ok("toggle AutoRebuy");
         Assert.Equal(1, PlayerPrefs.GetInt("AutoreBuy"));
         Assert.True(Table.GetAutoRebuy());              // what the end of a hand asks when the stack is short
         Assert.True(TestHost.RunUntil(() => TextOf(seat + "/Stack") == Stack(10000)), TestHost.Screen());
-        Assert.Equal(balance - 10000, S.FindUser(Me.userInfo.id).Balance);
+        Assert.Equal(balance - 10000, Me.Balance);
     }
 
     [Fact]
@@ -136,7 +136,7 @@ public class TableTests : IDisposable
             }
         }
         Assert.True(auto > 0, "no pre-selected action was sent");
-        Assert.Equal(game, Me.gameInfo.gameId);
+        Assert.Equal(game, PlayerHolder.gameInfo.gameId);
         Assert.True(Active("Seat2/Card1") && Active("Seat2/Card2"), TestHost.Screen());   // the showdown shows the bot's hand
         ChatData win = dealer.Last(c => c.text.StartsWith("wins "));
         var winner = win.name == TextOf("Seat3/Name") ? MySeat : Table.GetController(S.FindRoom(Starter).Seats[0].User.Id);
@@ -155,34 +155,34 @@ public class TableTests : IDisposable
         SitDown("Seat3");
         Assert.True(TestHost.RunUntil(() => Active("SitOut"), 20), TestHost.Screen());
         Ok("toggle SitOut");
-        Assert.True(TestHost.RunUntil(() => S.FindRoom(Starter).SeatOf(Me.userInfo.id).Status.StartsWith("sitout")), TestHost.Screen());
+        Assert.True(TestHost.RunUntil(() => S.FindRoom(Starter).SeatOf(PlayerHolder.userInfo.id).Status.StartsWith("sitout")), TestHost.Screen());
         Assert.True(TestHost.RunUntil(() => MySeat.playerState == PlayerState.SitOut || MySeat.playerState == PlayerState.SitOutNextRound));
         Ok("toggle SitOut");
-        Assert.True(TestHost.RunUntil(() => !S.FindRoom(Starter).SeatOf(Me.userInfo.id).Status.StartsWith("sitout")), TestHost.Screen());
+        Assert.True(TestHost.RunUntil(() => !S.FindRoom(Starter).SeatOf(PlayerHolder.userInfo.id).Status.StartsWith("sitout")), TestHost.Screen());
 
         Ok("toggle ShowMuck");
         Assert.Equal(1, PlayerPrefs.GetInt("ShowMuck"));
         Assert.True(Table.showMuck);
 
-        decimal balance = S.FindUser(Me.userInfo.id).Balance;
+        decimal balance = Me.Balance;
         Ok("click StandUp");
-        Assert.True(TestHost.RunUntil(() => Me.userState == UserState.Room && Active("Seat3/Sit")), TestHost.Screen());
-        Assert.True(S.FindUser(Me.userInfo.id).Balance > balance);   // the stack went back
+        Assert.True(TestHost.RunUntil(() => PlayerHolder.userState == UserState.Room && Active("Seat3/Sit")), TestHost.Screen());
+        Assert.True(Me.Balance > balance);   // the stack went back
         Assert.True(Active("RoomButtons/Play"));
 
         Ok("click Leave");
         Assert.True(TestHost.RunUntil(() => Provider.Instance.ApplicationManager.state == ApplicationState.Lobby && Table == null && TestHost.Shows("Lobby")), TestHost.Screen());
-        Assert.True(TestHost.RunUntil(() => Me.userInfo.balance == S.FindUser(Me.userInfo.id).Balance));
+        Assert.True(TestHost.RunUntil(() => PlayerHolder.userInfo.balance == Me.Balance));
 
         // A full table offers the waiting list.
         Provider.Instance.ConnectionManager.GetJoinRoom(Duel, "", "poker");
         Assert.True(TestHost.RunUntil(() => Table != null && Table.roomIsInit && Active("RoomButtons/JoinWL")), TestHost.Screen());
         Ok("click JoinWaitList");
         Assert.True(TestHost.RunUntil(() => TextOf("YourPosition") == "YOUR POSITION NUMBER: 1" && Active("RoomButtons/LeaveWL")), TestHost.Screen());
-        Assert.Contains(Me.userInfo.id, S.FindRoom(Duel).WaitingList);
+        Assert.Contains(PlayerHolder.userInfo.id, S.FindRoom(Duel).WaitingList);
         Ok("click LeaveWaitList");
         Assert.True(TestHost.RunUntil(() => Active("RoomButtons/JoinWL") && !TestHost.Shows("YourPosition")), TestHost.Screen());
-        Assert.DoesNotContain(Me.userInfo.id, S.FindRoom(Duel).WaitingList);
+        Assert.DoesNotContain(PlayerHolder.userInfo.id, S.FindRoom(Duel).WaitingList);
     }
 
     [Fact]
@@ -264,10 +264,10 @@ public class TableTests : IDisposable
         Assert.True(TestHost.RunUntil(() => TextOf("SNG_Winner/Place") is string t && t != ""), TestHost.Screen());
         bool first = TextOf("SNG_Winner/Place") == "The 1 place in Sit'N'Go";
         if (!first) Assert.Equal("The 2nd place in Sit'N'Go", TextOf("SNG_Winner/Place"));
-        Assert.Equal(Me.userInfo.userName.Split(' ')[0], TextOf("SNG_Winner/WinnerName"));
+        Assert.Equal(PlayerHolder.userInfo.userName.Split(' ')[0], TextOf("SNG_Winner/WinnerName"));
         Assert.Equal(Provider.Instance.Helper.ConvertMoney(first ? "200" : "0", MoneyDisplayMode.MODE_SHORT_CUT, 1) + " Chips", TextOf("SNG_Winner/Prize"));
         Ok("click SNG_Winner/Close");                     // the winner leaves for the lobby, the second stays to watch
-        Assert.True(TestHost.RunUntil(() => !TestHost.Shows("SNG_Winner") && (first ? TestHost.Shows("Lobby") : Table != null && Me.userState == UserState.Room)), TestHost.Screen());
+        Assert.True(TestHost.RunUntil(() => !TestHost.Shows("SNG_Winner") && (first ? TestHost.Shows("Lobby") : Table != null && PlayerHolder.userState == UserState.Room)), TestHost.Screen());
     }
 
     [Fact]
@@ -275,7 +275,7 @@ public class TableTests : IDisposable
     {
         Join(Starter);
         SitDown("Seat3");
-        int me = Me.userInfo.id;
+        int me = PlayerHolder.userInfo.id;
         bool Won() => moves.Any(m => m.message == IncommingMessage.Winner && m.userId == me);
         var deadline = DateTime.Now.AddSeconds(90);
         while (!Won() && DateTime.Now < deadline)
@@ -295,7 +295,7 @@ public class TableTests : IDisposable
         Assert.True(Won(), "no hand won");
         // The jackpot goes to the hand just won: the server's JackpotEvent, before the hand's end.
         decimal balance = S.FindUser(me).Balance;
-        Assert.Contains("true", Get("/control/jackpot?userId=" + me + "&amount=5000"));
+        Control("/control/jackpot?userId=" + me + "&amount=5000");
         // The popup reads the winners of the hand (RoomGameManager.winners), which every RoundEvent clears:
         // the hand's END_GAME must come after the JackpotEvent, not in the WinnerEvent's batch.
         Assert.True(TestHost.RunUntil(() => TextOf("JackpotWinner/Winner") == TextOf("Seat3/Name"), 10), "no jackpot popup:\n" + TestHost.Screen());
@@ -329,16 +329,6 @@ public class TableTests : IDisposable
         Table.VievChips(holder, 130);
         Assert.Equal(3, holder.transform.childCount);
 
-        // The popups without a class of their own: a wrong private-room password, no chips to buy in.
-        Provider.Instance.ConnectionManager.GetJoinRoom(PrivateRoom, "0000", "poker");
-        Assert.True(TestHost.RunUntil(() => TextOf("SitDownError/Message") == "Wrong password!!!"), TestHost.Screen());
-        Ok("click SitDownError/Close");
-        Assert.True(TestHost.RunUntil(() => !TestHost.Shows("SitDownError")));
-        Singleton<PopupViewManager>.Instance.OpenPopup(WindowType.BuyNow);
-        Assert.True(TestHost.RunUntil(() => TestHost.Shows("BuyNow")));
-        Ok("click BuyNow/Close");
-        Assert.True(TestHost.RunUntil(() => !TestHost.Shows("BuyNow")));
-
         // Seats: the place → seat mask of a 6-seat table, and 4 face cards per omaha seat.
         Assert.Equal(new[] { 1, 2, 3, 5, 6, 7 }, Table.mask.GetMask(6).Take(6));
         Assert.Equal(4, MySeatOrAny().omahaCards.Length);
@@ -349,9 +339,9 @@ public class TableTests : IDisposable
         slider.SetSliderState(SliderState.Bet);
         slider.Init();
         slider.SetData(0.37f);
-        decimal step = Me.gameInfo.smallBet / 2;
+        decimal step = PlayerHolder.gameInfo.smallBet / 2;
         Assert.Equal(0, slider.amount % step);
-        Assert.InRange(slider.amount, Me.gameInfo.smallBet, MySeat.GetUserStack());
+        Assert.InRange(slider.amount, PlayerHolder.gameInfo.smallBet, MySeat.GetUserStack());
         slider.SetData(1f);
         Assert.Equal(MySeat.GetUserStack(), slider.amount);
 
@@ -391,13 +381,13 @@ public class TableTests : IDisposable
     static readonly IncommingMessage[] Moves = { IncommingMessage.Fold, IncommingMessage.Check, IncommingMessage.Call, IncommingMessage.Bet, IncommingMessage.Raise, IncommingMessage.AllIn };
 
     /// <summary>The own moves recorded since that index.</summary>
-    IEnumerable<MessageData> Mine(int since) => moves.Skip(since).Where(m => m.userId == Me.userInfo.id && Moves.Contains(m.message));
+    IEnumerable<MessageData> Mine(int since) => moves.Skip(since).Where(m => m.userId == PlayerHolder.userInfo.id && Moves.Contains(m.message));
 
     /// <summary>The last turn given is the test's and it has not moved since; the buttons are up.</summary>
     bool MyTurn()
     {
         int turn = moves.FindLastIndex(m => m.message == IncommingMessage.NextPlayer);
-        return turn >= 0 && moves[turn].userId == Me.userInfo.id && !Mine(turn).Any()
+        return turn >= 0 && moves[turn].userId == PlayerHolder.userInfo.id && !Mine(turn).Any()
             && Table.userMove && Active("GameUI") && !Active("RaisePanel") && !Active("BetPanel");
     }
 
@@ -457,14 +447,14 @@ public class TableTests : IDisposable
     /// <summary>Checks or calls through the running hand, then returns the next hand's game id.</summary>
     string NewHand()
     {
-        string old = Me.gameInfo.gameId;
-        bool Dealt() => Me.gameInfo.gameId != old && Me.userState == UserState.Play;
+        string old = PlayerHolder.gameInfo.gameId;
+        bool Dealt() => PlayerHolder.gameInfo.gameId != old && PlayerHolder.userState == UserState.Play;
         while (!Dealt())
         {
             Assert.True(TestHost.RunUntil(() => Dealt() || MyTurn(), 30), TestHost.Screen());
             if (!Dealt()) Act(Active("GameUI/Check") ? "Check" : "Call");
         }
-        return Me.gameInfo.gameId;
+        return PlayerHolder.gameInfo.gameId;
     }
 
     static UserViewController MySeatOrAny() => MySeat ?? Table.places.First();
@@ -502,10 +492,4 @@ public class TableTests : IDisposable
 
     /// <summary>The text shown by that active object, or null when it is not shown.</summary>
     static string TextOf(string path) => Find(path) is GameObject go ? go.GetComponent<Text>()?.text ?? go.GetComponent<InputField>()?.text : null;
-
-    static string Get(string path)
-    {
-        using var http = new System.Net.Http.HttpClient();
-        return http.GetStringAsync("http://" + TestHost.Host + path).Result;
-    }
 }

@@ -1,6 +1,9 @@
 // Shared set-up of the tests: one server stand-in per test run (on env POKER_TEST_HOST, default
-// 127.0.0.1) and the client started as the Player starts it (same scenes, same console commands).
+// 127.0.0.1), the client started as the Player starts it (same scenes, same console commands), and
+// the helpers more than one test class uses.
 using System.Diagnostics;
+using System.Net.Http;
+using System.Text.Json;
 using Server;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -11,6 +14,7 @@ using Xunit;
 public static class TestHost
 {
     static readonly object Sync = new();
+    static readonly HttpClient Http = new() { Timeout = TimeSpan.FromSeconds(10) };
     static PokerServer server;
 
     /// <summary>Loopback address of the server stand-in.</summary>
@@ -95,5 +99,41 @@ public static class TestHost
         Assert.True(RunUntil(() => Shows("GuestLogin")), "no login panel:\n" + Screen());
         Assert.Equal("", Do("click GuestLogin"));
         Assert.True(RunUntil(StartScreenShown), "no start screen after the guest login:\n" + Screen());
+    }
+
+    /// <summary>The logged-in player's user on the server stand-in.</summary>
+    public static Server.User Me => Server.State.FindUser(Singleton<PlayerHolder>.Instance.userInfo.id);
+
+    /// <summary>The console's click; asserts the command was taken.</summary>
+    public static void Click(string name) => Assert.Equal("", Do("click " + name));
+
+    /// <summary>Calls a control endpoint of the server stand-in; asserts {success:true} and returns
+    /// the answer.</summary>
+    public static JsonElement Control(string pathAndQuery)
+    {
+        string body = Http.GetStringAsync("http://" + Host + pathAndQuery).GetAwaiter().GetResult();
+        JsonElement root = JsonDocument.Parse(body).RootElement.Clone();
+        Assert.True(root.GetProperty("success").GetBoolean(), pathAndQuery + " → " + body);
+        return root;
+    }
+
+    /// <summary>The name of the popup shown on top, "" when none is.</summary>
+    public static string Popup() => Singleton<PopupViewManager>.Instance.GetOpenedPopup() is GameObject g && g != null && g.activeInHierarchy ? g.name : "";
+
+    /// <summary>Runs until that popup is the one shown.</summary>
+    public static void AssertPopup(string name, double seconds = 20)
+    {
+        Assert.True(RunUntil(() => Popup() == name, seconds), "no " + name + " popup:\n" + Screen());
+        Do("wait 0.1");   // its Start has run
+    }
+
+    /// <summary>The game menu's leaderboard entry; runs until the friends' list is shown.</summary>
+    public static void OpenLeaderboard()
+    {
+        Click("OpenGameMenu");
+        Click("MenuLeaderboard");
+        Assert.True(RunUntil(() => SingletonCustom<LeaderBoardController>.Instance != null && Shows("Leaderboard")
+            && SingletonCustom<LeaderBoardController>.Instance.friendsLeaderboard.top_chips_friends?.Length > 0
+            && !Shows("RequestLoader")), Screen());
     }
 }
