@@ -1,7 +1,7 @@
-// The lobby jobs (Texas lobby with tabs, sorting, empty/full filters, refresh and back; Play Now;
-// joining public, Sit&Go and Spin&Go tables; a private table's password), driven as the Player
-// drives them, then the lobby rules they rest on (the all-in VIP filter, locked rows, sorting and
-// the empty/full toggles).
+// The lobby jobs (Texas lobby with tabs, sorting, empty/full filters, refresh and back; the start
+// screen's Sit&Go button; Play Now; joining public, Sit&Go and Spin&Go tables; a private table's
+// password), driven as the Player drives them, then the lobby rules they rest on (the all-in VIP
+// filter, locked rows, sorting and the empty/full toggles).
 using System.Globalization;
 using Server;
 using UnityEngine;
@@ -100,6 +100,16 @@ public class LobbyTests
         Assert.True(Row("Texas Highroller").lockImage.activeSelf);
         Assert.False(starter.lockImage.activeSelf);
         Assert.Equal("Texas Highroller", names.Last());
+    }
+
+    [Fact]
+    public void SitAndGoButton_OpensTheLobbyOnTheSitAndGoTab()
+    {
+        OpenLobby("SitAndGo");
+
+        Assert.Equal(CurrentRoom.SitnGo, AM.currentRoom);
+        Assert.True(TestHost.Shows("SitAndGoTab [on] [button]"), TestHost.Screen());
+        Assert.Equal(new[] { "Texas Sit&Go" }, Names());
     }
 
     [Fact]

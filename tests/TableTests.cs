@@ -241,6 +241,17 @@ public class TableTests : IDisposable
     }
 
     [Fact]
+    public void RoomMenu_Opens_AnEntryOpensItsPopup()
+    {
+        Join(Starter);
+        Ok("click TableMenu");
+        Assert.True(Active("RoomMenu/SettingsPanel") && Active("SettingsPanel/ExitTable"), TestHost.Screen());
+        Ok("click SettingsPanel/Settings");
+        AssertPopup("Settings");
+        Assert.False(Active("RoomMenu/SettingsPanel"));
+    }
+
+    [Fact]
     public void SitAndGoResult_ShowsPlaceAndPrize()
     {
         S.HandPause = TimeSpan.FromSeconds(2);
