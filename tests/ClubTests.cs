@@ -24,18 +24,6 @@ public class ClubTests
         Assert.True(TestHost.RunUntil(() => Find<CreateJoinClubPage>() != null), TestHost.Screen());
     }
 
-    [Fact]
-    public void Clubs_FromTheRoomMenu_OpenTheStartPage()
-    {
-        TestHost.LoginAsGuest();
-        Assert.Equal("", TestHost.Do("click Games/PlayNow"));
-        Assert.True(TestHost.RunUntil(() => SingletonCustom<RoomGameManager>.Instance != null && SingletonCustom<RoomGameManager>.Instance.roomIsInit), TestHost.Screen());
-        Assert.Equal("", TestHost.Do("click TableMenu"));
-        Assert.True(TestHost.RunUntil(() => TestHost.Shows("SettingsPanel")), TestHost.Screen());
-        Assert.Equal("", TestHost.Do("click SettingsPanel/Clubs"));
-        Assert.True(TestHost.RunUntil(() => Find<CreateJoinClubPage>() != null), TestHost.Screen());
-    }
-
     /// <summary>From the start page to the find page, searching for that text.</summary>
     static JoinClub OpenFindPage(string search)
     {

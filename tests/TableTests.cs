@@ -241,13 +241,13 @@ public class TableTests : IDisposable
     }
 
     [Fact]
-    public void RoomMenu_Opens_AnEntryOpensItsPopup()
+    public void RoomMenu_Opens_ItsClubsEntryOpensTheClubs()
     {
         Join(Starter);
         Ok("click TableMenu");
         Assert.True(Active("RoomMenu/SettingsPanel") && Active("SettingsPanel/ExitTable"), TestHost.Screen());
-        Ok("click SettingsPanel/Settings");
-        AssertPopup("Settings");
+        Ok("click SettingsPanel/Clubs");
+        AssertPopup("ProClubManager_StartPage");
         Assert.False(Active("RoomMenu/SettingsPanel"));
     }
 
