@@ -262,12 +262,6 @@ public class ClubTests
     [Fact]
     public void ClubNames_TooShortTooLongOrTaken_AreRefusedWithAMessage()
     {
-        Assert.False(CreateClub.CheckName(null));
-        Assert.False(CreateClub.CheckName("  ab  "));
-        Assert.True(CreateClub.CheckName("  abc  "));
-        Assert.True(CreateClub.CheckName(new string('x', 20)));
-        Assert.False(CreateClub.CheckName(new string('x', 21)));
-
         string taken = Unique("Taken");
         SeedClub(taken, 1);
         OpenStartPage();

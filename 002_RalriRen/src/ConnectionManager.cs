@@ -2311,7 +2311,7 @@ public class ConnectionManager : MonoBehaviour
     {
         Debug.Log("<color=green>CollectBonusResponce: </color>" + responce);
         Collect_TimeBonus timeBonus = JsonConvert.DeserializeObject<Collect_TimeBonus>(responce);
-        if (timeBonus != null && timeBonus.success)
+        if (timeBonus != null)
         {
             Singleton<PlayerHandler>.Instance.GetTimeBonus(timeBonus);
         }

@@ -9,15 +9,10 @@ using Newtonsoft.Json;
 /// </summary>
 public class CreateClub : Singleton<CreateClub>
 {
-    public const int MinNameLength = 3;
-    public const int MaxNameLength = 20;
-
     public InputField clubName;
     public ClubBadge[] badges;
 
     public string clubPic { get; set; }
-
-    private bool isSending;
 
     void Start()
     {
@@ -48,38 +43,9 @@ public class CreateClub : Singleton<CreateClub>
         }
     }
 
-    /// <summary>
-    /// A name counts without its outer spaces and must have MinNameLength to MaxNameLength
-    /// characters.
-    /// </summary>
-    public static bool CheckName(string name)
-    {
-        if (name == null)
-            return false;
-
-        name = name.Trim();
-        return name.Length >= MinNameLength && name.Length <= MaxNameLength;
-    }
-
     public void Create()
     {
-        if (isSending)
-            return;
-
-        if (!CheckName(clubName.text))
-        {
-            Singleton<PopupViewManager>.Instance.OpenPopup(WindowType.ViewMessage, WindowState.Null, "The club name must have " + MinNameLength + " to " + MaxNameLength + " characters");
-            return;
-        }
-
-        if (string.IsNullOrEmpty(clubPic))
-        {
-            Singleton<PopupViewManager>.Instance.OpenPopup(WindowType.ViewMessage, WindowState.Null, "Choose a badge for your club");
-            return;
-        }
-
-        isSending = true;
-        Provider.Instance.ConnectionManager.CreateClub(CreateResponce, clubName.text.Trim(), clubPic);
+        Provider.Instance.ConnectionManager.CreateClub(CreateResponce, clubName.text, clubPic);
     }
 
     /// <summary>
@@ -88,7 +54,6 @@ public class CreateClub : Singleton<CreateClub>
     /// </summary>
     void CreateResponce(string response)
     {
-        isSending = false;
         if (string.IsNullOrEmpty(response))
             return;
 

@@ -161,7 +161,7 @@ public static class CasinoRoutes
             var bonus = new { ready = false, seconds = state.TimeBonusSecondsLeft(u) };
             return collected
                 ? ServerState.Json(new { success = true, amount, bonus })
-                : ServerState.Json(new { success = false, code = 0, cause = "The time bonus is not ready yet", amount, bonus });
+                : ServerState.Error(400, "The time bonus is not ready yet");
         });
     }
 
