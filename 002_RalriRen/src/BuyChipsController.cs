@@ -35,20 +35,13 @@ public class BuyChipsController : SingletonCustom<BuyChipsController>, IPopUpMsg
     }
 
     /// <summary>
-    /// Without store settings they are asked for; the reply fills both pages through
-    /// InitChipsPage and InitVipPage.
+    /// Store settings that arrive later (asked for at login) fill both pages through
+    /// GetPaymentsResponse.
     /// </summary>
     private void Start()
     {
-        if (Provider.Instance.InAppManager.inApSettings == null)
-        {
-            Provider.Instance.ConnectionManager.GetPayments("android");
-        }
-        else
-        {
-            InitChipsPage();
-            InitVipPage();
-        }
+        InitChipsPage();
+        InitVipPage();
     }
 
     public void SetPage(WindowState state)

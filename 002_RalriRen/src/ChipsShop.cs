@@ -33,18 +33,12 @@ public class ChipsShop : SingletonCustom<ChipsShop>, IPopUpMsg
     }
 
     /// <summary>
-    /// Without store settings they are asked for; the reply fills the page through InitChipsPage.
+    /// Store settings that arrive later (asked for at login) fill the page through
+    /// GetPaymentsResponse.
     /// </summary>
     private void Start()
     {
-        if (Provider.Instance.InAppManager.inApSettings == null)
-        {
-            Provider.Instance.ConnectionManager.GetPayments("android");
-        }
-        else
-        {
-            InitChipsPage();
-        }
+        InitChipsPage();
     }
 
     public void InitChipsPage()

@@ -22,7 +22,7 @@ public class ClubFrame : MonoBehaviour
         // A set filled while its pop-up waits in the stack is inactive and cannot run the load.
         if (gameObject.activeInHierarchy)
         {
-            StartCoroutine(Singleton<DataLoadManager>.Instance.LoadPhoto(GetPicPath(club.pic), photo));
+            StartCoroutine(Singleton<DataLoadManager>.Instance.LoadPhoto(FbPostButton.GetClubPath(club.pic), photo));
         }
     }
 
@@ -36,21 +36,5 @@ public class ClubFrame : MonoBehaviour
         {
             Singleton<PopupViewManager>.Instance.OpenPopup(WindowType.ProClubManager, WindowState.Null, club.id);
         }
-    }
-
-    /// <summary>
-    /// Badge url: the last "clubs" url of the configuration, "256x256/", then the picture name.
-    /// </summary>
-    public static string GetPicPath(string pic)
-    {
-        string path = string.Empty;
-
-        foreach (ConfigurationData.Urls.Url url in Singleton<ConfigurationData>.Instance.pokerConfiguration.urls.urls)
-        {
-            if (url.type == "clubs")
-                path = url.path;
-        }
-
-        return path + "256x256/" + pic;
     }
 }

@@ -34,7 +34,7 @@ public class CreateClub : Singleton<CreateClub>
             {
                 badges[i].pic = images.pics[i];
                 badges[i].gameObject.SetActive(true);
-                StartCoroutine(Singleton<DataLoadManager>.Instance.LoadPhoto(ClubFrame.GetPicPath(images.pics[i]), badges[i].GetComponentInChildren<Image>().gameObject));
+                StartCoroutine(Singleton<DataLoadManager>.Instance.LoadPhoto(FbPostButton.GetClubPath(images.pics[i]), badges[i].GetComponentInChildren<Image>().gameObject));
             }
             else
             {

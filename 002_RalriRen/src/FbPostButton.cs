@@ -221,7 +221,7 @@ public class FbPostButton : MonoBehaviour {
     /// With no "clubs" url the result is "120x120/" plus pic, with no host. A match switches to
     /// 256x256, and the last match wins.
     /// </summary>
-    string GetClubPath (string pic) {
+    public static string GetClubPath (string pic) {
         string path = string.Empty;
         string size = "120x120/";
 

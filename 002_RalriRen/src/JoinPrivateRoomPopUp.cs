@@ -24,9 +24,4 @@ public class JoinPrivateRoomPopUp : MonoBehaviour, IPopUpMsg
         Provider.Instance.ConnectionManager.GetJoinRoom(roomId, password.text, "poker");
         Singleton<PopupViewManager>.Instance.ClosePopup();
     }
-
-    public void Close()
-    {
-        Singleton<PopupViewManager>.Instance.ClosePopup();
-    }
 }

@@ -184,10 +184,6 @@ public static class ClubRoutes
 {
     static readonly string[] GetPost = { "GET", "POST" };
 
-    /// <summary>The smallest valid PNG (1x1, transparent).</summary>
-    static readonly byte[] Png = Convert.FromBase64String(
-        "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNkYPhfDwAChwGA60e6kgAAAABJRU5ErkJggg==");
-
     public static void Map(WebApplication app, ServerState state)
     {
         state.ClubOf = u => u.Club == null ? null : state.ClubShape(u.Club);
@@ -313,7 +309,7 @@ public static class ClubRoutes
             }
         });
 
-        app.MapGet("/files/clubs/{size}/{pic}", () => Results.Bytes(Png, "image/png"));
+        app.MapGet("/files/clubs/{size}/{pic}", () => Results.Bytes(ServerState.Png, "image/png"));
 
         app.MapMethods("/control/clubs/add", GetPost, async (HttpRequest req) =>
         {

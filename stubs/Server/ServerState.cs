@@ -323,6 +323,10 @@ public partial class ServerState
     public static IResult Error(int code, string cause) =>
         Json(new { success = false, code, cause });
 
+    /// <summary>The smallest valid PNG (1x1, transparent): every picture the files routes serve.</summary>
+    public static readonly byte[] Png = Convert.FromBase64String(
+        "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNkYPhfDwAChwGA60e6kgAAAABJRU5ErkJggg==");
+
     /// <summary>Query string and form fields of a request, merged (form wins).</summary>
     public static async Task<Dictionary<string, string>> Params(HttpRequest request)
     {

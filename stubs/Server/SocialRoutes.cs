@@ -250,8 +250,8 @@ public static class SocialRoutes
         };
 
         // ---- pictures ----
-        app.MapGet("/files/gifts/{size}/{pic}", () => Results.Bytes(Png, "image/png"));
-        app.MapGet("/files/achievements/{size}/{pic}", () => Results.Bytes(Png, "image/png"));
+        app.MapGet("/files/gifts/{size}/{pic}", () => Results.Bytes(ServerState.Png, "image/png"));
+        app.MapGet("/files/achievements/{size}/{pic}", () => Results.Bytes(ServerState.Png, "image/png"));
 
         // ---- private messages (game server) ----
         app.MapMethods("/lobby/send_private_message", GetPost, async (HttpRequest req) =>
@@ -284,10 +284,6 @@ public static class SocialRoutes
 
         SocialControl.Map(app, state);
     }
-
-    /// <summary>The smallest valid PNG (1x1, transparent).</summary>
-    static readonly byte[] Png = Convert.FromBase64String(
-        "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNkYPhfDwAChwGA60e6kgAAAABJRU5ErkJggg==");
 
     /// <summary>A casino route: the caller from authToken (tokC), then the handler.</summary>
     static void Casino(WebApplication app, ServerState state, string path, Func<User, Dictionary<string, string>, IResult> handler) =>
