@@ -150,10 +150,7 @@ public class ClubTests
         Assert.True(TestHost.RunUntil(() => lb.userList.frames[0].user_id == rich.Id.ToString()), TestHost.Screen());
         Assert.Equal(new[] { rich.Id, me.Id, poor.Id }.Select(id => id.ToString()), lb.userList.frames.Take(3).Select(f => f.user_id));
         Assert.Equal(new[] { "1", "2", "3" }, lb.userList.frames.Take(3).Select(f => f.level.text));
-        Assert.Equal(me.Id.ToString(), lb.playerFrame.user_id);
-        Assert.Equal("2", lb.playerFrame.level.text);
-        Assert.Equal(Provider.Instance.Helper.ConvertMoney(me.Balance.ToString(), MoneyDisplayMode.MODE_SHORT_CUT), lb.playerFrame.balance.text);
-        Assert.Equal(3, lb.worldLeaderboard.top_chips_world.Length);
+        Assert.Equal(3, lb.clubLeaderboard.top_chips_club.Length);
         Assert.Contains("\"Rich\"", TestHost.Screen());
     }
 

@@ -32,6 +32,7 @@ public class LeaderBoardController : SingletonCustom <LeaderBoardController>
     public FriendsLeaderboard friendsLeaderboard;
     public CountryLeaderboard countryLeaderboard;
     public WorldLeaderboard worldLeaderboard;
+    public ClubLeaderboard clubLeaderboard;
     public LeaderboardFrame playerFrame;
     private bool playetIsInit;
 
@@ -186,6 +187,14 @@ public class LeaderBoardController : SingletonCustom <LeaderBoardController>
             case PageType.World:
                 SetPage<WorldLeaderboard.World> world = new SetPage<WorldLeaderboard.World>(GetPageElements(worldLeaderboard.top_chips_world), position);
                 LoadWorldPage(world);
+                break;
+            case PageType.Club:
+                // The club page goes to the LeaderboardPage at that position (SetupClubFrames),
+                // which hides empty slots itself but does not unblock frames an earlier page blocked.
+                foreach (LeaderboardFrame frame in userList.frames)
+                    frame.ActivateBlock(true);
+                SetPage<ClubLeaderboard.Club> club = new SetPage<ClubLeaderboard.Club>(GetPageElements(clubLeaderboard.top_chips_club), position);
+                SendClubLeaderboard(club);
                 break;
         }
     }
@@ -515,13 +524,17 @@ public class LeaderBoardController : SingletonCustom <LeaderBoardController>
         }
     }
 
-    // Club rows have the world rows' fields, so the club ranking is shown and paged as a world one.
     private void SetClubTop(string response)
     {
-        Newtonsoft.Json.Linq.JObject club = string.IsNullOrEmpty(response) ? null : Newtonsoft.Json.Linq.JObject.Parse(response);
-        if (club != null)
-            club["top_chips_world"] = club["top_chips_club"];
-        SetWorldTop(club != null ? club.ToString() : response);
+        clubLeaderboard = JsonConvert.DeserializeObject<ClubLeaderboard>(response);
+
+        if (clubLeaderboard != null && clubLeaderboard.success)
+        {
+            page = 0;
+            pageCount = GetPageCount(clubLeaderboard.top_chips_club.Length);
+            curPageType = PageType.Club;
+            SendPage(PageType.Club, FramePosition.Center);
+        }
     }
 
     private void SetupPlayerFrameWorld(WorldLeaderboard.World[] leaderboard)

@@ -237,6 +237,8 @@ public class LeaderboardPage : MonoBehaviour
 
 	void SetupClubFrames (SetPage<ClubLeaderboard.Club> leaderboard)
 	{
+		// Read again in their present order: the leaderboard list's slides move frames between its ends.
+		frame = GetComponentsInChildren<LeaderboardFrame> (true);
 		SetActiveImages (leaderboard.frame.Length);
 
 		for (int i = 0; i < leaderboard.frame.Length; i++) {
