@@ -19,7 +19,7 @@ namespace Facebook.Unity
 
     public interface IShareResult : IResult { }
     public interface IGraphResult : IResult { }
-    public interface ILoginResult : IResult { AccessToken AccessToken { get; } }
+    public interface ILoginResult : IResult { }
     public interface IAppInviteResult : IResult { }
 
     class CancelledResult : IShareResult, IGraphResult, ILoginResult, IAppInviteResult
@@ -27,7 +27,6 @@ namespace Facebook.Unity
         public string Error { get { return null; } }
         public bool Cancelled { get { return true; } }
         public IDictionary<string, object> ResultDictionary { get; } = new Dictionary<string, object> { { "cancelled", true } };
-        public AccessToken AccessToken { get { return null; } }
     }
 
     public class AccessToken

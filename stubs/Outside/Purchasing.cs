@@ -6,10 +6,10 @@ using System.Linq;
 
 namespace UnityEngine.Purchasing
 {
-    public enum ProductType { Consumable, NonConsumable, Subscription }
-    public enum PurchaseProcessingResult { Complete, Pending }
-    public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown }
-    public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
+    public enum ProductType { Consumable }
+    public enum PurchaseProcessingResult { Complete }
+    public enum PurchaseFailureReason { PaymentDeclined }
+    public enum InitializationFailureReason { }
 
     /// <summary>Set only by a test's own call: nothing in the program pays.</summary>
     public static class StoreStandIn

@@ -4,8 +4,6 @@
 //
 //   POST auth/guest        game, uid, platform → User {success, code, cause, userId, authToken,
 //                          serverLogin, serverPass, serverId}; a new uid makes a new user
-//   POST auth/facebook     always {success:false, code:500, cause} (the sign-in stand-in gives no
-//                          token that could be checked; the client shows FbLoginError)
 //   *    users/details     list=blist|club|bonuses|player: one superset (UseData + player)
 //   GET  users/{ID}/info   {success, info: CurrentUserInfo}
 //   GET  achievements/     {success, achievements:[…]} from ServerState.Achievements
@@ -43,9 +41,6 @@ public static class CasinoRoutes
                 serverId = u.ServerId,
             });
         });
-
-        app.MapMethods("/api/v1/auth/facebook", GetPost, () =>
-            ServerState.Error(500, "Facebook sign-in failed: invalid token"));
 
         app.MapMethods("/api/v1/users/details", GetPost, async (HttpRequest req) =>
         {

@@ -8,8 +8,8 @@
 //                                              (the client closes its socket, LogOut popup)
 //   POST /control/close?userId=ID&code=0        closes that user's sockets; code 0 = a close frame
 //                                              without a status code (the client's OnClosed gets 0
-//                                              → Disconnect popup); other codes 1000..4999 are
-//                                              sent as the close status (silent in the client)
+//                                              → Disconnect popup); other codes are sent as
+//                                              the close status (silent in the client)
 //   POST /control/announce?message=TEXT         lobby AnnouncementEvent {message}
 namespace Server;
 
@@ -41,9 +41,7 @@ public static class ControlRoutes
             var (u, error) = await UserOf(state, req);
             if (u == null) return error;
             var p = await ServerState.Params(req);
-            if (!int.TryParse(ServerState.Get(p, "code") ?? "0", out int code)
-                || (code != 0 && (code < 1000 || code > 4999 || code == 1004 || code == 1005 || code == 1006 || code == 1015)))
-                return ServerState.Error(400, "code must be 0 or a close status 1000..4999");
+            int.TryParse(ServerState.Get(p, "code"), out int code);
             int closed = state.CloseSockets(u.Id, code);
             return ServerState.Json(new { success = true, closed });
         });

@@ -64,8 +64,6 @@ namespace UnityEngine.Events
 		List<UnityAction> m_Calls = new List<UnityAction>();
 		internal override Type ValueType { get { return null; } }
 		public void AddListener(UnityAction call) { m_Calls.Add(call); }
-		public void RemoveListener(UnityAction call) { m_Calls.Remove(call); }
-		public void RemoveAllListeners() { m_Calls.Clear(); }
 		public void Invoke()
 		{
 			InvokePersistent(null);
@@ -79,8 +77,6 @@ namespace UnityEngine.Events
 		List<UnityAction<T0>> m_Calls = new List<UnityAction<T0>>();
 		internal override Type ValueType { get { return typeof(T0); } }
 		public void AddListener(UnityAction<T0> call) { m_Calls.Add(call); }
-		public void RemoveListener(UnityAction<T0> call) { m_Calls.Remove(call); }
-		public void RemoveAllListeners() { m_Calls.Clear(); }
 		public void Invoke(T0 arg0)
 		{
 			InvokePersistent(arg0);

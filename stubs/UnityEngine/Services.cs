@@ -99,13 +99,13 @@ namespace UnityEngine
 		public static int height { get { return 1920; } }
 	}
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum TouchPhase { Began, Ended = 3 }
 	public struct Touch
 	{
 		public Vector2 position { get; internal set; }
 		public TouchPhase phase { get; internal set; }
 	}
-	public enum KeyCode { None = 0, RightArrow = 275, LeftArrow = 276 }
+	public enum KeyCode { RightArrow = 275, LeftArrow = 276 }
 	public static class Input
 	{
 		// A console click is a tap: its touch begins in the frame before the button fires.
@@ -125,7 +125,7 @@ namespace UnityEngine
 		public static int GetMask(params string[] layerNames) { return 0; }
 	}
 
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+	public enum TextAnchor { MiddleCenter = 4 }
 	public sealed class GUIStyleState { public Color textColor { get; set; } }
 	public sealed class GUIStyle
 	{
@@ -202,10 +202,8 @@ namespace UnityEngine
 		}
 
 		public override bool keepWaiting { get { return !m_Done; } }
-		public bool isDone { get { return m_Done; } }
 		public string url { get { return m_Url; } }
 		public string error { get { return m_Done ? m_Error : null; } }
-		public byte[] bytes { get { return m_Done ? m_Bytes : new byte[0]; } }
 		public string text { get { return m_Done ? System.Text.Encoding.UTF8.GetString(m_Bytes).TrimStart('\uFEFF') : ""; } }
 		public Dictionary<string, string> responseHeaders { get { return m_Done ? m_Headers : new Dictionary<string, string>(); } }
 		public Texture2D texture

@@ -101,18 +101,15 @@ namespace UnityEngine.UI
 		[Serializable] public class SliderEvent : UnityEvent<float> { }
 		[SerializeField] float m_MinValue;
 		[SerializeField] float m_MaxValue = 1f;
-		[SerializeField] bool m_WholeNumbers;
 		[SerializeField] float m_Value;
 		[SerializeField] SliderEvent m_OnValueChanged = new SliderEvent();
 		public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
 		public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value); } }
 		public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value); } }
-		public bool wholeNumbers { get { return m_WholeNumbers; } set { m_WholeNumbers = value; Set(m_Value); } }
 		public float value { get { return m_Value; } set { Set(value); } }
 		void Set(float v)
 		{
 			v = Mathf.Clamp(v, Math.Min(m_MinValue, m_MaxValue), Math.Max(m_MinValue, m_MaxValue));
-			if (m_WholeNumbers) v = (float)Math.Round(v);
 			if (v == m_Value) return;
 			m_Value = v;
 			m_OnValueChanged.Invoke(v);
