@@ -7,7 +7,7 @@
 //                             user_id ("" = the buyer). Credits the receiver with the product's
 //                             chips (a VIP pack also raises the receiver's VIP level), pushes
 //                             NotificationEvent balance_update to the receiver (with the buyer as
-//                             sender when it is someone else, and then vip_update for a VIP pack),
+//                             sender when it is someone else), then vip_update for a VIP pack,
 //                             keeps a ServerState.Purchases entry → SendChipsResponce {success,
 //                             receiver{id,name,photo,online}, amount, friend, id (request id)}.
 //                             Without id (free chips to a player, another job): answered by
@@ -109,9 +109,7 @@ public static class PaymentRoutes
                     balance,
                 },
             });
-            // A VIP notice about the player himself makes the client build a feed post from the
-            // sign-in token, which a guest has not got; so only a friend is told.
-            if (friend && product.Vip > 0)
+            if (product.Vip > 0)
                 state.PushPlayer(receiver, "NotificationEvent", new
                 {
                     type = "vip_update",
