@@ -1,4 +1,4 @@
-// The table (issue 6, flow.md J20–J33): the Room view and its popups, driven as the Player drives
+// The table: the Room view and its popups, driven as the Player drives
 // them (console commands on the names a person reads on the screen), with the server stand-in's
 // bots. Every test leaves its table at the end and puts the server's table timing back.
 using System.Globalization;

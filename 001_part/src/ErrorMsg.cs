@@ -16,8 +16,7 @@ public static class ErrorMsg
     /// </summary>
     static ErrorMsg()
     {
-        // Only the Error values added below have a message. Any other value makes GetError throw
-        // instead of returning a default.
+        // The other Error values are aliases of these two, so each has a message.
         errorHolder = new Dictionary<Error, string>();
 
         errorHolder.Add(Error.Daily_Limit_Reached, "Daily Limit Reached!");
@@ -31,8 +30,6 @@ public static class ErrorMsg
     /// </summary>
     public static string GetError(Error error)
     {
-        // Indexer lookup, so an Error with no entry throws KeyNotFoundException rather than
-        // returning null.
         return errorHolder[error];
     }
 }

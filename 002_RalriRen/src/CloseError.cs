@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// OnClick is private and nothing here calls it.
+/// Close buttons name OnClick as their listener; it closes the top pop-up.
 /// </summary>
 public class CloseError : MonoBehaviour
 {

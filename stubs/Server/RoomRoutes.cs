@@ -1,5 +1,5 @@
-// Part of the stand-in for the game's servers: the lobby's rooms and the table (protocol.md §2.3,
-// §2.4, §3.4). Game server routes (port 8080/8081):
+// Part of the stand-in for the game's servers: the lobby's rooms and the table (lobby requests,
+// in-room actions, room channel events). Game server routes (port 8080/8081):
 //   GET  /lobby/get_rooms        {rooms:[PocketRoom]} (highest id first); game=all → every room, else filtered by
 //                                game (texas/omaha), type (MP_POKER / MP_POKER_SITNGO) and subType
 //                                (default = public + private with a password, vip, private;

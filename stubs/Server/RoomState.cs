@@ -1,6 +1,6 @@
 // Part of the stand-in for the game's servers: the rooms (tables) of the game server, their seats
-// and the JSON shapes the client reads for them (PocketRoom, RoomInfo, GameInfo, RoomUser,
-// protocol.md §2.3 and §3.5). The hands themselves are run by TableEngine.cs.
+// and the JSON shapes the client reads for them (PocketRoom, RoomInfo, GameInfo, RoomUser).
+// The hands themselves are run by TableEngine.cs.
 using System.Collections.Concurrent;
 
 namespace Server;

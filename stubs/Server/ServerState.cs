@@ -72,7 +72,7 @@ public class UserSettings
 }
 
 /// <summary>Seat snapshot for LoginEvent (restoring a seated user); GameInfo and RoomInfo are
-/// serialised as they are (GameInfo / RoomInfo shapes of protocol.md §3.5).</summary>
+/// serialised as they are (the GameInfo / RoomInfo shapes the client reads).</summary>
 public record SeatInfo(string RoomId, string GameType, object GameInfo, object RoomInfo);
 
 public record GameServer(int Id, string Name, int Port);

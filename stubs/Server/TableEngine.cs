@@ -1,5 +1,5 @@
 // Part of the stand-in for the game's servers: a hand of no-limit hold'em / omaha at one table, in
-// the order the client expects (protocol.md §3.6): START_GAME, DealEvent, the two BlindEvents,
+// the order the client expects: START_GAME, DealEvent, the two BlindEvents,
 // PREFLOP, pocket cards on the player channel, one NextPlayerEvent per turn, the streets with
 // only their new cards, SHOWDOWN with ShowHandEvents, WinnerEvent with the stacks, END_GAME; the
 // next hand after ServerState.HandPause. Bots act after ServerState.BotThinkTime. Sit&Go tables
