@@ -369,7 +369,7 @@ public class ApplicationManager : MonoBehaviour, IManager
         if (allRooms != null && allRooms.rooms != null)
         {
             PocketRoom room = allRooms.rooms.Find(r => r.roomId == roomId);
-            if (room != null && !string.IsNullOrEmpty(room.gameType) && room.gameType != "MP_POKER")
+            if (room != null && !string.IsNullOrEmpty(room.gameType) && room.gameType != MP_GAME_TYPE.MP_POKER.ToString())
             {
                 return "sitngo";
             }
