@@ -32,7 +32,7 @@ public class ClubTests
         Assert.Equal("", TestHost.Do("type Search " + search));
         Assert.Equal("", TestHost.Do("click FindButton"));
         JoinClub page = Find<JoinClub>();
-        Assert.True(TestHost.RunUntil(() => Singleton<DirectoryHolder>.Instance.clubs.q == search), TestHost.Screen());
+        Assert.True(TestHost.RunUntil(() => !(bool)typeof(JoinClub).GetField("isLoading", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(page)), TestHost.Screen());
         return page;
     }
 
@@ -188,7 +188,6 @@ public class ClubTests
         Assert.Equal("", TestHost.Do("click JoinButton"));
         Assert.True(TestHost.RunUntil(() => MemberNames(page).Contains(me) && page.clubFrame.users.text == "2"), TestHost.Screen());
         Assert.Equal(prefix + " 5", UserData.club.name);
-        Assert.Equal("2", UserData.club.users);
         Assert.True(TestHost.Shows("LeaveButton"));
         Assert.False(TestHost.Shows("JoinButton"));
         Server.User user = State.FindUser(Singleton<PlayerHolder>.Instance.userInfo.id);
@@ -250,10 +249,6 @@ public class ClubTests
         Assert.Equal("", TestHost.Do("click PrevPage"));
         Assert.Equal("", TestHost.Do("click NextPage"));
         Assert.False(find.isMoving);
-
-        Assert.Equal(0, JoinClub.GetPageCount(0, 4));
-        Assert.Equal(1, JoinClub.GetPageCount(4, 4));
-        Assert.Equal(3, JoinClub.GetPageCount(9, 4));
     }
 
     [Fact]

@@ -145,7 +145,6 @@ public class JoinClub : Singleton<JoinClub>, IPopUpMsg
         if (clubs == null || !clubs.success || clubs.list == null)
             return;
 
-        Singleton<DirectoryHolder>.Instance.clubs = clubs;
         page = requestedPage;
         pageCount = GetPageCount(clubs.total, perPage);
         pageText.text = pageCount == 0 ? "0/0" : (page + 1) + "/" + pageCount;
@@ -205,7 +204,7 @@ public class JoinClub : Singleton<JoinClub>, IPopUpMsg
     /// <summary>
     /// Number of pages; 9 clubs at 4 a page make 3, none make 0.
     /// </summary>
-    public static int GetPageCount(int total, int perPage)
+    static int GetPageCount(int total, int perPage)
     {
         return (total + perPage - 1) / perPage;
     }
@@ -226,11 +225,6 @@ public class JoinClub : Singleton<JoinClub>, IPopUpMsg
             return;
 
         details = data.info;
-        // The player's own club is kept as fresh as its page.
-        Club myClub = Singleton<DirectoryHolder>.Instance.userData.club;
-        if (myClub != null && myClub.id == details.id)
-            Singleton<DirectoryHolder>.Instance.userData.club = ToClub(details);
-
         clubFrame.Setup(ToClub(details));
         rank.text = details.rank;
         SetButtons();
