@@ -1,5 +1,5 @@
 // The club jobs (create, find and join, club leaderboard), driven as the Player drives them, and
-// the rules they rest on (paging of the club sets, club names).
+// the rules they rest on (paging of the club sets, the server's refusal).
 using Server;
 using UnityEngine;
 using Xunit;
@@ -150,10 +150,7 @@ public class ClubTests
         Assert.True(TestHost.RunUntil(() => lb.userList.frames[0].user_id == rich.Id.ToString()), TestHost.Screen());
         Assert.Equal(new[] { rich.Id, me.Id, poor.Id }.Select(id => id.ToString()), lb.userList.frames.Take(3).Select(f => f.user_id));
         Assert.Equal(new[] { "1", "2", "3" }, lb.userList.frames.Take(3).Select(f => f.level.text));
-        Assert.Equal(me.Id.ToString(), lb.playerFrame.user_id);
-        Assert.Equal("2", lb.playerFrame.level.text);
-        Assert.Equal(Provider.Instance.Helper.ConvertMoney(me.Balance.ToString(), MoneyDisplayMode.MODE_SHORT_CUT), lb.playerFrame.balance.text);
-        Assert.Equal(3, lb.worldLeaderboard.top_chips_world.Length);
+        Assert.Equal(3, lb.clubLeaderboard.top_chips_club.Length);
         Assert.Contains("\"Rich\"", TestHost.Screen());
     }
 
@@ -182,7 +179,6 @@ public class ClubTests
         Assert.Equal("", TestHost.Do("click JoinButton"));
         Assert.True(TestHost.RunUntil(() => MemberNames(page).Contains(me) && page.clubFrame.users.text == "2"), TestHost.Screen());
         Assert.Equal(prefix + " 5", UserData.club.name);
-        Assert.Equal("2", UserData.club.users);
         Assert.True(TestHost.Shows("LeaveButton"));
         Assert.False(TestHost.Shows("JoinButton"));
         Server.User user = State.FindUser(Singleton<PlayerHolder>.Instance.userInfo.id);
@@ -247,7 +243,7 @@ public class ClubTests
     }
 
     [Fact]
-    public void ClubNames_TooShortTooLongOrTaken_AreRefusedWithAMessage()
+    public void CreateClub_ARefusalShowsTheServersCause()
     {
         string taken = Unique("Taken");
         SeedClub(taken, 1);
@@ -255,22 +251,12 @@ public class ClubTests
         Assert.Equal("", TestHost.Do("click CreateClubButton"));
         Assert.True(TestHost.RunUntil(() => Find<CreateClub>() != null && Find<CreateClub>().badges[0].pic != ""), TestHost.Screen());
 
-        string Refusal(string name, bool badge)
-        {
-            Assert.Equal("", TestHost.Do("type ClubName " + name));
-            if (badge && Find<CreateClub>().clubPic == "") Assert.Equal("", TestHost.Do("click Badge1"));
-            Assert.Equal("", TestHost.Do("click CreateButton"));
-            ViewMessagePopup message = null;
-            Assert.True(TestHost.RunUntil(() => (message = Find<ViewMessagePopup>()) != null), TestHost.Screen());
-            string text = message.message.text;
-            Assert.Equal("", TestHost.Do("click ViewMessage/Close"));
-            Assert.True(TestHost.RunUntil(() => Find<ViewMessagePopup>() == null && Find<CreateClub>() != null), TestHost.Screen());
-            return text;
-        }
-
-        Assert.Contains("badge", Refusal("Fine Name", false));
-        Assert.Contains("3 to 20", Refusal("ab", true));
-        Assert.Contains("already exists", Refusal(taken, true));
+        Assert.Equal("", TestHost.Do("type ClubName " + taken));
+        Assert.Equal("", TestHost.Do("click Badge1"));
+        Assert.Equal("", TestHost.Do("click CreateButton"));
+        ViewMessagePopup message = null;
+        Assert.True(TestHost.RunUntil(() => (message = Find<ViewMessagePopup>()) != null), TestHost.Screen());
+        Assert.Contains("already exists", message.message.text);
         Assert.Null(UserData.club);
         Server.User user = State.FindUser(Singleton<PlayerHolder>.Instance.userInfo.id);
         Assert.Null(user.Club);

@@ -72,7 +72,7 @@ public class UserSettings
 }
 
 /// <summary>Seat snapshot for LoginEvent (restoring a seated user); GameInfo and RoomInfo are
-/// serialised as they are (GameInfo / RoomInfo shapes of protocol.md §3.5).</summary>
+/// serialised as they are (the GameInfo / RoomInfo shapes the client reads).</summary>
 public record SeatInfo(string RoomId, string GameType, object GameInfo, object RoomInfo);
 
 public record GameServer(int Id, string Name, int Port);
@@ -322,6 +322,10 @@ public partial class ServerState
     /// <summary>BaseResponce failure {success:false, code, cause} (ErrorHandler shape; HTTP 200).</summary>
     public static IResult Error(int code, string cause) =>
         Json(new { success = false, code, cause });
+
+    /// <summary>The smallest valid PNG (1x1, transparent): every picture the files routes serve.</summary>
+    public static readonly byte[] Png = Convert.FromBase64String(
+        "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNkYPhfDwAChwGA60e6kgAAAABJRU5ErkJggg==");
 
     /// <summary>Query string and form fields of a request, merged (form wins).</summary>
     public static async Task<Dictionary<string, string>> Params(HttpRequest request)
