@@ -158,6 +158,7 @@ public class ClubTests
     public void FindAndJoin_PagesByName_JoinShowsThePlayerAmongTheMembers_ThenLeave()
     {
         string prefix = Unique("Sharks");
+        SeedClub(Unique("Other"), 1);   // the page before the search is not the search's page
         for (int i = 1; i <= 6; i++) SeedClub(prefix + " " + i, 1);
         OpenStartPage();
 
@@ -202,6 +203,7 @@ public class ClubTests
     public void ClubSets_RotateThroughTheThreeSlots_PageByPage()
     {
         string prefix = Unique("Pager");
+        SeedClub(Unique("Other"), 1);
         for (int i = 1; i <= 13; i++) SeedClub(prefix + " " + i.ToString("00"), 1);
         OpenStartPage();
         JoinClub find = OpenFindPage(prefix);

@@ -109,10 +109,9 @@ public class PurchaseTests
         Assert.True(TestHost.RunUntil(() => log.Has("OnPurchaseFailed: FAIL. Product: 'chips_medium'")), log.Text);
         Assert.False(Provider.Instance.ApplicationManager.closePause);
         Assert.Equal("BuyChips", Popup());
-        TestHost.Do("wait 0.5");
+        Assert.True(TestHost.RunUntil(() => State.ClientLog.Any(e => e.UserId == Me.Id && e.Data.Contains("SEND_TO_STORE") && e.Data.Contains("chips_medium"))), log.Text);
         Assert.DoesNotContain(State.Purchases.Values, p => p.BuyerId == Me.Id);
         Assert.Equal(balance, Me.Balance);
-        Assert.Contains(State.ClientLog, e => e.UserId == Me.Id && e.Data.Contains("SEND_TO_STORE") && e.Data.Contains("chips_medium"));
     }
 
     [Fact]

@@ -1,7 +1,9 @@
-// The start jobs (app start, guest login, time bonus, no server), driven as the Player drives them,
+// The start jobs (app start, guest login, promo, time bonus, no server), driven as the Player drives them,
 // and the rules the start rests on (money formatting, postfixes).
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
+using Object = UnityEngine.Object;
 
 public class StartTests
 {
@@ -82,6 +84,30 @@ public class StartTests
         {
             state.TimeBonusSeconds = wait;
         }
+    }
+
+    [Fact]
+    public void Promo_OpensAfterTheLogin_ItsPictureOpensTheShop_CloseClosesIt()
+    {
+        TestHost.Control("/control/promo?pic=summer.png&link=action/chips/buy");
+        try
+        {
+            TestHost.LoginAsGuest();
+        }
+        finally
+        {
+            TestHost.Control("/control/promo?pic=");
+        }
+        TestHost.AssertPopup("SpecialPopup");
+        Image picture = Object.FindObjectOfType<SpecialPopup>().picImg;
+        Assert.True(TestHost.RunUntil(() => picture.sprite.name == "http://" + TestHost.Host + "/files/promos/summer.png"), TestHost.Screen());
+
+        TestHost.Click("SpecialPopup/" + picture.name);
+        TestHost.AssertPopup("BuyChips");
+        TestHost.Click("BuyChips/Close");
+        TestHost.AssertPopup("SpecialPopup");
+        TestHost.Click("SpecialPopup/Close");
+        Assert.True(TestHost.RunUntil(() => TestHost.Popup() == ""), TestHost.Screen());
     }
 
     static int SecondsShown()

@@ -111,6 +111,7 @@ public static class TestHost
     /// the answer.</summary>
     public static JsonElement Control(string pathAndQuery)
     {
+        _ = Server;
         string body = Http.GetStringAsync("http://" + Host + pathAndQuery).GetAwaiter().GetResult();
         JsonElement root = JsonDocument.Parse(body).RootElement.Clone();
         Assert.True(root.GetProperty("success").GetBoolean(), pathAndQuery + " → " + body);

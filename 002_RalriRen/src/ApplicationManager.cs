@@ -34,6 +34,7 @@ public class ApplicationManager : MonoBehaviour, IManager
     private GameObject loader;
     private GameObject simpleLoader;
     private string guestUid;
+    private bool promoDue;
 
     public void Init()
     {
@@ -174,6 +175,7 @@ public class ApplicationManager : MonoBehaviour, IManager
             return;
         }
         reconnectServerId = Singleton<DirectoryHolder>.Instance.user.serverId;
+        promoDue = true;
         // Club and bonus replies raise the same event, so the handler is removed on arrival.
         Provider.Instance.ConnectionManager.GetUserDataEvent -= OnUserData;
         Provider.Instance.ConnectionManager.GetUserDataEvent += OnUserData;
@@ -299,6 +301,13 @@ public class ApplicationManager : MonoBehaviour, IManager
         Singleton<PlayerHolder>.Instance.userState = UserState.StartScreen;
         ShowRoot(WindowType.StartScreen);
         StartCoroutine(Singleton<PlayerHandler>.Instance.InitStartScreenData());
+        // The first promo of the configuration opens with the first start screen of a login.
+        ConfigurationData.Promos promos = Singleton<ConfigurationData>.Instance.pokerConfiguration.promos;
+        if (promoDue && promos != null && promos.promos.Count > 0)
+        {
+            Singleton<PopupViewManager>.Instance.OpenPopup(WindowType.SpecialPopup, WindowState.Null, promos.promos[0].pic, promos.promos[0].link);
+        }
+        promoDue = false;
         // Joining a buddy's table looks the room up among all rooms.
         Provider.Instance.ConnectionManager.GetRoomInfo();
     }

@@ -4,6 +4,9 @@
 //   GET /files/configs/poker.xml   sections apps, urls, servers, money, speeds, bets, levels, gifts,
 //                                  feeds, xp, vips, promos (attributes as ConfigurationData parses them)
 //   GET /files/i18n/en.xml         <resources><string name="KEY">TEXT</string>…</resources>
+//   GET /files/promos/{pic}        a 1x1 PNG for every promo picture
+//   GET|POST /control/promo?pic=P&link=L   the configuration carries one promo {pic, link} from
+//                                  now on (none by default; an empty pic takes it out again)
 //
 // money@postfixes: the display suffixes of Helper.ConvertMoney, one per group of three digits,
 // separated by ',' with an empty first entry (no suffix below 1000):
@@ -15,6 +18,12 @@ using System.Text;
 using System.Xml.Linq;
 
 namespace Server;
+
+public partial class ServerState
+{
+    /// <summary>The promo the configuration carries (/control/promo); null: none.</summary>
+    public (string Pic, string Link)? Promo;
+}
 
 public static class ConfigRoutes
 {
@@ -54,6 +63,14 @@ public static class ConfigRoutes
     {
         app.MapGet("/files/configs/poker.xml", () => Xml(ConfigXml(state)));
         app.MapGet("/files/i18n/en.xml", () => Xml(FeedXml()));
+        app.MapGet("/files/promos/{pic}", () => Results.Bytes(ServerState.Png, "image/png"));
+        app.MapMethods("/control/promo", new[] { "GET", "POST" }, async (HttpRequest req) =>
+        {
+            var p = await ServerState.Params(req);
+            string pic = ServerState.Get(p, "pic");
+            state.Promo = string.IsNullOrEmpty(pic) ? null : (pic, ServerState.Get(p, "link") ?? "");
+            return ServerState.Json(new { success = true });
+        });
     }
 
     static IResult Xml(XDocument doc) =>
@@ -98,9 +115,9 @@ public static class ConfigRoutes
             new XElement("vips", s.VipLevels.Select(v =>
                 new XElement("vip", A("id", v.Id), A("name", v.Name), A("description", v.Description), A("pic", $"vip{v.Id}.png"),
                     A("bonus", (int)v.Bonus), A("bonus_extra", (int)v.BonusExtra), A("chips_extra", (int)v.ChipsExtra)))),
-            new XElement("promos",
-                new XElement("promo", A("id", 1), A("text", "Free chips every few minutes"), A("link", ""), A("pic", "promo1.png"),
-                    A("type", "banner"), A("width", 512), A("height", 256))));
+            new XElement("promos", s.Promo is { } promo
+                ? new XElement("promo", A("id", 1), A("text", "Promo"), A("link", promo.Link), A("pic", promo.Pic), A("type", "popup"))
+                : null));
         return new XDocument(new XDeclaration("1.0", "utf-8", null),
             new XComment(" money@postfixes: ','-separated display suffixes, first entry empty (no suffix below 1000) "),
             root);

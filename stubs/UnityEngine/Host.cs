@@ -102,6 +102,7 @@ namespace UnityEngine
 							GameObject go = Find(rest, out err, typeof(Toggle));
 							if (go == null) return err;
 							Toggle tg = go.GetComponent<Toggle>();
+							if (!tg.interactable) return "error: " + go.name + " is not interactable";
 							tg.isOn = !tg.isOn;
 							return "";
 						}
