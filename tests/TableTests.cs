@@ -189,6 +189,7 @@ public class TableTests : IDisposable
     public void Chat_DealerLog_PlayerChat_Lock_Block_HandRankings_FeltAndLogo()
     {
         S.TurnTimeout = TimeSpan.FromSeconds(1);          // nobody acts for the test's seat
+        S.BotThinkTime = TimeSpan.FromSeconds(60);        // the bot's turn, where the seat menu works, lasts
         Join(Starter);
         SitDown("Seat3");
         string name = TextOf("Seat3/Name");

@@ -259,7 +259,9 @@ namespace UnityEngine
 					case null: co.m_Wait = 1; return;
 					case WaitForSeconds w: co.m_Wait = 2; co.m_WaitUntil = Time + w.m_Seconds; return;
 					case WaitForEndOfFrame _: co.m_Wait = 3; if (InEndOfFrame) co.m_WaitFrame = FrameCount + 1; return;
-					case CustomYieldInstruction c: if (!c.keepWaiting) continue; co.m_Wait = 4; return;
+					// As in Unity, keepWaiting is asked by the frame loop, not at the yield: an answer never
+					// comes back inside the call that sent the request.
+					case CustomYieldInstruction _: co.m_Wait = 4; return;
 					case Coroutine other: if (other.m_Done) continue; co.m_Wait = 5; return;
 					case AsyncOperation a: if (a.isDone) continue; co.m_Wait = 6; return;
 					case IEnumerator nested: co.m_Stack.Push(nested); continue;
