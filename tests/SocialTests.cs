@@ -92,8 +92,7 @@ public class SocialTests : IDisposable
         OpenSeatMenu(seat);
         Assert.False(TestHost.Shows("AddBuddy"));
         Click(seat + "/OptionsMenu/RemoveBuddy");
-        WaitFor(() => !Me.BuddyIds.Contains(bot.Id));
-        Assert.Contains(BotLog(bot), l => l.Contains("buddy_delete by " + Me.Id));
+        WaitFor(() => !Me.BuddyIds.Contains(bot.Id) && BotLog(bot).Any(l => l.Contains("buddy_delete by " + Me.Id)));
         WaitFor(() => !Singleton<DirectoryHolder>.Instance.userData.blist.Contains(bot.Id));
     }
 
@@ -109,8 +108,8 @@ public class SocialTests : IDisposable
         // The menu shows Unblock once it is opened again; its button is pressed here.
         var menu = SingletonCustom<RoomGameManager>.Instance.GetController(bot.Id).GetComponentsInChildren<UserMenuController>(true)[0];
         ButtonIn(menu, "Unblock").onClick.Invoke();
-        WaitFor(() => !Me.IgnoredIds.Contains(bot.Id) && !Singleton<DirectoryHolder>.Instance.userData.ignored.Any(i => i.id == bot.Id.ToString()));
-        Assert.Contains(BotLog(bot), l => l.Contains("forgiven by " + Me.Id));
+        WaitFor(() => !Me.IgnoredIds.Contains(bot.Id) && !Singleton<DirectoryHolder>.Instance.userData.ignored.Any(i => i.id == bot.Id.ToString())
+            && BotLog(bot).Any(l => l.Contains("forgiven by " + Me.Id)));
     }
 
     [Fact]
@@ -193,14 +192,12 @@ public class SocialTests : IDisposable
         Assert.Equal(rose.Name, TextOn("GiftName"));
         Assert.Equal("Bot Giver", TextOn("SenderName"));
         Click("AcceptGift");
-        WaitFor(() => S.GiftSends[first].State == "accepted" && !TestHost.Shows("NewGift"));
-        Assert.Contains(BotLog(bot), l => l.Contains("gift_accepted " + first));
+        WaitFor(() => S.GiftSends[first].State == "accepted" && !TestHost.Shows("NewGift") && BotLog(bot).Any(l => l.Contains("gift_accepted " + first)));
 
         int second = Control($"/control/bot/gift?bot={bot.Id}&to={Me.Id}").GetProperty("id").GetInt32();
         WaitFor(() => TestHost.Shows("NewGift"));
         Click("RefuseGift");
-        WaitFor(() => S.GiftSends[second].State == "refused");
-        Assert.Contains(BotLog(bot), l => l.Contains("gift_refused " + second));
+        WaitFor(() => S.GiftSends[second].State == "refused" && BotLog(bot).Any(l => l.Contains("gift_refused " + second)));
     }
 
     [Fact]
@@ -215,9 +212,8 @@ public class SocialTests : IDisposable
         ButtonIn(row, "SendChips").onClick.Invoke();
         WaitFor(() => TestHost.Shows("SendFreeChips"));
         Click("SendFreeChips");
-        WaitFor(() => bot.Balance == botBalance + S.FreeChipsAmount);
+        WaitFor(() => bot.Balance == botBalance + S.FreeChipsAmount && BotLog(bot).Any(l => l.Contains("chips " + S.FreeChipsAmount)));
         Assert.Equal(myBalance - S.FreeChipsAmount, Me.Balance);
-        Assert.Contains(BotLog(bot), l => l.Contains("chips " + S.FreeChipsAmount));
         WaitFor(() => Singleton<PlayerHolder>.Instance.userInfo.balance == Me.Balance);
 
         Me.FreeChipsSent = S.FreeChipsDailyLimit;
