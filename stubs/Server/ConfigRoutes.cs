@@ -5,8 +5,7 @@
 //                                  feeds, xp, vips, promos (attributes as ConfigurationData parses them)
 //   GET /files/i18n/en.xml         <resources><string name="KEY">TEXT</string>…</resources>
 //   GET /files/promos/{pic}        a 1x1 PNG for every promo picture
-//   GET|POST /control/promo?pic=P&link=L   the configuration carries one promo {pic, link} from
-//                                  now on (none by default; an empty pic takes it out again)
+// The promos section is empty unless /control/promo (ControlRoutes) has set one.
 //
 // money@postfixes: the display suffixes of Helper.ConvertMoney, one per group of three digits,
 // separated by ',' with an empty first entry (no suffix below 1000):
@@ -64,13 +63,6 @@ public static class ConfigRoutes
         app.MapGet("/files/configs/poker.xml", () => Xml(ConfigXml(state)));
         app.MapGet("/files/i18n/en.xml", () => Xml(FeedXml()));
         app.MapGet("/files/promos/{pic}", () => Results.Bytes(ServerState.Png, "image/png"));
-        app.MapMethods("/control/promo", new[] { "GET", "POST" }, async (HttpRequest req) =>
-        {
-            var p = await ServerState.Params(req);
-            string pic = ServerState.Get(p, "pic");
-            state.Promo = string.IsNullOrEmpty(pic) ? null : (pic, ServerState.Get(p, "link") ?? "");
-            return ServerState.Json(new { success = true });
-        });
     }
 
     static IResult Xml(XDocument doc) =>

@@ -11,6 +11,8 @@
 //                                              → Disconnect popup); other codes are sent as
 //                                              the close status (silent in the client)
 //   POST /control/announce?message=TEXT         lobby AnnouncementEvent {message}
+//   POST /control/promo?pic=P&link=L            the configuration carries one promo {pic, link} from
+//                                              now on (none by default; an empty pic takes it out)
 namespace Server;
 
 public static class ControlRoutes
@@ -52,6 +54,14 @@ public static class ControlRoutes
             string message = ServerState.Get(p, "message");
             if (string.IsNullOrEmpty(message)) return ServerState.Error(400, "message is required");
             state.PushLobby("AnnouncementEvent", new { message });
+            return ServerState.Json(new { success = true });
+        });
+
+        app.MapMethods("/control/promo", GetPost, async (HttpRequest req) =>
+        {
+            var p = await ServerState.Params(req);
+            string pic = ServerState.Get(p, "pic");
+            state.Promo = string.IsNullOrEmpty(pic) ? null : (pic, ServerState.Get(p, "link") ?? "");
             return ServerState.Json(new { success = true });
         });
     }
