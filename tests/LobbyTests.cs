@@ -234,6 +234,20 @@ public class LobbyTests
     public void PlayNow_SeatsTheUserAtAnOccupiedTable()
     {
         TestHost.LoginAsGuest();
+        // With no room to join, the loader goes and the start screen stays.
+        var rooms = TestHost.Server.State.Rooms.ToArray();
+        TestHost.Server.State.Rooms.Clear();
+        try
+        {
+            Assert.Equal("", TestHost.Do("click PlayNow"));
+            Assert.True(TestHost.RunUntil(() => !TestHost.Shows("SimpleLoader")), TestHost.Screen());
+            Assert.Equal(ApplicationState.StartScreen, AM.state);
+        }
+        finally
+        {
+            foreach (var kv in rooms) TestHost.Server.State.Rooms[kv.Key] = kv.Value;
+        }
+
         Assert.Equal("", TestHost.Do("click PlayNow"));
         Assert.True(TestHost.RunUntil(() => AM.state == ApplicationState.Room && SingletonCustom<RoomGameManager>.Instance != null
             && SingletonCustom<RoomGameManager>.Instance.roomIsInit), TestHost.Screen());

@@ -119,6 +119,13 @@ public class SettingsTests
         Assert.True(ScreenHas("BlockBuddyRequests [off]"), TestHost.Screen());
         Assert.True(ScreenHas("BlockTableGifts [on]"), TestHost.Screen());
         Assert.True(ScreenHas("BlockChat [on]"), TestHost.Screen());
+
+        // A switch whose on side is the right one slides left and sets the sound off.
+        Transform knob = UnityEngine.Object.FindObjectsOfType<Transform>().First(t => t.name == "Knob");
+        knob.localPosition = new Vector3(30, 0, 0);
+        UnityEngine.Object.FindObjectOfType<RalriRen.SwitchButton>().SetOnState(true);
+        Click("Sound/Switch");
+        Assert.True(TestHost.RunUntil(() => Singleton<AudioManager>.Instance.State == AudioState.MuteAll && knob.localPosition.x == -30), TestHost.Screen());
     }
 
     // ---------- servers and reconnects ----------
@@ -177,11 +184,16 @@ public class SettingsTests
     {
         TestHost.LoginAsGuest();
         int id = Me.Id;
+        // The profile waits behind the settings; the disconnect destroys both.
+        OpenSettings();
+        bool shown = true;
+        Provider.Instance.EventManager.OnShowPopup += open => shown = open;
         Control("/control/close?userId=" + id + "&code=0");
         AssertPopup("Disconnect");
         Assert.False(State.IsOnline(id));
 
         Click("Disconnect/Reconnect");
+        Assert.False(shown);
         Assert.True(TestHost.RunUntil(() => State.IsOnline(id) && TestHost.StartScreenShown() && Popup() == ""), TestHost.Screen());
     }
 

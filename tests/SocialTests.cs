@@ -77,6 +77,13 @@ public class SocialTests : IDisposable
         WaitFor(() => Me.BuddyIds.Contains(bot.Id) && BotLog(bot).Any(l => l.Contains("buddy_accepted by " + Me.Id)));
         // The client reloads its user data: the buddy is in its list.
         WaitFor(() => Singleton<DirectoryHolder>.Instance.userData.blist.Contains(bot.Id));
+
+        // Within the minute, a second sender's repeated request is refused without a popup.
+        var other = S.CreateBot("Bot Again");
+        Control($"/control/bot/buddy_request?bot={other.Id}&to={Me.Id}");
+        WaitFor(() => TestHost.Shows("Buddy_Request"));
+        Control($"/control/bot/buddy_request?bot={other.Id}&to={Me.Id}");
+        WaitFor(() => BotLog(other).Any(l => l.Contains("buddy_refused by " + Me.Id)));
     }
 
     [Fact]
@@ -148,6 +155,14 @@ public class SocialTests : IDisposable
         Assert.Contains("IN THE GAME: <color=white>1", TextOn("FriendCount"));
         Click("BuddieFrame(Clone)");
         WaitFor(() => InRoom(room.Id));
+
+        // The state of several users is asked in one request.
+        var other = S.CreateBot("Bot Other");
+        string answer = null;
+        Provider.Instance.ConnectionManager.CheckBuddyState(r => answer = r, bot.Id.ToString(), other.Id.ToString());
+        WaitFor(() => answer != null);
+        Assert.Contains("\"id\":" + bot.Id + ",", answer);
+        Assert.Contains("\"id\":" + other.Id + ",", answer);
     }
 
     // ---------- Gifts and chips ----------

@@ -44,6 +44,12 @@ public class StartTests
         Assert.False(TestHost.Shows("GuestLogin"));
         Assert.False(TestHost.Shows("SimpleLoader"));
         Assert.Contains("UserName \"" + user.Name + "\"", TestHost.Screen());
+
+        // A login that names no room in empty gameInfo and roomInfo loads the start screen too.
+        Assert.Equal("", TestHost.Do("click TexasHoldem"));
+        Assert.True(TestHost.RunUntil(() => AM.state == ApplicationState.Lobby && TestHost.Shows("Lobby")), TestHost.Screen());
+        TestHost.Server.State.PushPlayer(user, "LoginEvent", new { userInfo = TestHost.Server.State.UserInfoOf(user), gameInfo = "", roomInfo = "" });
+        Assert.True(TestHost.RunUntil(() => TestHost.StartScreenShown() && !TestHost.Shows("Lobby")), TestHost.Screen());
     }
 
     [Fact]

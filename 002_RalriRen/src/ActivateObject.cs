@@ -8,7 +8,7 @@ public class ActivateObject : MonoBehaviour {
 
     void OnDestroy () {}
 
-    void OnCkick () {
+    void OnClick () {
         if (targetObject != null && !targetObject.activeSelf) {
             targetObject.SetActive (true);
         }

@@ -14,18 +14,14 @@ public class AntiSpamManager : MonoBehaviour {
     List<string> myPvpRequestUserList = new List<string>();
 
     /// <summary>
-    /// Only the first id goes into an empty list and returns false; while the list has entries, a
-    /// listed id returns true and others return false without being added.
+    /// A listed id returns true; any other id is listed for 60 seconds and returns false.
     /// </summary>
     public bool BlockBaddyAntispam(string userId)
     {
         bool result = false;
-        if (buddyRequestUserList.Count > 0)
+        if (buddyRequestUserList.Contains(userId))
         {
-            if (buddyRequestUserList.Contains(userId))
-            {
-                result = true;
-            }
+            result = true;
         }
         else
         {

@@ -98,8 +98,8 @@ public class AudioManager : Singleton<AudioManager>
     }
 
     /// <summary>
-    /// Waits for the clip length in scaled time, then drops the list kept for this clip index and
-    /// removes this component.
+    /// Waits for the clip length in scaled time, then takes this source out of the list kept for
+    /// this clip index and removes this component.
     /// </summary>
     private IEnumerator PlaySound(int index, AudioSource source)
     {
@@ -112,7 +112,7 @@ public class AudioManager : Singleton<AudioManager>
             yield return new WaitForEndOfFrame();
         }
 
-        playlist.Remove(index);
+        playlist[index].Remove(source);
         if (source)
             Destroy(source);
     }

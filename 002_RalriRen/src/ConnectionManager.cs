@@ -359,7 +359,7 @@ public class ConnectionManager : MonoBehaviour
 	{
 		Dictionary<string, string> post = new Dictionary<string, string> ();
         post.Add("authToken", Singleton<DirectoryHolder>.Instance.pockerUser.authToken);
-		SetRequest (PostRequest (string.Concat (ConstantData.POCKER_PATH, "/lobby/enter"), post), responceAction);
+		SetRequest (PostRequest (string.Concat (ConstantData.POCKER_PATH, "/lobby/enter"), post), LoginToGameSocketResponce);
 		post = null;
 	}
 
@@ -883,12 +883,12 @@ public class ConnectionManager : MonoBehaviour
                 if (data.success)
                 {
                     Singleton<DirectoryHolder>.Instance.userData.bonuses = data.bonuses;
-                    Singleton<PlayerHolder>.Instance.timeBonusDate = DateTime.Now.AddSeconds(Singleton<DirectoryHolder>.Instance.userData.bonuses.time_bonus.seconds);
 
                     SendGetUserDataEvent(RequestStatus.Ok);
                     
                     if (Singleton<DirectoryHolder>.Instance.userData != null && Singleton<DirectoryHolder>.Instance.userData.bonuses != null && Singleton<DirectoryHolder>.Instance.userData.bonuses.time_bonus != null)
                     {
+                        Singleton<PlayerHolder>.Instance.timeBonusDate = DateTime.Now.AddSeconds(Singleton<DirectoryHolder>.Instance.userData.bonuses.time_bonus.seconds);
                         StartCoroutine(TimeBonusTimer.Instance.TimerUpdater());
                     }
                 }
@@ -1735,7 +1735,8 @@ public class ConnectionManager : MonoBehaviour
 
         foreach (string element in userIds)
         {
-            post.Add("list[]", element.ToString());
+            // list[0], list[1], …: the token is the post's first entry.
+            post.Add("list[" + (post.Count - 1) + "]", element.ToString());
         }
 
         string path = ConstantData.CASINO_BUDDIES_CHECK;

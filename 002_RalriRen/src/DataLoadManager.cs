@@ -162,12 +162,15 @@ public class DataLoadManager : Singleton<DataLoadManager>
 										{
 											if (!www.responseHeaders["LOCATION"].Contains(".gif"))
 											{
-												sprite.sprite = Sprite.Create(www.texture, new Rect(0f, 0f, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f));
+												// Each read of www.texture makes a new texture.
+												Texture2D texture = www.texture;
+												sprite.sprite = Sprite.Create(texture, new Rect(0f, 0f, texture.width, texture.height), new Vector2(0.5f, 0.5f));
 											}
 										}
 										else
 										{
-											sprite.sprite = Sprite.Create(www.texture, new Rect(0f, 0f, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f));
+											Texture2D texture = www.texture;
+											sprite.sprite = Sprite.Create(texture, new Rect(0f, 0f, texture.width, texture.height), new Vector2(0.5f, 0.5f));
 										}
 									} 
 

@@ -186,7 +186,7 @@ public class FacebookPost : MonoBehaviour
 	{
 		Debug.LogError("IShareResult result: " + result.Error);
 		//if popup end normal show mesage
-		if (!result.Cancelled)
+		if (!result.Cancelled && string.IsNullOrEmpty(result.Error))
 		{
 			Singleton<PopupViewManager>.Instance.OpenPopup(WindowType.ViewMessage, WindowState.Null, new string[] {"Congratulations, post was published!" });
 		}

@@ -157,9 +157,7 @@ public class FbPostButton : MonoBehaviour {
                                     break;
                                 case FbPost.sitngo:
                                     if (!string.IsNullOrEmpty (feedImgUrl)) {
-                                        // This case assigns the caption from the description text,
-                                        // not from the caption text.
-                                        msg.FeedLinkCaption = msg.FeedLinkDescription.Replace ("[winner]", userName);
+                                        msg.FeedLinkDescription = msg.FeedLinkDescription.Replace ("[winner]", userName);
                                         if (Singleton<ConfigurationData>.Instance.pokerConfiguration.feeds.feeds.ContainsKey (valueKey)) {
                                             string newImgUrl = Singleton<ConfigurationData>.Instance.pokerConfiguration.feeds.feeds [valueKey];
                                             if (!string.IsNullOrEmpty (newImgUrl)) {

@@ -32,19 +32,16 @@ public class ItemRotate : MonoBehaviour
             // Resets the rotation on enable when resetInActive is set.
             transform.eulerAngles = Vector3.zero;
         }
+        // Disabling the object stops the coroutine, so each enable starts it again.
+        if (isNewStreem)
+        {
+            StartCoroutine("RotateInStreem");
+        }
     }
 
     public void SendRotate (bool rotate)
     {
         _rotate = rotate;
-    }
-
-    void Start()
-    {
-        if (isNewStreem)
-        {
-            StartCoroutine("RotateInStreem");
-        }
     }
 
     void OnDestroy()

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class Mask {
 	public int[] mask1 = new int[]{0,0,0,0,0,0,0,0,0};
-	public int[] mask2 = new int[]{2,6,0,1,3,4,5,7,9};
+	public int[] mask2 = new int[]{2,6,0,1,3,4,5,7,8};
 	public int[] mask3 = new int[]{2,4,6,0,1,3,5,7,8};
 	public int[] mask4 = new int[]{1,3,5,7,0,2,4,6,8};
 	public int[] mask5 = new int[]{1,2,4,6,7,0,3,5,8};

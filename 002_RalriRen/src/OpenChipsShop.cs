@@ -16,7 +16,10 @@ public class OpenChipsShop : MonoBehaviour, ICustomButton
     {
         if (Provider.Instance.InAppManager.IsInitialized())
         {
-            Singleton<PopupViewManager>.Instance.OpenPopup(WindowType.ChipsShop, WindowState.Null, playerId, playerName, Singleton<PlayerHolder>.Instance.userProfile.info.photo);
+            if (Singleton<PlayerHolder>.Instance.userProfile != null)
+                Singleton<PopupViewManager>.Instance.OpenPopup(WindowType.ChipsShop, WindowState.Null, playerId, playerName, Singleton<PlayerHolder>.Instance.userProfile.info.photo);
+            else
+                Singleton<PopupViewManager>.Instance.OpenPopup(WindowType.ChipsShop, WindowState.Null, playerId, playerName);
         }
         else
         {

@@ -27,10 +27,10 @@ public class PlayerHandler : Singleton<PlayerHandler>
 
 		Singleton<PlayerHolder>.Instance.userInfo = JsonConvert.DeserializeObject<UserInfo>(data["userInfo"].ToString());
 		Singleton<PlayerHolder>.Instance.userInfo.userName = Provider.Instance.Helper.ConvertPlayerName(Singleton<PlayerHolder>.Instance.userInfo.userName, 20);
-		// A login without both gameInfo and roomInfo is a fresh login, not a room restore, so the
-		// start screen is loaded instead. The same happens when both are present but one is empty,
-		// except that nothing at all is loaded in that case.
-		if (data["gameInfo"] != null && data["roomInfo"] != null)
+		// A login without both gameInfo and roomInfo, or with one of them empty, is a fresh login,
+		// not a room restore, so the start screen is loaded instead.
+		if (data["gameInfo"] != null && data["roomInfo"] != null
+			&& !string.IsNullOrEmpty(data["gameInfo"].ToString()) && !string.IsNullOrEmpty(data["roomInfo"].ToString()))
 		{
 			var gameInfo = data["gameInfo"].ToString();
 			var roomInfo = data["roomInfo"].ToString();

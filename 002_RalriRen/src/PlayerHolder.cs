@@ -79,10 +79,9 @@ public class PlayerHolder : Singleton<PlayerHolder> {
 	public decimal Balance { get { return userData.balance; }}
 	#endregion
 	/// <summary>
-	/// Subscribes in Start and unsubscribes in OnDisable. Re-enabling the object does not subscribe
-	/// again, because Start runs only once.
+	/// Subscribes in OnEnable and unsubscribes in OnDisable.
 	/// </summary>
-	private void Start ()
+	private void OnEnable ()
 	{
 		Provider.Instance.EventManager.OnUpdateBallance += EventManagerOnOnUpdateBallance;
 	}

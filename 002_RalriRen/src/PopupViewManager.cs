@@ -326,6 +326,10 @@ public class PopupViewManager : Singleton<PopupViewManager>
 				_stack[_stack.Count - 1].SetActive(true);
 				openedGamePopup = _stack[_stack.Count - 1];
 			}
+			else
+			{
+				Provider.Instance.EventManager.ShowPopup(false);
+			}
 
         }
 		Resources.UnloadUnusedAssets();
@@ -619,7 +623,7 @@ public class PopupViewManager : Singleton<PopupViewManager>
 		}
 		yield return new WaitForEndOfFrame();
 		GameObject popUp = Provider.Instance.ResourcesLoader.GetPopUp(type);
-		IPopUpMsg popUpmsg = popUp.GetComponent(typeof(IPopUpMsg)) as IPopUpMsg;
+		IPopUpMsg popUpmsg = popUp != null ? popUp.GetComponent(typeof(IPopUpMsg)) as IPopUpMsg : null;
 		if (popUpmsg != null)
 		{
 			popUpmsg.InitMessage(state, msg);
@@ -1141,6 +1145,8 @@ public class PopupViewManager : Singleton<PopupViewManager>
             var forDestroy = _stack.FindAll(pred => pred.GetComponent<SNG_Winner>() != null);
             for (int i = 0; i < forDestroy.Count; i++)
             {
+				// Destroy waits for the frame's end, so the entry leaves the stack now.
+				_stack.Remove(forDestroy[i]);
 				Destroy(forDestroy[i]);
             }
 

@@ -105,6 +105,7 @@ public class ProfileController : SingletonCustom<ProfileController>, IPopUpMsg
                 }
                 if (_profile.buyVipUsersButton != null)
                 {
+                    _profile.buyVipUsersButton.gameObject.SetActive(false);
                 }
                 break;
             // When viewing another player, the buy-VIP-for-them button is shown only if that

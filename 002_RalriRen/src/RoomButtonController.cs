@@ -108,10 +108,9 @@ public class RoomButtonController : SingletonCustom<RoomButtonController>
 				if (publicRooms != null) 
 				{
 					Provider.Instance.ApplicationManager.currentRoom = CurrentRoom.Public;
-					// The previous tab's toggle is set on before the reference moves to the new
-					// tab.
-					currentRoomsButton.isOn = true;
+					// The reference moves to the new tab, whose toggle is then set on.
 					currentRoomsButton = publicRooms;
+					currentRoomsButton.isOn = true;
 					SingletonCustom<RoomsViewManager>.Instance.InitRooms (RoomsViewManager.VievState.Public);
 					MinOrFeeText.text = "MIN";
 					// Alignment is reset only here, not in Start.
@@ -127,8 +126,8 @@ public class RoomButtonController : SingletonCustom<RoomButtonController>
 				if (vipRooms != null) 
 				{
 					Provider.Instance.ApplicationManager.currentRoom = CurrentRoom.Vip;
-					currentRoomsButton.isOn = true;
 					currentRoomsButton = vipRooms;
+					currentRoomsButton.isOn = true;
 					SingletonCustom<RoomsViewManager>.Instance.InitRooms (RoomsViewManager.VievState.Vip);
 					MinOrFeeText.text = "MIN";
 					MinOrFeeText.alignment = TextAnchor.MiddleCenter;
@@ -143,8 +142,8 @@ public class RoomButtonController : SingletonCustom<RoomButtonController>
 				if (sitnGo != null) 
 				{
 					Provider.Instance.ApplicationManager.currentRoom = CurrentRoom.SitnGo;
-					currentRoomsButton.isOn = true;
 					currentRoomsButton = sitnGo;
+					currentRoomsButton.isOn = true;
 					SingletonCustom<RoomsViewManager>.Instance.InitRooms (RoomsViewManager.VievState.Sitngo);
 					MinOrFeeText.text = "FEE";
 					MinOrFeeText.alignment = TextAnchor.MiddleCenter;
@@ -160,8 +159,8 @@ public class RoomButtonController : SingletonCustom<RoomButtonController>
 				if (spinNGoRooms != null) 
 				{
 					Provider.Instance.ApplicationManager.currentRoom = CurrentRoom.SpinNGo;
-					currentRoomsButton.isOn = true;
 					currentRoomsButton = spinNGoRooms;
+					currentRoomsButton.isOn = true;
 					SingletonCustom<RoomsViewManager>.Instance.InitRooms (RoomsViewManager.VievState.SpinNGo);
 					MinOrFeeText.text = "FEE";
 					MinOrFeeText.alignment = TextAnchor.MiddleCenter;

@@ -608,8 +608,9 @@ public class RoomsViewManager : SingletonCustom<RoomsViewManager>
         roomController.lockImage.SetActive(false);
 
         // Open and closed rooms are kept in separate lists so locked tables can be sorted on their
-        // own and placed after the joinable ones.
-        if (room.smallBet <= Singleton<ConfigurationData>.Instance.pokerConfiguration.levels.levels[lvl].maxBet)
+        // own and placed after the joinable ones. A maxBet of 0 locks none.
+        if (room.smallBet <= Singleton<ConfigurationData>.Instance.pokerConfiguration.levels.levels[lvl].maxBet
+            || Singleton<ConfigurationData>.Instance.pokerConfiguration.levels.levels[lvl].maxBet == 0)
         {
             openRoomList.Add(room1);
         }

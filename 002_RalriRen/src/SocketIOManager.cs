@@ -116,6 +116,8 @@ public class SocketIOManager : MonoBehaviour
         {
             Provider.Instance.EventManager.SendOnServerReboot();
         }
+        // The closed socket's keep-alive goes with it; the next OnOpen starts a new one.
+        StopCoroutine("SendFakeMessage");
         webSocket = null;
     }
 
@@ -153,7 +155,8 @@ public class SocketIOManager : MonoBehaviour
             }
         }
         // Cleared without unsubscribing handlers, so the next InitSocketManager skips
-        // CloseConnection for this socket.
+        // CloseConnection for this socket; its keep-alive stops here.
+        StopCoroutine("SendFakeMessage");
         webSocket = null;
     }
 }

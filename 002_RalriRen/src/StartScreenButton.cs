@@ -64,7 +64,8 @@ public class StartScreenButton : MonoBehaviour
     }
 
     /// <summary>
-    /// This unsubscribes first, so each PlayNow click handles exactly one room-list reply.
+    /// This unsubscribes first, so each PlayNow click handles exactly one room-list reply. When no
+    /// room is joined, the loader goes.
     /// </summary>
     void GetRoomRequest(iCore.RequestStatus status)
     {
@@ -114,6 +115,7 @@ public class StartScreenButton : MonoBehaviour
 						// bound is exclusive.
 						int index = UnityEngine.Random.Range(0, tempItemsBeforeFilters.Count);
 						Provider.Instance.ApplicationManager.PutInRoom(tempItemsBeforeFilters[index].roomId, tempItemsBeforeFilters[index].minBuyIn, string.Empty, "poker");
+						return;
 					}
 					else
 					{
@@ -126,7 +128,7 @@ public class StartScreenButton : MonoBehaviour
 								if (tempRooms[i].smallBet <= Singleton<ConfigurationData>.Instance.pokerConfiguration.levels.levels[Singleton<PlayerHolder>.Instance.userInfo.level - 1].maxBet || Singleton<ConfigurationData>.Instance.pokerConfiguration.levels.levels[Singleton<PlayerHolder>.Instance.userInfo.level - 1].maxBet == 0)
 								{
 									Provider.Instance.ApplicationManager.PutInRoom(tempRooms[i].roomId, tempRooms[i].minBuyIn, string.Empty, "poker");
-									break;
+									return;
 								}
 							}
 						}
@@ -143,12 +145,13 @@ public class StartScreenButton : MonoBehaviour
 							if (tempRooms[i].smallBet <= Singleton<ConfigurationData>.Instance.pokerConfiguration.levels.levels[Singleton<PlayerHolder>.Instance.userInfo.level - 1].maxBet || Singleton<ConfigurationData>.Instance.pokerConfiguration.levels.levels[Singleton<PlayerHolder>.Instance.userInfo.level - 1].maxBet == 0)
 							{
 								Provider.Instance.ApplicationManager.PutInRoom(tempRooms[i].roomId, tempRooms[i].minBuyIn, string.Empty, "poker");
-								break;
+								return;
 							}
 						}
 					}
 				}
 			}
         }
+        Provider.Instance.ApplicationManager.SendSimpleLoader(false, string.Empty);
     }
 }

@@ -20,16 +20,11 @@ namespace RalriRen
             // Neither experience value is used after it is read.
             int experience = Singleton<PlayerHolder>.Instance.userProfile.info.experience;
 
-            // The photo loads only when the level is at or past the number of configured levels; a
-            // level inside that range never loads it.
             if (Singleton<PlayerHolder>.Instance.userProfile.info.level < Singleton<ConfigurationData>.Instance.pokerConfiguration.levels.levels.Count)
             {
                 int expirience = Singleton<ConfigurationData>.Instance.pokerConfiguration.levels.levels[Singleton<PlayerHolder>.Instance.userProfile.info.level].xp;
             }
-            else
-            {
-                StartCoroutine(Singleton<DataLoadManager>.Instance.LoadPhoto(Singleton<PlayerHolder>.Instance.userProfile.info.photo, photo.gameObject));
-            }
+            StartCoroutine(Singleton<DataLoadManager>.Instance.LoadPhoto(Singleton<PlayerHolder>.Instance.userProfile.info.photo, photo.gameObject));
         }
 
         private void InitButtons()

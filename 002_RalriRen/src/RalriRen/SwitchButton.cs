@@ -96,8 +96,7 @@ namespace RalriRen
         {
             Vector3 newPos = Vector3.zero;
 
-            // Moving toward larger x is taken as switching off. This only holds when onPos is
-            // negative.
+            // The knob slides toward the target; the target, not the direction, gives the state.
             if (position > moveButton.localPosition.x)
             {
                 while (moveButton.localPosition.x < position)
@@ -112,13 +111,6 @@ namespace RalriRen
                 newPos = moveButton.localPosition;
                 newPos.x = position;
                 moveButton.localPosition = newPos;
-
-                state = State.Off;
-
-                if (OnSetOffState != null)
-                {
-                    OnSetOffState();
-                }
             }
             else
             {
@@ -133,7 +125,19 @@ namespace RalriRen
                 newPos = moveButton.localPosition;
                 newPos.x = position;
                 moveButton.localPosition = newPos;
+            }
 
+            if (position == offPos)
+            {
+                state = State.Off;
+
+                if (OnSetOffState != null)
+                {
+                    OnSetOffState();
+                }
+            }
+            else
+            {
                 state = State.On;
 
                 if (OnSetOnState != null)
