@@ -147,10 +147,72 @@ public class StartRuleTests
     [InlineData("1000000", MoneyDisplayMode.MODE_SHORT, "1M")]
     [InlineData("2500", MoneyDisplayMode.MODE_LONG, "2.5 K")]
     [InlineData("2500000", MoneyDisplayMode.MODE_NUMBER, "2,500,000")]
+    [InlineData("2500000", MoneyDisplayMode.MODE_POSTFIX, "2,500,000")]
     public void ConvertMoney_WithTheConfigPostfixes(string amount, MoneyDisplayMode mode, string shown)
     {
         var helper = new Helper { convertDataKeys = Keys };
         Assert.Equal(shown, helper.ConvertMoney(amount, mode));
+    }
+
+    [Theory]
+    [InlineData("12", 2, true, "12")]
+    [InlineData("123456", 2, true, "123.4K")]
+    [InlineData("1500", 0, false, "1,5K")]
+    public void SmallMoney_AddsOneDigitAfterTheLeadingGroup(string amount, int limit, bool point, string shown)
+    {
+        var helper = new Helper { convertDataKeys = Keys };
+        Assert.Equal(shown, helper.SmallMoney(amount, limit, point));
+    }
+
+    [Fact]
+    public void ConvertMoney_PointMode_StaysWithinTheKeysAndTurnsTheCulturesGroupIntoItsPoint()
+    {
+        var helper = new Helper { convertDataKeys = Keys };
+        Assert.Equal("1,230Q", helper.ConvertMoney(1230000000000000000m, 9, true));
+
+        System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("fr-FR");
+        try
+        {
+            Assert.Equal("1,23M", helper.ConvertMoney(1230000m, 9, true));
+        }
+        finally
+        {
+            System.Globalization.CultureInfo.CurrentCulture = culture;
+        }
+    }
+
+    [Fact]
+    public void BigDecimal_AddsSubtractsAndMultipliesDigitLists()
+    {
+        Assert.Equal("10", (new BigDecimal("5") + new BigDecimal("5")).ToString());
+        Assert.Equal("1000", (new BigDecimal("995") + new BigDecimal("5")).ToString());
+        Assert.Equal("1000", (new BigDecimal("995") + 5m).ToString());
+        Assert.Equal("702", (new BigDecimal("78") * 9m).ToString());
+        Assert.Equal("509", (new BigDecimal("515") - new BigDecimal("6")).ToString());
+        Assert.Equal("99", (new BigDecimal("100") - new BigDecimal("1")).ToString());
+        Assert.Equal("0", (new BigDecimal("12") - new BigDecimal("19")).ToString());
+        Assert.Equal("5", (new BigDecimal("55") - new BigDecimal("50")).ToString());
+        Assert.Equal("99", (new BigDecimal("100") - 1m).ToString());
+        Assert.Equal("0", (new BigDecimal("12") - 19m).ToString());
+    }
+
+    [Fact]
+    public void ConfigBetsAndVipBonuses_ReadTheXmlsDotsUnderACommaCulture()
+    {
+        System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try
+        {
+            var bets = new ConfigurationData.Bets(System.Xml.Linq.XElement.Parse("<bets buyInMin=\"0.5\" buyInMax=\"1000.25\"><bet value=\"0.5\"/></bets>"));
+            Assert.Equal(new[] { 0.5m, 1000.25m, 0.5m }, new[] { bets.buyInMin, bets.buyInMax, bets.bets[0].value });
+            ConfigurationData.VIP.VipData vip = new ConfigurationData.VIP(System.Xml.Linq.XElement.Parse("<vips><vip bonus=\"1.5\" bonus_extra=\"0.25\" chips_extra=\"2.5\"/></vips>").Elements()).dataList[0];
+            Assert.Equal(new[] { 1.5m, 0.25m, 2.5m }, new[] { vip.bonus, vip.bonus_extra, vip.chips_extra });
+        }
+        finally
+        {
+            System.Globalization.CultureInfo.CurrentCulture = culture;
+        }
     }
 
     [Fact]

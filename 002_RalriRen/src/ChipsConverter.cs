@@ -161,8 +161,8 @@ public class BigDecimal : System.IComparable
             big = bg2;
         }
 
-        // The overloaded == compares digits, not references.
-        if (big == bg1)
+        // The overloaded == compares digits, so the references are compared here.
+        if (ReferenceEquals(big, bg1))
         {
             little = bg2;
         }
@@ -171,12 +171,14 @@ public class BigDecimal : System.IComparable
             little = bg1;
         }
         // Digit-wise add with carry. Example: 47 + 5 is [7,4] + [5]. 7+5=12 leaves 2 and carries 1
-        // into 4, giving [2,5], which is 52.
-        for (int j = 0; j < little.layers.Count; j++)
+        // into 4, giving [2,5], which is 52. The loop runs over all of big's digits, taking little's
+        // missing digits as 0, so a carry into a 9 goes on to the next digit.
+        for (int j = 0; j < big.layers.Count; j++)
         {
-            if (big.layers[j] + little.layers[j] > 9)
+            decimal digit = j < little.layers.Count ? little.layers[j] : 0;
+            if (big.layers[j] + digit > 9)
             {
-                big.layers[j] = big.layers[j] + little.layers[j] - 10;
+                big.layers[j] = big.layers[j] + digit - 10;
                 if (j + 1 == big.layers.Count)
                 {
                     // A carry out of the top digit appends a new digit. Example: 8 + 5 gives
@@ -191,7 +193,7 @@ public class BigDecimal : System.IComparable
             }
             else
             {
-                big.layers[j] = big.layers[j] + little.layers[j];
+                big.layers[j] = big.layers[j] + digit;
             }
         }
 
@@ -219,11 +221,12 @@ public class BigDecimal : System.IComparable
         }
 
 
-        for (int j = 0; j < little.layers.Count; j++)
+        for (int j = 0; j < big.layers.Count; j++)
         {
-            if (big.layers[j] + little.layers[j] > 9)
+            decimal digit = j < little.layers.Count ? little.layers[j] : 0;
+            if (big.layers[j] + digit > 9)
             {
-                big.layers[j] = big.layers[j] + little.layers[j] - 10;
+                big.layers[j] = big.layers[j] + digit - 10;
                 if (j + 1 == big.layers.Count)
                 {
                     big.layers.Add(1);
@@ -236,7 +239,7 @@ public class BigDecimal : System.IComparable
             }
             else
             {
-                big.layers[j] = big.layers[j] + little.layers[j];
+                big.layers[j] = big.layers[j] + digit;
             }
         }
 
@@ -249,12 +252,12 @@ public class BigDecimal : System.IComparable
     #region Minus
 
     /// <summary>
-    /// The result is never negative. If bg1 has fewer digits than bg2, a new single-digit 0 is
-    /// returned. Otherwise bg1 itself is changed and returned.
+    /// The result is never negative. If bg1 is less than bg2, a new single-digit 0 is returned.
+    /// Otherwise bg1 itself is changed, its leading zeros dropped, and returned.
     /// </summary>
     public static BigDecimal operator -(BigDecimal bg1, BigDecimal bg2)
     {
-        if (bg1.layers.Count < bg2.layers.Count)
+        if (bg1 < bg2)
         {
             BigDecimal v = new BigDecimal();
             v.layers = new List<decimal>();
@@ -267,15 +270,22 @@ public class BigDecimal : System.IComparable
         {
             if (bg1.layers[j] - bg2.layers[j] < 0)
             {
-                // A borrow takes 1 from the next digit. Example: 52 - 7 is [2,5] - [7]. The 5
-                // becomes 4, then 2+10-7=5, giving [5,4], which is 45.
-                if (bg1.layers[j + 1] - 1 == 0)
+                // A borrow takes 1 from the next non-zero digit, and the zeros on the way become 9.
+                // Example: 52 - 7 is [2,5] - [7]. The 5 becomes 4, then 2+10-7=5, giving [5,4],
+                // which is 45. A top digit that becomes 0 is dropped.
+                int k = j + 1;
+                while (bg1.layers[k] == 0)
                 {
-                    bg1.layers.Remove(bg1.layers[j + 1]);
+                    bg1.layers[k] = 9;
+                    k++;
+                }
+                if (bg1.layers[k] - 1 == 0 && k + 1 == bg1.layers.Count)
+                {
+                    bg1.layers.RemoveAt(k);
                 }
                 else
                 {
-                    bg1.layers[j + 1] = bg1.layers[j + 1] - 1;
+                    bg1.layers[k] = bg1.layers[k] - 1;
                 }
 
                 bg1.layers[j] = bg1.layers[j] + 10 - bg2.layers[j];
@@ -285,13 +295,18 @@ public class BigDecimal : System.IComparable
                 bg1.layers[j] = bg1.layers[j] - bg2.layers[j];
             }
         }
+        // Comparisons go by digit count first, so zeros left on top are dropped.
+        while (bg1.layers.Count > 1 && bg1.layers[bg1.layers.Count - 1] == 0)
+        {
+            bg1.layers.RemoveAt(bg1.layers.Count - 1);
+        }
         UnityEngine.Debug.LogError(bg1);
         return bg1;
     }
 
     public static BigDecimal operator -(BigDecimal bg1, decimal bg2)
     {
-        if (bg1.layers.Count < bg2.ToString().Length)
+        if (bg1 < bg2)
         {
             BigDecimal v = new BigDecimal();
             v.layers = new List<decimal>();
@@ -307,13 +322,19 @@ public class BigDecimal : System.IComparable
         {
             if (bg1.layers[j] - little.layers[j] < 0)
             {
-                if (bg1.layers[j + 1] - 1 == 0)
+                int k = j + 1;
+                while (bg1.layers[k] == 0)
                 {
-                    bg1.layers.Remove(bg1.layers[j + 1]);
+                    bg1.layers[k] = 9;
+                    k++;
+                }
+                if (bg1.layers[k] - 1 == 0 && k + 1 == bg1.layers.Count)
+                {
+                    bg1.layers.RemoveAt(k);
                 }
                 else
                 {
-                    bg1.layers[j + 1] = bg1.layers[j + 1] - 1;
+                    bg1.layers[k] = bg1.layers[k] - 1;
                 }
 
                 bg1.layers[j] = bg1.layers[j] + 10 - little.layers[j];
@@ -322,6 +343,10 @@ public class BigDecimal : System.IComparable
             {
                 bg1.layers[j] = bg1.layers[j] - little.layers[j];
             }
+        }
+        while (bg1.layers.Count > 1 && bg1.layers[bg1.layers.Count - 1] == 0)
+        {
+            bg1.layers.RemoveAt(bg1.layers.Count - 1);
         }
         UnityEngine.Debug.LogError(bg1);
         return bg1;
@@ -338,19 +363,24 @@ public class BigDecimal : System.IComparable
     /// </summary>
     public static BigDecimal operator *(BigDecimal bg1, decimal bg2)
     {
+        // The carry of each digit's product is added to the next digit's product. An overflowing
+        // top digit appends a 0 that takes the carry on the next pass.
+        decimal carry = 0;
         for (int i = 0; i < bg1.layers.Count; i++)
         {
-            bg1.layers[i] = bg1.layers[i] * bg2;
+            bg1.layers[i] = bg1.layers[i] * bg2 + carry;
+            carry = 0;
             if (bg1.layers[i] > 9)
             {
                 if (i + 1 == bg1.layers.Count)
                 {
-                    bg1.layers.Add(bg1.layers[i] / 10);
+                    bg1.layers.Add(0);
+                    carry = decimal.Truncate(bg1.layers[i] / 10);
                     bg1.layers[i] = bg1.layers[i] % 10;
                 }
                 else
                 {
-                    bg1.layers[i + 1] = bg1.layers[i] / 10;
+                    carry = decimal.Truncate(bg1.layers[i] / 10);
                     bg1.layers[i] = bg1.layers[i] % 10;
                 }
             }

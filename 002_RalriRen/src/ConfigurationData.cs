@@ -491,8 +491,8 @@ public class ConfigurationData : Singleton<ConfigurationData>
 
 		/// <summary>
 		/// Attributes of the "bets" element give the buy-in limits and text; each child element
-		/// gives one bet. Convert.ToDecimal parses with the current culture, so the decimal
-		/// separator depends on the device locale.
+		/// gives one bet. The XML writes decimals with a dot, so Convert.ToDecimal parses with the
+		/// invariant culture, whatever the device locale.
 		/// </summary>
 		public Bets(XElement _element)
 		{
@@ -513,12 +513,12 @@ public class ConfigurationData : Singleton<ConfigurationData>
 						}
 						else
 						{
-							this.buyInMax = Convert.ToDecimal(current.Value);
+							this.buyInMax = Convert.ToDecimal(current.Value, System.Globalization.CultureInfo.InvariantCulture);
 						}
 					}
 					else
 					{
-						this.buyInMin = Convert.ToDecimal(current.Value);
+						this.buyInMin = Convert.ToDecimal(current.Value, System.Globalization.CultureInfo.InvariantCulture);
 					}
 				}
 			}
@@ -532,7 +532,7 @@ public class ConfigurationData : Singleton<ConfigurationData>
 					{
 						if (a2 == "value")
 						{
-							bet.value = Convert.ToDecimal(current3.Value);
+							bet.value = Convert.ToDecimal(current3.Value, System.Globalization.CultureInfo.InvariantCulture);
 						}
 					}
 				}
@@ -808,8 +808,9 @@ public class ConfigurationData : Singleton<ConfigurationData>
 		}
 
 		/// <summary>
-		/// decimal.Parse uses the current culture and throws on empty or malformed values; absent
-		/// numeric attributes stay 0 and absent strings stay null.
+		/// decimal.Parse uses the invariant culture, as the XML writes decimals with a dot, and
+		/// throws on empty or malformed values; absent numeric attributes stay 0 and absent
+		/// strings stay null.
 		/// </summary>
 		public VIP(IEnumerable<XElement> _elements)
 		{
@@ -835,17 +836,17 @@ public class ConfigurationData : Singleton<ConfigurationData>
 											{
 												if (a == "chips_extra")
 												{
-													vipData.chips_extra = decimal.Parse(current2.Value);
+													vipData.chips_extra = decimal.Parse(current2.Value, System.Globalization.CultureInfo.InvariantCulture);
 												}
 											}
 											else
 											{
-												vipData.bonus_extra = decimal.Parse(current2.Value);
+												vipData.bonus_extra = decimal.Parse(current2.Value, System.Globalization.CultureInfo.InvariantCulture);
 											}
 										}
 										else
 										{
-											vipData.bonus = decimal.Parse(current2.Value);
+											vipData.bonus = decimal.Parse(current2.Value, System.Globalization.CultureInfo.InvariantCulture);
 										}
 									}
 									else

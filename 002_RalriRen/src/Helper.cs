@@ -32,19 +32,21 @@ public class Helper
 
     /// <summary>
     /// Adds one more digit after the leading group. The digit is inserted at position length % 3,
-    /// or at 3 when the length is a multiple of 3, and only when it is not '0'.
+    /// or at 3 when the length is a multiple of 3, and only when it is not '0'. Amounts of up to 3
+    /// digits have no such digit, and with limit 0 the prefix result already carries its fraction,
+    /// so both are returned as the prefix code gives them.
     /// </summary>
     public string SmallMoney(string money, int limit=0, bool point=false)
     {
         string result = ConvertToDecimalPrefixes(money, limit, point);
         if (money.ToString().Length - (money.ToString().Length / 3 * 3) != 0)
         {
-            if (money.ToString()[money.ToString().Length - ((money.ToString().Length / 3 * 3))] != '0')
+            if (limit > 0 && money.ToString().Length > 3 && money.ToString()[money.ToString().Length - ((money.ToString().Length / 3 * 3))] != '0')
             {
                 result = result.Insert(money.ToString().Length - ((money.ToString().Length / 3 * 3)), "." + money.ToString()[money.ToString().Length - ((money.ToString().Length / 3 * 3))]);
             }
         }
-        else if (money.ToString().Length > 3 && money.ToString()[3] != '0')
+        else if (limit > 0 && money.ToString().Length > 3 && money.ToString()[3] != '0')
         {
             result = result.Insert(3, "." + money.ToString()[3]);
         }
@@ -88,7 +90,9 @@ public class Helper
                     }
                     else
                     {
+                        // The first group stays whole, so one less step is counted.
                         buffer = money.Substring(0, 3);
+                        digit_limit--;
                     }
                    
                     if (buffer.Length < lim)
@@ -131,7 +135,9 @@ public class Helper
             decimal result = Convert.ToDecimal(buffer);
             if (point == true)
             {
-                // The "###,###" format uses the current culture's group separator.
+                // The "###,###" format uses the current culture's group separator, so the step below
+                // turns that separator into the culture's decimal separator.
+                string group = System.Globalization.NumberFormatInfo.CurrentInfo.NumberGroupSeparator;
                 buffer = result.ToString(format);
                 if (buffer.Length > 3)
                 {
@@ -140,19 +146,20 @@ public class Helper
                     string chunk = chars[2].ToString();
                     // With point set, "1,230" in one suffix step becomes "1.23" in the next step,
                     // and "1,200" becomes "1.2".
-                    if (chunk == "0")
+                    // No step is taken past the last key.
+                    if (chunk == "0" && digit_limit < convertDataKeys.Count - 1)
                     {
                         digit_limit++;
                         buffer = buffer.Substring(0, buffer.Length - 1);
                         chunk = chars[1].ToString();
                         if (chunk == "0")
                             buffer = buffer.Substring(0, buffer.Length - 1);
-                        if (buffer.Contains(","))
+                        if (buffer.Contains(group))
                         {
-                            int indx = buffer.LastIndexOf(",");
+                            int indx = buffer.LastIndexOf(group);
                             string part1 = buffer.Substring(0, indx);
-                            string part2 = buffer.Substring(indx + 1, buffer.Length - (indx + 1));
-                            buffer = part1 + "." + part2;
+                            string part2 = buffer.Substring(indx + group.Length, buffer.Length - (indx + group.Length));
+                            buffer = part1 + System.Globalization.NumberFormatInfo.CurrentInfo.NumberDecimalSeparator + part2;
                         }
                     }
                 }
@@ -247,7 +254,7 @@ public class Helper
         switch (mode)
         {
             case MoneyDisplayMode.MODE_POSTFIX:
-                keyIndex = (int)firstKey[0];
+                keyIndex = keys.IndexOf(firstKey);
                 break;
             case MoneyDisplayMode.MODE_NUMBER:
             {
