@@ -317,6 +317,29 @@ public class SocialTests : IDisposable
         Click("Previous");                              // the first page is the end
         Assert.Equal(lb.perPage - 1, lb.userIndex);
 
+        // Refreshes the server refuses (the session's token no longer valid) keep the friends
+        // shown, and the arrows still page them.
+        for (int i = 1; i <= 4; i++) MakeBuddies(Me, S.CreateBot("Bot Mate" + i));
+        Click("Tabs/Friends");
+        WaitFor(() => lb.friendsLeaderboard.top_chips_friends.Length == 6 && lb.userList.frames[0].user_id != "");
+        var friends = lb.friendsLeaderboard.top_chips_friends;
+        var me = Me;
+        string token = me.CasinoToken;
+        try
+        {
+            using var log = new ClientLog();
+            int Refused() => log.Text.Split("Invalid token").Length - 1;
+            me.CasinoToken = "expired";
+            Click("Tabs/Country");
+            WaitFor(() => Refused() == 1);
+            Click("Tabs/Friends");
+            WaitFor(() => Refused() == 2);
+        }
+        finally { me.CasinoToken = token; }
+        Click("Next");
+        WaitFor(() => !lb.userList.isMoving && lb.userIndex == lb.perPage);
+        Assert.Equal(friends[lb.perPage].id.ToString(), lb.userList.frames[lb.userList.frames.Count - 1].user_id);
+
         Click("Close");
         WaitFor(() => !TestHost.Shows("Leaderboard") && !Singleton<PopupViewManager>.Instance.ContainPopup(WindowType.Leaderboard));
     }

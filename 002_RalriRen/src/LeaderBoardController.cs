@@ -425,10 +425,11 @@ public class LeaderBoardController : SingletonCustom <LeaderBoardController>
     /// </summary>
     private void SetFriendsTop(string response)
     {
-        friendsLeaderboard = JsonConvert.DeserializeObject<FriendsLeaderboard>(response);
+        FriendsLeaderboard friends = JsonConvert.DeserializeObject<FriendsLeaderboard>(response);
 
-        if (friendsLeaderboard != null && friendsLeaderboard.success)
+        if (friends != null && friends.success)
         {
+            friendsLeaderboard = friends;
             // Every new ranking restarts at the first page.
             page = 0;
             pageCount = GetPageCount(friendsLeaderboard.top_chips_friends.Length);
@@ -477,10 +478,11 @@ public class LeaderBoardController : SingletonCustom <LeaderBoardController>
 
     private void SetCountryTop(string response)
     {
-        countryLeaderboard = JsonConvert.DeserializeObject<CountryLeaderboard>(response);
+        CountryLeaderboard country = JsonConvert.DeserializeObject<CountryLeaderboard>(response);
 
-        if (countryLeaderboard != null && countryLeaderboard.success)
+        if (country != null && country.success)
         {
+            countryLeaderboard = country;
             page = 0;
             pageCount = GetPageCount(countryLeaderboard.top_chips_country.Length);
             curPageType = PageType.Country;
@@ -512,10 +514,11 @@ public class LeaderBoardController : SingletonCustom <LeaderBoardController>
 
     private void SetWorldTop(string response)
     {
-        worldLeaderboard = JsonConvert.DeserializeObject<WorldLeaderboard>(response);
+        WorldLeaderboard world = JsonConvert.DeserializeObject<WorldLeaderboard>(response);
 
-        if (worldLeaderboard != null && worldLeaderboard.success)
+        if (world != null && world.success)
         {
+            worldLeaderboard = world;
             page = 0;
             pageCount = GetPageCount(worldLeaderboard.top_chips_world.Length);
             curPageType = PageType.World;
@@ -637,7 +640,7 @@ public class LeaderBoardController : SingletonCustom <LeaderBoardController>
                 currentFrame.balance.text = leaderboard[userIndex - perPage + 1].balance == 0 ? "0" : Provider.Instance.Helper.ConvertMoney(leaderboard[userIndex - perPage + 1].balance.ToString(), MoneyDisplayMode.MODE_SHORT_CUT);
                 StartCoroutine(Singleton<DataLoadManager>.Instance.LoadPhoto(leaderboard[userIndex - perPage + 1].photo, currentFrame.photo));
                 currentFrame.playerPhoto = leaderboard[userIndex - perPage + 1].photo;
-                currentFrame.ChangeState(LeaderboardFrame.State.WorldTop);
+                currentFrame.ChangeState(LeaderboardFrame.State.FriendActive);
                 currentFrame.EnableBragButton(true);
 
                 if (leaderboard[userIndex - perPage + 1].id == Singleton<PlayerHolder>.Instance.userInfo.id)
@@ -729,7 +732,7 @@ public class LeaderBoardController : SingletonCustom <LeaderBoardController>
                 currentFrame.balance.text = leaderboard[userIndex].balance == 0 ? "0" : Provider.Instance.Helper.ConvertMoney(leaderboard[userIndex].balance.ToString(), MoneyDisplayMode.MODE_SHORT_CUT);
                 StartCoroutine(Singleton<DataLoadManager>.Instance.LoadPhoto(leaderboard[userIndex].photo, currentFrame.photo));
                 currentFrame.playerPhoto = leaderboard[userIndex].photo;
-                currentFrame.ChangeState(LeaderboardFrame.State.WorldTop);
+                currentFrame.ChangeState(LeaderboardFrame.State.FriendActive);
                 currentFrame.EnableBragButton(true);
                 if (leaderboard[userIndex].id == Singleton<PlayerHolder>.Instance.userInfo.id)
                 {
