@@ -220,6 +220,8 @@ public class ClubTests
                 find.frameSets.Select(s => s.curPosition).OrderBy(p => p));
             foreach (ClubFrameSet set in find.frameSets)
                 Assert.Equal(((int)set.curPosition - 1) * JoinClub.step, set.transform.position.x, 3);
+            // The side sets' cards start hidden in the view; the page filled into them shows.
+            Assert.Equal(prefix + " " + ((Math.Min(page, 4) - 1) * 4 + 1).ToString("00"), CentreNames().FirstOrDefault());
         }
         Assert.Equal(new[] { prefix + " 13" }, CentreNames());
 

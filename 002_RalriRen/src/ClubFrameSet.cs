@@ -40,8 +40,8 @@ public class ClubFrameSet : MonoBehaviour
 
     void Start()
     {
-        // Only active children are found, so a frame that starts inactive is never filled.
-        m_clubFrame = GetComponentsInChildren<ClubFrame>();
+        // Inactive children are found too, so a frame that starts inactive is filled later.
+        m_clubFrame = GetComponentsInChildren<ClubFrame>(true);
     }
 
     #region Delegat 화살표 실행
