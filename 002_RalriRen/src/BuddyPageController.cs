@@ -65,6 +65,10 @@ public class BuddyPageController : MonoBehaviour {
 					{
 						block.deleteButton.SetActive(false);
 					}
+					else
+					{
+						block.deleteButton.SetActive(true);
+					}
 					StartCoroutine(Singleton<DataLoadManager>.Instance.LoadPhoto (buddy.photo, block.photo, null));
 				}
 

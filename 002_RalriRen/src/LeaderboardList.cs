@@ -61,7 +61,7 @@ public class LeaderboardList : MonoBehaviour
 			if(Input.GetKeyDown(KeyCode.LeftArrow))
 			{
 				Canvas.ForceUpdateCanvases();
-
+				MoveLeft();
 			}else if(Input.GetKeyDown(KeyCode.RightArrow))
 			{
 				MoveRight();

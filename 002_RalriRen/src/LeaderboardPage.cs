@@ -98,11 +98,12 @@ public class LeaderboardPage : MonoBehaviour
 	/// </summary>
 	void SetupFriendsFrames (SetPage<FriendsLeaderboard.Friend> leaderboard)
 	{
-		// Unlike the other setups, every frame is turned on first and only null entries are hidden
-		// again.
+		// Unlike the other setups, every frame is turned on first, then frames past the page and
+		// null entries are hidden again.
 		foreach (LeaderboardFrame l in frame) {
 			l.gameObject.SetActive (true);
 		}
+		SetActiveImages (leaderboard.frame.Length);
 
 		// Frames are indexed by entry, so the page must not hold more entries than there are
 		// frames.

@@ -260,10 +260,11 @@ namespace RalriRen
         /// </summary>
         private void SetClubTop(string response)
         {
-            clubLeaderboard = JsonConvert.DeserializeObject<ClubLeaderboard>(response);
+            ClubLeaderboard club = JsonConvert.DeserializeObject<ClubLeaderboard>(response);
 
-            if (clubLeaderboard != null && clubLeaderboard.success)
+            if (club != null && club.success)
             {
+                clubLeaderboard = club;
                 // Resetting to page 0 comes before SendPage because SendPage reads page.
                 page = 0;
                 pageCount = GetPageCount(clubLeaderboard.top_chips_club.Length);
@@ -305,10 +306,11 @@ namespace RalriRen
 
         private void SetFriendsTop(string response)
         {
-            friendsLeaderboard = JsonConvert.DeserializeObject<FriendsLeaderboard>(response);
+            FriendsLeaderboard friends = JsonConvert.DeserializeObject<FriendsLeaderboard>(response);
 
-            if (friendsLeaderboard != null && friendsLeaderboard.success)
+            if (friends != null && friends.success)
             {
+                friendsLeaderboard = friends;
                 page = 0;
                 pageCount = GetPageCount(friendsLeaderboard.top_chips_friends.Length);
                 curPageType = PageType.Friends;
@@ -345,10 +347,11 @@ namespace RalriRen
 
         private void SetCountryTop(string response)
         {
-            countryLeaderboard = JsonConvert.DeserializeObject<CountryLeaderboard>(response);
+            CountryLeaderboard country = JsonConvert.DeserializeObject<CountryLeaderboard>(response);
 
-            if (countryLeaderboard != null && countryLeaderboard.success)
+            if (country != null && country.success)
             {
+                countryLeaderboard = country;
                 page = 0;
                 pageCount = GetPageCount(countryLeaderboard.top_chips_country.Length);
                 curPageType = PageType.Country;
@@ -384,10 +387,11 @@ namespace RalriRen
 
         private void SetWorldTop(string response)
         {
-            worldLeaderboard = JsonConvert.DeserializeObject<WorldLeaderboard>(response);
+            WorldLeaderboard world = JsonConvert.DeserializeObject<WorldLeaderboard>(response);
 
-            if (worldLeaderboard != null && worldLeaderboard.success)
+            if (world != null && world.success)
             {
+                worldLeaderboard = world;
                 page = 0;
                 pageCount = GetPageCount(worldLeaderboard.top_chips_world.Length);
                 curPageType = PageType.World;
@@ -427,10 +431,11 @@ namespace RalriRen
         /// </summary>
         private void SetBuddies(string response)
         {
-            buddies = JsonConvert.DeserializeObject<Buddies>(response);
+            Buddies result = JsonConvert.DeserializeObject<Buddies>(response);
 
-            if (buddies != null && buddies.success)
+            if (result != null && result.success)
             {
+                buddies = result;
                 buddyPage = 0;
                 buddyPageCount = GetPageCount(buddies.buddies.Length);
 
@@ -449,10 +454,11 @@ namespace RalriRen
         /// </summary>
         private void SetBuddiesSearch(string response)
         {
-            buddies = JsonConvert.DeserializeObject<Buddies>(response);
+            Buddies result = JsonConvert.DeserializeObject<Buddies>(response);
 
-            if (buddies != null && buddies.success)
+            if (result != null && result.success)
             {
+                buddies = result;
                 page = 0;
                 pageCount = GetPageCount(buddies.buddies.Length);
                 curPageType = PageType.Buddies;

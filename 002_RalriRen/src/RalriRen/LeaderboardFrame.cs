@@ -100,8 +100,9 @@ namespace RalriRen
 
         private void OnEnable()
         {
-            // Only Invite gets a handler. The other buttons have no click action set here.
+            // Only Invite and SendChips get a handler. The other buttons have no click action here.
             SetupButton(IniviteClick, Button.Invite);
+            SetupButton(SendChipsClick, Button.SendChips);
         }
 
         private void SendChipsClick()
