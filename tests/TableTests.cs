@@ -48,13 +48,14 @@ public class TableTests : IDisposable
     [Fact]
     public void SitDown_BuyInBetweenTheRoomLimits_RebuyAndAutoRebuyAddChips()
     {
+        S.FindRoom(Quiet).MaxBuyIn = 10030;             // a top off the room's 50 steps
         Join(Quiet);                                    // nobody else: no hand starts, so rebuys are allowed
         string seat = EmptySeat();
         Ok("click " + seat + "/Sit");
         Assert.True(TestHost.RunUntil(() => Active("SitIn/Amount") && TextOf("SitIn/Amount") != ""), TestHost.Screen());
         Assert.Equal(Money(1000), TextOf("SitIn/Min"));
-        Assert.Equal(Money(10000), TextOf("SitIn/Max"));
-        Assert.Equal(Money(10000), TextOf("SitIn/Amount"));  // opens at the top
+        Assert.Equal(Money(10030), TextOf("SitIn/Max"));
+        Assert.Equal(Money(10000), TextOf("SitIn/Amount"));  // opens at the last whole step under the top
         Ok("slide BuyInSlider 0");
         Assert.Equal(Money(1000), TextOf("SitIn/Amount"));
         Ok("click More");
@@ -80,8 +81,9 @@ public class TableTests : IDisposable
         Ok("toggle AutoRebuy");
         Assert.Equal(1, PlayerPrefs.GetInt("AutoreBuy"));
         Assert.True(Table.GetAutoRebuy());              // what the end of a hand asks when the stack is short
-        Assert.True(TestHost.RunUntil(() => TextOf(seat + "/Stack") == Stack(10000)), TestHost.Screen());
-        Assert.Equal(balance - 10000, Me.Balance);
+        Assert.True(TestHost.RunUntil(() => TextOf(seat + "/Stack") == Stack(10030)), TestHost.Screen());
+        Assert.Equal(balance - 10030, Me.Balance);
+        S.FindRoom(Quiet).MaxBuyIn = 10000;
     }
 
     [Fact]
@@ -105,6 +107,11 @@ public class TableTests : IDisposable
         int Line(string start) => dealer.FindIndex(c => c.text.Replace("<b>", "").StartsWith(start));
         Assert.True(Line("GameID: ") < Line("New Game Started.") && Line("New Game Started.") < Line("made Small Blind")
             && Line("made Small Blind") < Line("made Big Blind"), string.Join("\n", dealer.Select(c => c.name + " " + c.text)));
+        // The turn's countdown: the last-seconds sound waits for the last 5 seconds of the turn.
+        var audio = Singleton<AudioManager>.Instance;
+        AudioClip lastSeconds = audio.audioClip[(int)AudioClipName.Mp_poker_SecondsLeft];
+        Assert.True(TestHost.RunUntil(() => audio.GetComponentsInChildren<AudioSource>().Any(a => a.clip == lastSeconds)), TestHost.Screen());
+        Assert.InRange(MySeat.timer.fillAmount * PlayerHolder.roomInfo.autoFold, 0, 5);
 
         // Every action once: the table shows it (seat label, dealer chat) after the server's event.
         var todo = new List<string> { "Check", "Call", "Bet", "Raise", "Pot", "HalfPot", "Fold" };
@@ -355,6 +362,15 @@ public class TableTests : IDisposable
         Table.VievChips(holder, 130);
         Assert.Equal(3, holder.transform.childCount);
 
+        // The pot: bets added to it sum up, and its chips are drawn anew for the sum (one 200 chip).
+        Table.SetShapeData(100);
+        Table.AddShapeData(40);
+        Table.AddShapeData(60);
+        Assert.Equal(200, Table.GetShapeData());
+        Assert.Equal(Money(200), TextOf("Board/Pot/PotAmount"));
+        Assert.True(TestHost.RunUntil(() => Table.bankChips.transform.childCount == 1), TestHost.Screen());
+        Table.SetShape(false);
+
         // Seats: the place → seat mask of a 6-seat table, and 4 face cards per omaha seat.
         Assert.Equal(new[] { 1, 2, 3, 5, 6, 7 }, Table.mask.GetMask(6).Take(6));
         Assert.Equal(4, MySeatOrAny().omahaCards.Length);
@@ -370,6 +386,13 @@ public class TableTests : IDisposable
         Assert.InRange(slider.amount, PlayerHolder.gameInfo.smallBet, MySeat.GetUserStack());
         slider.SetData(1f);
         Assert.Equal(MySeat.GetUserStack(), slider.amount);
+        // A raise from a last raise off the steps (25) never goes under it.
+        slider.SetSliderState(SliderState.Raise);
+        slider.SetMinAmount(25);
+        slider.SetMaxAmount(MySeat.GetUserStack());
+        slider.Init();
+        slider.SetData(0.001f);
+        Assert.Equal(25, slider.amount);
 
         // Pre-selection: one box at a time, a second click clears it.
         Assert.True(TestHost.RunUntil(() => Active("WaitUI"), 30), TestHost.Screen());

@@ -433,7 +433,9 @@ public partial class RoomGameManager : SingletonCustom<RoomGameManager>
 			if (money > 0) {
 				SetShape(true);
 				d = shapeMoney;
+				shapeMoney = d + money;
 				shapeData.text = Provider.Instance.Helper.ConvertMoney((d + money).ToString(), MoneyDisplayMode.MODE_FLOAT);
+				foreach (Transform chip in bankChips.transform) Destroy(chip.gameObject);
 				VievChips(bankChips, d + money);
 			}
 		}

@@ -58,9 +58,9 @@ public class SitDownController : Singleton<SitDownController>
                 RoomGameManager.Instance.playerController != null && 
                 (RoomGameManager.Instance.playerController.GetUserStack() + rate) > PlayerHolder.Instance.roomInfo.maxBuyIn)
             {
-                // Caps stack plus rebuy at one below maxBuyIn. With maxBuyIn 1000 and a stack of
-                // 400, a rate of 700 becomes 599.
-                rate = PlayerHolder.Instance.roomInfo.maxBuyIn - RoomGameManager.Instance.playerController.GetUserStack() - 1;
+                // Caps stack plus rebuy at maxBuyIn. With maxBuyIn 1000 and a stack of 400, a rate
+                // of 700 becomes 600.
+                rate = PlayerHolder.Instance.roomInfo.maxBuyIn - RoomGameManager.Instance.playerController.GetUserStack();
             }
             Provider.Instance.ConnectionManager.Rebuy(rate);
         }
@@ -192,13 +192,14 @@ public class SitDownController : Singleton<SitDownController>
     /// <summary>
     /// Maps a 0..1 slider value onto whole bigBlind steps. With min 200, max 1000, step 100 and
     /// percent 0.37, the value is 296, which becomes 3 steps, so rate is 500. Convert.ToInt32
-    /// rounds half to even, not down.
+    /// rounds half to even, not down, but never past the last whole step that fits under
+    /// maxRate.
     /// </summary>
     public void UpdateRate(float percent)
     {
         decimal money = (maxRate - minRate) * (decimal)percent;
 
-        int temp = System.Convert.ToInt32(money / bigBlind);
+        int temp = System.Math.Min(System.Convert.ToInt32(money / bigBlind), (int)((maxRate - minRate) / bigBlind));
 
         decimal newMoney = temp * bigBlind;
 

@@ -169,9 +169,10 @@ public class SliderDataController : Singleton<SliderDataController> {
         } else if (value == maxAmount) {
             return maxAmount;
         }
-        // Truncates toward zero, so values between steps round down; a step of zero throws here.
+        // Truncates toward zero, so values between steps round down, but not below minAmount; a
+        // step of zero throws here.
         int step = (int)(value / changeValueStep);
-        return step * changeValueStep;
+        return Math.Max(step * changeValueStep, minAmount);
     }
 
     public void SetViewerText(string text)

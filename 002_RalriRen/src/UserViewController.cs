@@ -851,18 +851,18 @@ public class UserViewController : MonoBehaviour
     }
 
     /// <summary>
-    /// Polls the ring's fill each frame. It plays one cue at a fill threshold and a second cue once
-    /// the product of (1 - fill) and autoFold is no longer above 5.
+    /// Polls the ring's fill each frame. It plays one cue once half the turn is gone and a second
+    /// cue once the seconds left (fill times autoFold) are no longer above 5.
     /// </summary>
     IEnumerator TimerCount()
     {
         yield return new WaitForEndOfFrame();
-        while (timer.fillAmount < 0.5f)
+        while (timer.fillAmount > 0.5f)
         {
             yield return new WaitForEndOfFrame();
         }
         Singleton<AudioManager>.Instance.PlaySFX_WithoutStop(AudioClipName.Mp_poker_SecondsHalf, 0f);
-        while ((1 - timer.fillAmount) * Singleton<PlayerHolder>.Instance.roomInfo.autoFold > 5)
+        while (timer.fillAmount * Singleton<PlayerHolder>.Instance.roomInfo.autoFold > 5)
         {
             yield return new WaitForEndOfFrame();
         }
