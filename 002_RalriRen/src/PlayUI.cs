@@ -132,9 +132,7 @@ public class PlayUI : MonoBehaviour {
 						}
 						else
 						{
-							// The payment is negated before formatting, so the message shows its
-							// sign flipped.
-							Singleton<PopupViewManager>.Instance.OpenPopup(WindowType.ViewMessage, WindowState.Null, "Your chips balance is too low! Need " + Provider.Instance.Helper.ConvertMoney(-System.Convert.ToInt64(Singleton<PlayerHolder>.Instance.roomInfo.payment)));
+							Singleton<PopupViewManager>.Instance.OpenPopup(WindowType.ViewMessage, WindowState.Null, "Your chips balance is too low! Need " + Provider.Instance.Helper.ConvertMoney(System.Convert.ToInt64(Singleton<PlayerHolder>.Instance.roomInfo.payment)));
 						}
 					}
 					// Runs whichever popup was chosen, clearing any previously chosen seat.

@@ -140,7 +140,7 @@ public class RightUIController : Singleton<RightUIController>
         {
             // Outside the start and end rounds of a Sit and Go the play button stays hidden, since
             // the game is already under way.
-            if(Provider.Instance.ApplicationManager.currentRoom == CurrentRoom.SitnGo && Singleton<PlayerHolder>.Instance.gameInfo.round != "END_GAME" && Singleton<PlayerHolder>.Instance.gameInfo.round!= "START_GAME")
+            if(Provider.Instance.ApplicationManager.currentRoom == CurrentRoom.SitnGo && Singleton<PlayerHolder>.Instance.gameInfo != null && Singleton<PlayerHolder>.Instance.gameInfo.round != "END_GAME" && Singleton<PlayerHolder>.Instance.gameInfo.round!= "START_GAME")
             {
                 state = State.Default;
             }

@@ -44,9 +44,7 @@ public class SitDown : MonoBehaviour
                 }
                 else
                 {
-                    // payment is negated before formatting, so the shown amount has the opposite
-                    // sign to the raw payment value.
-                    PopupViewManager.Instance.OpenPopup(WindowType.ViewMessage, WindowState.Null, new string[] { "Your chips balance is too low! Need " + Provider.Instance.Helper.ConvertMoney((-1) * (Convert.ToDecimal(PlayerHolder.Instance.roomInfo.payment)), 0, false) });
+                    PopupViewManager.Instance.OpenPopup(WindowType.ViewMessage, WindowState.Null, new string[] { "Your chips balance is too low! Need " + Provider.Instance.Helper.ConvertMoney(Convert.ToDecimal(PlayerHolder.Instance.roomInfo.payment), 0, false) });
                 }
             }
 

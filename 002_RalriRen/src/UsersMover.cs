@@ -72,9 +72,10 @@ public class UsersMover : MonoBehaviour
                     smallFrame[i].color = new Color(smallFrame[i].color.r, smallFrame[i].color.g, smallFrame[i].color.b, Mathf.Lerp(0f, 1f, fade));
                     userFrames[i].transform.localScale = new Vector3(Mathf.Lerp(1f, 0f, fade), Mathf.Lerp(1f, 0f, fade), Mathf.Lerp(1f, 0f, fade));
                 }
+                if (fade >= 1) break;
                 fade += Time.deltaTime / timer;
                 yield return new WaitForEndOfFrame();
-            } while (fade < 1);
+            } while (true);
 
             float move = 0f;
             do
@@ -87,9 +88,10 @@ public class UsersMover : MonoBehaviour
 
                     movementObject[i].transform.position = Vector3.Lerp(userPositions[startIndex[i]].transform.position, userPositions[controllers[i].staticElementsID].transform.position, move);
                 }
+                if (move >= 1) break;
                 move += Time.deltaTime / timer;
                 yield return new WaitForEndOfFrame();
-            } while (move < 1);
+            } while (true);
 
             fade = 1f;
             do
@@ -111,9 +113,10 @@ public class UsersMover : MonoBehaviour
                     }
                     userFrames[i].transform.localScale = new Vector3(Mathf.Lerp(cccc, 0f, fade),Mathf.Lerp(cccc, 0f, fade),Mathf.Lerp(cccc, 0f, fade));
                 }
+                if (fade <= 0) break;
                 fade -= Time.deltaTime / timer;
                 yield return new WaitForEndOfFrame();
-            } while (fade > 0);
+            } while (true);
 
             for (int i = 0; i < smallFrame.Length; i++)
             {

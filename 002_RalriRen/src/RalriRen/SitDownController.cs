@@ -44,10 +44,8 @@ namespace RalriRen
             // smaller change moves it down or leaves it.
             if (curRate + minStep > rate)
             {
-                decimal chips = SingletonCustom<RoomGameManager>.Instance.GetUserChips();
-
-                // Chips already on the table count toward the buy-in cap.
-                if (curRate + chips <= maxRate)
+                // Chips already on the table were taken off maxRate in Start.
+                if (curRate <= maxRate)
                 {
                     if (ballance - curRate > 0)
                     {
