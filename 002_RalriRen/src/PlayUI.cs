@@ -132,7 +132,9 @@ public class PlayUI : MonoBehaviour {
 						}
 						else
 						{
-							Singleton<PopupViewManager>.Instance.OpenPopup(WindowType.ViewMessage, WindowState.Null, "Your chips balance is too low! Need " + Provider.Instance.Helper.ConvertMoney(System.Convert.ToInt64(Singleton<PlayerHolder>.Instance.roomInfo.payment)));
+							// The payment is negated here, and ConvertMoney turns it positive again,
+							// so the message shows the payment.
+							Singleton<PopupViewManager>.Instance.OpenPopup(WindowType.ViewMessage, WindowState.Null, "Your chips balance is too low! Need " + Provider.Instance.Helper.ConvertMoney(-System.Convert.ToInt64(Singleton<PlayerHolder>.Instance.roomInfo.payment)));
 						}
 					}
 					// Runs whichever popup was chosen, clearing any previously chosen seat.

@@ -44,7 +44,9 @@ public class SitDown : MonoBehaviour
                 }
                 else
                 {
-                    PopupViewManager.Instance.OpenPopup(WindowType.ViewMessage, WindowState.Null, new string[] { "Your chips balance is too low! Need " + Provider.Instance.Helper.ConvertMoney(Convert.ToDecimal(PlayerHolder.Instance.roomInfo.payment), 0, false) });
+                    // payment is negated here, and ConvertMoney turns it positive again, so the
+                    // shown amount is the payment.
+                    PopupViewManager.Instance.OpenPopup(WindowType.ViewMessage, WindowState.Null, new string[] { "Your chips balance is too low! Need " + Provider.Instance.Helper.ConvertMoney((-1) * (Convert.ToDecimal(PlayerHolder.Instance.roomInfo.payment)), 0, false) });
                 }
             }
 
