@@ -15,6 +15,9 @@
 //   /control/jackpot?userId=&amount=        lobby JackpotEvent {winnerId, amount}, amount credited
 //   /control/tables                          rooms with their seats and hand state
 //   /control/leave_tables?userId=            takes the user away from any table
+//   /control/wait_list?userId=&roomId=[&leave=1]  puts the user (a bot: another player) on that room's
+//                                            waiting list, or takes it off; WaitingListUpdateEvent
+//                                            add / remove with the place it had
 //   /control/table_timing?handPause=&botThink=&startDelay=&streetPause=&turnTimeout= (seconds)
 using System.Globalization;
 using Microsoft.AspNetCore.Builder;
@@ -184,6 +187,29 @@ public static class RoomRoutes
             var u = state.FindUser((int)Num(p, "userId", 0));
             if (u != null) state.LeaveTables(u);
             return ServerState.Json(new { success = u != null });
+        });
+
+        app.MapMethods("/control/wait_list", Methods, async (HttpRequest req) =>
+        {
+            var p = await ServerState.Params(req);
+            var u = state.FindUser((int)Num(p, "userId", 0));
+            var room = state.FindRoom(ServerState.Get(p, "roomId"));
+            if (u == null || room == null) return ServerState.Json(new { success = false });
+            lock (room.Lock)
+            {
+                int index = room.WaitingList.IndexOf(u.Id) + 1;
+                if (ServerState.Get(p, "leave") != "1")
+                {
+                    if (index == 0) room.WaitingList.Add(u.Id);
+                    WaitingList(state, room, u, "add");
+                }
+                else if (room.WaitingList.Remove(u.Id))
+                    state.PushRoomBatch(room.Id, new (string, object)[] { ("WaitingListUpdateEvent", new
+                    {
+                        action = "remove", roomId = room.Id, index, playerId = u.Id, waitingListLength = room.WaitingList.Count,
+                    }) });
+            }
+            return ServerState.Json(new { success = true });
         });
 
         app.MapMethods("/control/table_timing", Methods, async (HttpRequest req) =>

@@ -103,7 +103,7 @@ public partial class ServerState
     /// that user; for tests that must not leave a seat behind for the next login.</summary>
     public void LeaveTables(User u)
     {
-        var room = RoomOf(u);
+        var room = TableOf(u);
         if (room != null)
             lock (room.Lock) room.Leave(u, notifySelf: false);
     }
