@@ -21,9 +21,9 @@ public class CloseSNGPopUp_Button : MonoBehaviour
         if (trn != null)
         {
             SNG_Winner sngWinner = trn.gameObject.GetComponent<SNG_Winner>();
-            // Leaves the room only when the place label matches this exact text, which differs
-            // from the text SNG_Winner writes for first place.
-            if (sngWinner != null && sngWinner.place.text == "1 place in Sit'n'Go")
+            // Leaves the room only when the place label matches the text SNG_Winner writes for
+            // first place.
+            if (sngWinner != null && sngWinner.place.text == "The 1 place in Sit'N'Go")
             {
                 Provider.Instance.ConnectionManager.GetLeaveRoom();
             }
