@@ -111,6 +111,7 @@ public class WaitingPositionUpdater : Singleton<WaitingPositionUpdater>
             {
                 yourPosition.gameObject.SetActive(true);
                 yourPosition.text = "YOUR POSITION NUMBER: " + PlayerHolder.Instance.gameInfo.waitingListPosition;
+                this.startIndex = PlayerHolder.Instance.gameInfo.waitingListPosition;
             }
             else
             {
