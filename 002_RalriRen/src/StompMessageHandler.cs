@@ -246,7 +246,7 @@ public class StompMessageHandler : Singleton<StompMessageHandler>
                         }
                     }
                 }
-                else if (Provider.Instance.ApplicationManager.state == ApplicationState.Lobby && SingletonCustom<RoomButtonController>.Instance.GetCurrentRoom() == Rooms.SitnGo)
+                else if (Provider.Instance.ApplicationManager.state == ApplicationState.Lobby && SingletonCustom<RoomButtonController>.Instance != null && SingletonCustom<RoomButtonController>.Instance.GetCurrentRoom() == Rooms.SitnGo && SingletonCustom<RoomsViewManager>.Instance != null)
                 {
                     SingletonCustom<RoomsViewManager>.Instance.RefrashRoom();
                 }
@@ -608,6 +608,11 @@ public class StompMessageHandler : Singleton<StompMessageHandler>
     private Room_Handler entryRoomHandler;
 
     /// <summary>
+    /// Room messages parked in WaitInitAndSend and not yet delivered or dropped.
+    /// </summary>
+    private int parkedRoomMessages;
+
+    /// <summary>
     /// The envelope of a room-channel message. data is a Hashtable holding either an "events" batch
     /// or the inbox fields.
     /// </summary>
@@ -652,8 +657,11 @@ public class StompMessageHandler : Singleton<StompMessageHandler>
             // Room messages can arrive before the table scene has built its RoomGameManager or
             // finished setting it up. Such a message is parked in a coroutine instead of being
             // dropped, and the coroutine delivers it once the room reports it is initialised.
-            if (SingletonCustom<RoomGameManager>.Instance == null || !SingletonCustom<RoomGameManager>.Instance.roomIsInit)
+            // While earlier messages are still parked, a new one is parked behind them, so the
+            // server's order is kept.
+            if (SingletonCustom<RoomGameManager>.Instance == null || !SingletonCustom<RoomGameManager>.Instance.roomIsInit || parkedRoomMessages > 0)
             {
+                parkedRoomMessages++;
                 StartCoroutine(WaitInitAndSend(data));
             }
             else
@@ -713,30 +721,28 @@ public class StompMessageHandler : Singleton<StompMessageHandler>
     IEnumerator WaitInitAndSend(RoomMessageData data)
     {
 
-        // The state is read only once, when the coroutine starts. A message that arrives while the
-        // client is not in a room is discarded without waiting. If the state changes during the
-        // wait, the message is still delivered after initialisation.
+        // A message that arrives while the client is not in a room is discarded without waiting.
+        // If the client leaves the room during the wait, the message is discarded too.
         if (Provider.Instance.ApplicationManager.state == ApplicationState.Room)
         {
             // This waits for the room manager to exist and then for roomIsInit to become true,
             // checking once per frame. There is no timeout, so the coroutine stays alive for as
-            // long as neither condition is met.
-            while (SingletonCustom<RoomGameManager>.Instance == null)
+            // long as the client is in the room and neither condition is met.
+            while (Provider.Instance.ApplicationManager.state == ApplicationState.Room && SingletonCustom<RoomGameManager>.Instance == null)
             {
                 yield return new WaitForEndOfFrame();
             }
 
-            while (!SingletonCustom<RoomGameManager>.Instance.roomIsInit)
+            while (Provider.Instance.ApplicationManager.state == ApplicationState.Room && !SingletonCustom<RoomGameManager>.Instance.roomIsInit)
             {
                 yield return new WaitForEndOfFrame();
             }
 
             //wait 
             yield return new WaitForEndOfFrame();
-            // This dispatch is a copy of RoomHandlerEntryPoint without the state check, since the
-            // state was already checked above. A change to either copy has to be made in the other
-            // as well.
-            if (data.eventType == "RoomEvent")
+            // This dispatch is a copy of RoomHandlerEntryPoint. A change to either copy has to be
+            // made in the other as well.
+            if (Provider.Instance.ApplicationManager.state == ApplicationState.Room && data.eventType == "RoomEvent")
             {
                 if (data.data["events"] != null)
                 {
@@ -753,11 +759,12 @@ public class StompMessageHandler : Singleton<StompMessageHandler>
                     }
                 }
             }
-            else if (data.eventType == "InboxEvent")
+            else if (Provider.Instance.ApplicationManager.state == ApplicationState.Room && data.eventType == "InboxEvent")
             {
                 InBoxHandler(data.data);
             }
         }
+        parkedRoomMessages--;
     }
 
     /// <summary>
