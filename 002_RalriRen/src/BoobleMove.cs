@@ -41,7 +41,7 @@ public class BoobleMove : MonoBehaviour
                     go.transform.parent = root;
                 }
                 // Placing the clone one height lower makes it follow right behind this one.
-                go.transform.localPosition = new Vector3(transform.localPosition.x, transform.localPosition.y - high, transform.localPosition.z);
+                go.transform.position = new Vector3(transform.position.x, transform.position.y - high, transform.position.z);
             }
         }
 

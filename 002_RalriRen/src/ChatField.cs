@@ -8,12 +8,13 @@ public class ChatField : MonoBehaviour
     public float speed;
 
     /// <summary>
-    /// Each call starts a new hide timer, so a message shown again within three seconds can be
-    /// hidden by the older timer.
+    /// Each call starts a new hide timer in place of the older one, so every message stays three
+    /// seconds.
     /// </summary>
     public void ShowMessage()
     {
         this.chatField.SetActive(true);
+        this.StopAllCoroutines();
         this.StartCoroutine(this.Hide(3f));
     }
 

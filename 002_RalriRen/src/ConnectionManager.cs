@@ -1026,7 +1026,7 @@ public class ConnectionManager : MonoBehaviour
         Dictionary<string, string> post = new Dictionary<string, string>();
 
         post.Add("authToken", Singleton<DirectoryHolder>.Instance.pockerUser.authToken);
-        post.Add("data", "{\"show\":true}");
+        post.Add("data", "{\"show\":" + (show ? "true" : "false") + "}");
         string path = ConstantData.SHOW_MUCK.Replace("{game}", Singleton<PlayerHolder>.Instance.gameType);
         responceAction = ShowMuckResponce;
         SetRequest(PostRequest(ConstantData.POCKER_PATH + path, post), responceAction);
