@@ -174,12 +174,24 @@ public class TableTests : IDisposable
         Assert.True(TestHost.RunUntil(() => Provider.Instance.ApplicationManager.state == ApplicationState.Lobby && Table == null && TestHost.Shows("Lobby")), TestHost.Screen());
         Assert.True(TestHost.RunUntil(() => PlayerHolder.userInfo.balance == Me.Balance));
 
-        // A full table offers the waiting list.
+        // A full table offers the waiting list, behind another player who waits already.
+        int ahead = S.FindRoom(Starter).Seats[0].User.Id;
+        Control("/control/wait_list?userId=" + ahead + "&roomId=" + Duel);
         Provider.Instance.ConnectionManager.GetJoinRoom(Duel, "", "poker");
         Assert.True(TestHost.RunUntil(() => Table != null && Table.roomIsInit && Active("RoomButtons/JoinWL")), TestHost.Screen());
         Ok("click JoinWaitList");
-        Assert.True(TestHost.RunUntil(() => TextOf("YourPosition") == "YOUR POSITION NUMBER: 1" && Active("RoomButtons/LeaveWL")), TestHost.Screen());
+        Assert.True(TestHost.RunUntil(() => TextOf("YourPosition") == "YOUR POSITION NUMBER: 2" && Active("RoomButtons/LeaveWL")), TestHost.Screen());
         Assert.Contains(PlayerHolder.userInfo.id, S.FindRoom(Duel).WaitingList);
+
+        // Back at the table after a lost connection, the kept place moves up when the player ahead leaves the list.
+        Control("/control/close?userId=" + PlayerHolder.userInfo.id + "&code=0");
+        AssertPopup("Disconnect");
+        Ok("click Disconnect/Reconnect");
+        Assert.True(TestHost.RunUntil(TestHost.StartScreenShown), TestHost.Screen());
+        Provider.Instance.ConnectionManager.GetJoinRoom(Duel, "", "poker");
+        Assert.True(TestHost.RunUntil(() => Table != null && Table.roomIsInit && TextOf("YourPosition") == "YOUR POSITION NUMBER: 2" && Active("RoomButtons/LeaveWL")), TestHost.Screen());
+        Control("/control/wait_list?userId=" + ahead + "&roomId=" + Duel + "&leave=1");
+        Assert.True(TestHost.RunUntil(() => TextOf("WaitingPlayers") == "WAITING PLAYERS: 1" && TextOf("YourPosition") == "YOUR POSITION NUMBER: 1"), TestHost.Screen());
         Ok("click LeaveWaitList");
         Assert.True(TestHost.RunUntil(() => Active("RoomButtons/JoinWL") && !TestHost.Shows("YourPosition")), TestHost.Screen());
         Assert.DoesNotContain(PlayerHolder.userInfo.id, S.FindRoom(Duel).WaitingList);
@@ -242,6 +254,34 @@ public class TableTests : IDisposable
     }
 
     [Fact]
+    public void RoomMessages_ParkedWhileTheTableOpens_KeepTheServersOrder()
+    {
+        TestHost.LoginAsGuest();
+        Provider.Instance.EventManager.OnSendChatMsg += (s, c) => dealer.Add(c);
+        Server.User bot = S.FindRoom(Starter).Seats[0].User;
+        string Chat(string text) => System.Text.Json.JsonSerializer.Serialize(new
+        {
+            target = "room_" + Starter, eventType = "RoomEvent", index = 0, timestamp = "0", data = new
+            {
+                events = new[] { new { target = "room_" + Starter, eventType = "ChatMessageEvent", index = 0, timestamp = "0",
+                    data = new { message = text, playerName = bot.Name, playerId = bot.Id, roomId = Starter, playerRole = "user" } } },
+            },
+        });
+        bool sent = false;
+        Provider.Instance.EventManager.OnShowRoom += () =>   // the table opens: the first one waits for it
+        {
+            if (!sent) Singleton<StompMessageHandler>.Instance.RoomMessage(Chat("first"));
+            sent = true;
+        };
+        Provider.Instance.ConnectionManager.GetJoinRoom(Starter, "", "poker");
+        Assert.True(TestHost.RunUntil(() => Table != null && Table.roomIsInit), TestHost.Screen());
+        Assert.True(sent);
+        Singleton<StompMessageHandler>.Instance.RoomMessage(Chat("second"));  // the next one, right after
+        Assert.True(TestHost.RunUntil(() => dealer.Count(c => c.name == bot.Name) == 2), TestHost.Screen());
+        Assert.Equal(new[] { "first", "second" }, dealer.Where(c => c.name == bot.Name).Select(c => c.text));
+    }
+
+    [Fact]
     public void RoomMenu_Opens_ItsClubsEntryOpensTheClubs()
     {
         Join(Starter);
@@ -280,6 +320,24 @@ public class TableTests : IDisposable
         Assert.Equal(Provider.Instance.Helper.ConvertMoney(first ? "200" : "0", MoneyDisplayMode.MODE_SHORT_CUT, 1) + " Chips", TextOf("SNG_Winner/Prize"));
         Ok("click SNG_Winner/Close");                     // the winner leaves for the lobby, the second stays to watch
         Assert.True(TestHost.RunUntil(() => !TestHost.Shows("SNG_Winner") && (first ? TestHost.Shows("Lobby") : Table != null && PlayerHolder.userState == UserState.Room)), TestHost.Screen());
+        if (first) return;
+
+        // The second comes back for the next one; the bot leaves it, so the test's player wins and leaves for the lobby.
+        var room = S.FindRoom(SitAndGo);
+        Seat bot = room.Seats.First(s => s != null && s.IsBot);
+        Ok("click Leave");
+        Assert.True(TestHost.RunUntil(() => TestHost.Shows("Lobby") && Table == null), TestHost.Screen());
+        Provider.Instance.ConnectionManager.GetJoinRoom(SitAndGo, "", "sitngo");
+        Assert.True(TestHost.RunUntil(() => Table != null && Table.roomIsInit && TestHost.Shows("Room")), TestHost.Screen());
+        Ok("click " + EmptySeat() + "/Sit");
+        Assert.True(TestHost.RunUntil(() => Active("SitInSitnGo/Amount") && TextOf("SitInSitnGo/Amount") != ""), TestHost.Screen());
+        Ok("click BuyIn");
+        Assert.True(TestHost.RunUntil(() => MySeat != null && room.SngRunning, 20), TestHost.Screen());
+        Control("/control/leave_tables?userId=" + bot.User.Id);
+        lock (room.Lock) room.Seats[bot.PlaceId] = new Seat { User = bot.User, PlaceId = bot.PlaceId, Stack = room.StartStack };   // seated again, as the server seeds it
+        Assert.True(TestHost.RunUntil(() => TextOf("SNG_Winner/Place") == "The 1 place in Sit'N'Go"), TestHost.Screen());
+        Ok("click SNG_Winner/Close");
+        Assert.True(TestHost.RunUntil(() => !TestHost.Shows("SNG_Winner") && TestHost.Shows("Lobby") && Table == null), TestHost.Screen());
     }
 
     [Fact]
