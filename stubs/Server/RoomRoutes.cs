@@ -113,13 +113,8 @@ public static class RoomRoutes
             app.MapMethods($"/{g}/sit_in", Methods, (HttpRequest req) => AtTable(state, req, (u, room, p) => SitIn(state, u, room, p)));
             app.MapMethods($"/{g}/stop_playing", Methods, (HttpRequest req) => AtTable(state, req, (u, room, p) => { room.StandUp(u); return true; }));
 
-            app.MapMethods($"/{g}/room/join_waiting_list", Methods, (HttpRequest req) => AtTable(state, req, (u, room, p) =>
-            {
-                if (!room.WaitingList.Contains(u.Id)) room.WaitingList.Add(u.Id);
-                return WaitingList(state, room, u, "add");
-            }));
-            app.MapMethods($"/{g}/room/leave_waiting_list", Methods, (HttpRequest req) => AtTable(state, req, (u, room, p) =>
-                room.WaitingList.Remove(u.Id) && WaitingList(state, room, u, "remove")));
+            app.MapMethods($"/{g}/room/join_waiting_list", Methods, (HttpRequest req) => AtTable(state, req, (u, room, p) => WaitingList(state, room, u, "add")));
+            app.MapMethods($"/{g}/room/leave_waiting_list", Methods, (HttpRequest req) => AtTable(state, req, (u, room, p) => WaitingList(state, room, u, "remove")));
 
             foreach (var action in new[] { "fold", "check", "call", "bet", "raise", "all_in" })
                 app.MapMethods($"/{g}/game/{action}", Methods, (HttpRequest req) =>
@@ -195,20 +190,7 @@ public static class RoomRoutes
             var u = state.FindUser((int)Num(p, "userId", 0));
             var room = state.FindRoom(ServerState.Get(p, "roomId"));
             if (u == null || room == null) return ServerState.Json(new { success = false });
-            lock (room.Lock)
-            {
-                int index = room.WaitingList.IndexOf(u.Id) + 1;
-                if (ServerState.Get(p, "leave") != "1")
-                {
-                    if (index == 0) room.WaitingList.Add(u.Id);
-                    WaitingList(state, room, u, "add");
-                }
-                else if (room.WaitingList.Remove(u.Id))
-                    state.PushRoomBatch(room.Id, new (string, object)[] { ("WaitingListUpdateEvent", new
-                    {
-                        action = "remove", roomId = room.Id, index, playerId = u.Id, waitingListLength = room.WaitingList.Count,
-                    }) });
-            }
+            lock (room.Lock) WaitingList(state, room, u, ServerState.Get(p, "leave") == "1" ? "remove" : "add");
             return ServerState.Json(new { success = true });
         });
 
@@ -327,11 +309,23 @@ public static class RoomRoutes
         return true;
     }
 
+    /// <summary>Puts u on the room's waiting list ("add") or takes u off it ("remove"), then tells
+    /// the room with the place u has or had; false when u leaves a list it is not on.</summary>
     static bool WaitingList(ServerState state, Room room, User u, string action)
     {
+        int index = room.WaitingList.IndexOf(u.Id) + 1;
+        if (action == "remove")
+        {
+            if (!room.WaitingList.Remove(u.Id)) return false;
+        }
+        else if (index == 0)
+        {
+            room.WaitingList.Add(u.Id);
+            index = room.WaitingList.Count;
+        }
         state.PushRoomBatch(room.Id, new (string, object)[] { ("WaitingListUpdateEvent", new
         {
-            action, roomId = room.Id, index = room.WaitingList.IndexOf(u.Id) + 1, playerId = u.Id, waitingListLength = room.WaitingList.Count,
+            action, roomId = room.Id, index, playerId = u.Id, waitingListLength = room.WaitingList.Count,
         }) });
         return true;
     }
