@@ -59,7 +59,7 @@ public class ApplicationManager : MonoBehaviour, IManager
     void OnConfigLoaded(RequestStatus status)
     {
         // On failure DataLoadManager has already opened the ConnectionError popup.
-        if (status != RequestStatus.SUCCESS)
+        if (status != RequestStatus.OK)
         {
             SendLoader(false);
             return;
@@ -169,7 +169,7 @@ public class ApplicationManager : MonoBehaviour, IManager
     {
         Provider.Instance.ConnectionManager.LoginEvent -= OnCasinoLogin;
         // A failed request has already opened the ConnectionError popup.
-        if (status != RequestStatus.Ok)
+        if (status != RequestStatus.OK)
         {
             SendLoader(false);
             return;
@@ -191,7 +191,7 @@ public class ApplicationManager : MonoBehaviour, IManager
     void OnUserData(RequestStatus status)
     {
         Provider.Instance.ConnectionManager.GetUserDataEvent -= OnUserData;
-        if (status == RequestStatus.Ok)
+        if (status == RequestStatus.OK)
         {
             Provider.Instance.ConnectionManager.Login_Socket();
         }

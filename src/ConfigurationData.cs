@@ -976,6 +976,6 @@ public class ConfigurationData : Singleton<ConfigurationData>
 			request(RequestStatus.ERROR);
 			return;
 		}
-		request(RequestStatus.SUCCESS);
+		request(RequestStatus.OK);
 	}
 }

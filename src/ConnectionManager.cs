@@ -452,7 +452,7 @@ public class ConnectionManager : MonoBehaviour
                 {
                     PlayerPrefs.SetString("gameToken", Singleton<DirectoryHolder>.Instance.user.authToken);
                     Singleton<PopupViewManager>.Instance.HideStartStartScreen();
-                    SendLoginEvent(RequestStatus.Ok);
+                    SendLoginEvent(RequestStatus.OK);
                 }
                 else
                 {
@@ -598,7 +598,7 @@ public class ConnectionManager : MonoBehaviour
                 if (user.userId != 0)
                 {
                     Singleton<DirectoryHolder>.Instance.pockerUser = user;
-                    SendLoginPockerEvent(RequestStatus.Ok);
+                    SendLoginPockerEvent(RequestStatus.OK);
                 }
                 else
                 {
@@ -732,7 +732,7 @@ public class ConnectionManager : MonoBehaviour
             Singleton<DirectoryHolder>.Instance.rooms = JsonConvert.DeserializeObject<CurrentRooms>(response);
             if (Singleton<DirectoryHolder>.Instance.rooms != null)
             {
-                SendGetRoomsDataEvent(RequestStatus.Ok);
+                SendGetRoomsDataEvent(RequestStatus.OK);
             }
             else
             {
@@ -803,7 +803,7 @@ public class ConnectionManager : MonoBehaviour
                             break;
                         }
                     }
-                    SendGetUserDataEvent(RequestStatus.Ok);
+                    SendGetUserDataEvent(RequestStatus.OK);
                     Provider.Instance.EventManager.UpdateTimeBonus();
                 }
                 else
@@ -854,7 +854,7 @@ public class ConnectionManager : MonoBehaviour
                 if (data.success)
                 {
                     Singleton<DirectoryHolder>.Instance.userData.club = data.club;
-                    SendGetUserDataEvent(RequestStatus.Ok);
+                    SendGetUserDataEvent(RequestStatus.OK);
                 }
             }
         }
@@ -884,7 +884,7 @@ public class ConnectionManager : MonoBehaviour
                 {
                     Singleton<DirectoryHolder>.Instance.userData.bonuses = data.bonuses;
 
-                    SendGetUserDataEvent(RequestStatus.Ok);
+                    SendGetUserDataEvent(RequestStatus.OK);
                     
                     if (Singleton<DirectoryHolder>.Instance.userData != null && Singleton<DirectoryHolder>.Instance.userData.bonuses != null && Singleton<DirectoryHolder>.Instance.userData.bonuses.time_bonus != null)
                     {
@@ -989,7 +989,7 @@ public class ConnectionManager : MonoBehaviour
 
             if(jResponse != null && jResponse.result)
             {
-                SendJoinRoomEvent(RequestStatus.Ok);
+                SendJoinRoomEvent(RequestStatus.OK);
             }
             else
             {

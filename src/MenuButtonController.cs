@@ -231,7 +231,7 @@ public class MenuButtonController : MonoBehaviour
 
     private void LeaveRoomEvent(RequestStatus status)
     {
-        if (status != RequestStatus.True)
+        if (status != RequestStatus.OK)
             return;
         this.ShowAllButton();
     }

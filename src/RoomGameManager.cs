@@ -775,7 +775,7 @@ public partial class RoomGameManager : SingletonCustom<RoomGameManager>
 	public void LeaveUser(int userId)
 	{
 		if (userId == Singleton<PlayerHolder>.Instance.userInfo.id) {
-			Provider.Instance.ConnectionManager.SendLeaveRoomEvent((RequestStatus)1);
+			Provider.Instance.ConnectionManager.SendLeaveRoomEvent(RequestStatus.OK);
 			Provider.Instance.ApplicationManager.SetLobby(Singleton<PlayerHolder>.Instance.pokerType);
 			playerController = null;
 			Singleton<RoomHandler>.Instance.StopAllIEnumerator();

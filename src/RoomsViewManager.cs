@@ -128,7 +128,7 @@ public class RoomsViewManager : SingletonCustom<RoomsViewManager>
         // next rooms response.
         Provider.Instance.ConnectionManager.GetRoomsDataEvent -= GetRoomRequest;
 
-        if (status == RequestStatus.Success)
+        if (status == RequestStatus.OK)
         {
             // An empty room list clears all rows here because SetFilter, which normally does the
             // clearing, is not called.
