@@ -16,7 +16,6 @@ public static class ErrorMsg
     /// </summary>
     static ErrorMsg()
     {
-        // The other Error values are aliases of these two, so each has a message.
         errorHolder = new Dictionary<Error, string>();
 
         errorHolder.Add(Error.Daily_Limit_Reached, "Daily Limit Reached!");

@@ -24,11 +24,11 @@ public class OpenSendChipsButton : MonoBehaviour, ICustomButton
             {
                 if (limit.amount == 0)
                 {
-                    Singleton<PopupViewManager>.Instance.OpenPopup(WindowType.ViewMessage, WindowState.Null, ErrorMsg.GetError(Error.dailySendChipsLimitError));
+                    Singleton<PopupViewManager>.Instance.OpenPopup(WindowType.ViewMessage, WindowState.Null, ErrorMsg.GetError(Error.Daily_Limit_Reached));
                 }
                 else if (limit.amount > Singleton<PlayerHolder>.Instance.userInfo.balance)
                 {
-                    Singleton<PopupViewManager>.Instance.OpenPopup(WindowType.ViewMessage, WindowState.Null, ErrorMsg.GetError(Error.notEnoughChipsError));
+                    Singleton<PopupViewManager>.Instance.OpenPopup(WindowType.ViewMessage, WindowState.Null, ErrorMsg.GetError(Error.Not_Enough_Chips));
                 }
                 else
                 {

@@ -146,11 +146,11 @@ namespace RalriRen
                     // own error popup.
                     if (res.amount == 0)
                     {
-                        Singleton<PopupViewManager>.Instance.OpenPopup(WindowType.ViewMessage, WindowState.Null, ErrorMsg.GetError(Error.PYTHON_USERS_BALANCE_ERROR));
+                        Singleton<PopupViewManager>.Instance.OpenPopup(WindowType.ViewMessage, WindowState.Null, ErrorMsg.GetError(Error.Daily_Limit_Reached));
                     }
                     else if (res.amount > System.Convert.ToDecimal(Singleton<PlayerHolder>.Instance.userInfo.balance))
                     {
-                        Singleton<PopupViewManager>.Instance.OpenPopup(WindowType.ViewMessage, WindowState.Null, ErrorMsg.GetError(Error.BALANCE_ERROR));
+                        Singleton<PopupViewManager>.Instance.OpenPopup(WindowType.ViewMessage, WindowState.Null, ErrorMsg.GetError(Error.Not_Enough_Chips));
                     }
                     else
                     {
