@@ -26,7 +26,7 @@ public class AudioManager : Singleton<AudioManager>
             {
                 this.sfx.Stop();
             }
-            else if (value == AudioState.On)
+            else if (value == AudioState.PlayAll)
             {
                 if (!sfx.isPlaying) sfx.Play();
             }
@@ -47,7 +47,7 @@ public class AudioManager : Singleton<AudioManager>
 
         // Settings volume 0 starts muted and any other volume starts On. The field is set
         // directly, so the shared source is neither started nor stopped here.
-        m_state = Singleton<DirectoryHolder>.Instance.userData.settings.volume == 0 ? AudioState.MuteAll : AudioState.On;
+        m_state = Singleton<DirectoryHolder>.Instance.userData.settings.volume == 0 ? AudioState.MuteAll : AudioState.PlayAll;
     }
 
     /// <summary>
@@ -144,7 +144,7 @@ public class AudioManager : Singleton<AudioManager>
     /// </summary>
     private bool CanPlaySFX()
     {
-        return (this.m_state == AudioState.On || this.m_state == AudioState.PlaySFX || this.m_state == AudioState.MuteMusic);
+        return (this.m_state == AudioState.PlayAll || this.m_state == AudioState.PlaySFX || this.m_state == AudioState.MuteMusic);
     }
 
     /// <summary>

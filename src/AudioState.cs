@@ -8,5 +8,4 @@ public enum AudioState{
     MuteMusic,
     MuteSFX,   
     MuteAll,
-    On = PlayAll,
 }
