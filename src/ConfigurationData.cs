@@ -71,60 +71,60 @@ public class ConfigurationData : Singleton<ConfigurationData>
 		/// </summary>
 		public Promos(IEnumerable<XElement> _elements)
 		{
-			foreach (XElement current in _elements)
+			foreach (XElement element in _elements)
 			{
 				ConfigurationData.Promos.Promo promo = new ConfigurationData.Promos.Promo();
-				foreach (XAttribute current2 in current.Attributes())
+				foreach (XAttribute attribute in element.Attributes())
 				{
-					string a;
+					string name;
 					// Name.ToString() never returns null here, so this check always passes.
-					if ((a = current2.Name.ToString()) != null)
+					if ((name = attribute.Name.ToString()) != null)
 					{
-						if (!(a == "id"))
+						if (!(name == "id"))
 						{
-							if (!(a == "text"))
+							if (!(name == "text"))
 							{
-								if (!(a == "link"))
+								if (!(name == "link"))
 								{
-									if (!(a == "pic"))
+									if (!(name == "pic"))
 									{
-										if (!(a == "type"))
+										if (!(name == "type"))
 										{
-											if (!(a == "width"))
+											if (!(name == "width"))
 											{
-												if (a == "height")
+												if (name == "height")
 												{
-													promo.height = current2.Value;
+													promo.height = attribute.Value;
 												}
 											}
 											else
 											{
-												promo.width = current2.Value;
+												promo.width = attribute.Value;
 											}
 										}
 										else
 										{
-											promo.type = current2.Value;
+											promo.type = attribute.Value;
 										}
 									}
 									else
 									{
-										promo.pic = current2.Value;
+										promo.pic = attribute.Value;
 									}
 								}
 								else
 								{
-									promo.link = current2.Value;
+									promo.link = attribute.Value;
 								}
 							}
 							else
 							{
-								promo.text = current2.Value;
+								promo.text = attribute.Value;
 							}
 						}
 						else
 						{
-							promo.id = current2.Value;
+							promo.id = attribute.Value;
 						}
 					}
 				}
@@ -162,59 +162,59 @@ public class ConfigurationData : Singleton<ConfigurationData>
 
 		public Apps(IEnumerable<XElement> _elements)
 		{
-			foreach (XElement current in _elements)
+			foreach (XElement element in _elements)
 			{
 				ConfigurationData.Apps.App app = new ConfigurationData.Apps.App();
-				foreach (XAttribute current2 in current.Attributes())
+				foreach (XAttribute attribute in element.Attributes())
 				{
-					string a;
-					if ((a = current2.Name.ToString()) != null)
+					string name;
+					if ((name = attribute.Name.ToString()) != null)
 					{
-						if (!(a == "network"))
+						if (!(name == "network"))
 						{
-							if (!(a == "id"))
+							if (!(name == "id"))
 							{
-								if (!(a == "link"))
+								if (!(name == "link"))
 								{
-									if (!(a == "scope"))
+									if (!(name == "scope"))
 									{
-										if (!(a == "page_id"))
+										if (!(name == "page_id"))
 										{
-											if (!(a == "page_url"))
+											if (!(name == "page_url"))
 											{
-												if (a == "invite")
+												if (name == "invite")
 												{
-													app.invite = current2.Value;
+													app.invite = attribute.Value;
 												}
 											}
 											else
 											{
-												app.page_url = current2.Value;
+												app.page_url = attribute.Value;
 											}
 										}
 										else
 										{
-											app.page_id = current2.Value;
+											app.page_id = attribute.Value;
 										}
 									}
 									else
 									{
-										app.scope = current2.Value;
+										app.scope = attribute.Value;
 									}
 								}
 								else
 								{
-									app.link = current2.Value;
+									app.link = attribute.Value;
 								}
 							}
 							else
 							{
-								app.id = current2.Value;
+								app.id = attribute.Value;
 							}
 						}
 						else
 						{
-							app.network = current2.Value;
+							app.network = attribute.Value;
 						}
 					}
 				}
@@ -242,24 +242,24 @@ public class ConfigurationData : Singleton<ConfigurationData>
 
 		public Urls(IEnumerable<XElement> _elements)
 		{
-			foreach (XElement current in _elements)
+			foreach (XElement element in _elements)
 			{
 				ConfigurationData.Urls.Url url = new ConfigurationData.Urls.Url();
-				foreach (XAttribute current2 in current.Attributes())
+				foreach (XAttribute attribute in element.Attributes())
 				{
-					string a;
-					if ((a = current2.Name.ToString()) != null)
+					string name;
+					if ((name = attribute.Name.ToString()) != null)
 					{
-						if (!(a == "type"))
+						if (!(name == "type"))
 						{
-							if (a == "path")
+							if (name == "path")
 							{
-								url.path = current2.Value;
+								url.path = attribute.Value;
 							}
 						}
 						else
 						{
-							url.type = current2.Value;
+							url.type = attribute.Value;
 						}
 					}
 				}
@@ -308,66 +308,66 @@ public class ConfigurationData : Singleton<ConfigurationData>
 		/// </summary>
 		public Servers(IEnumerable<XElement> _elements)
 		{
-			foreach (XElement current in _elements)
+			foreach (XElement element in _elements)
 			{
 				ConfigurationData.Servers.Server server = new ConfigurationData.Servers.Server();
-				foreach (XAttribute current2 in current.Attributes())
+				foreach (XAttribute attribute in element.Attributes())
 				{
-					string a;
-					if ((a = current2.Name.ToString()) != null)
+					string name;
+					if ((name = attribute.Name.ToString()) != null)
 					{
-						if (!(a == "id"))
+						if (!(name == "id"))
 						{
-							if (!(a == "name"))
+							if (!(name == "name"))
 							{
-								if (!(a == "secure"))
+								if (!(name == "secure"))
 								{
-									if (!(a == "active"))
+									if (!(name == "active"))
 									{
-										if (!(a == "host"))
+										if (!(name == "host"))
 										{
-											if (!(a == "ports"))
+											if (!(name == "ports"))
 											{
-												if (!(a == "sports"))
+												if (!(name == "sports"))
 												{
-													if (a == "special")
+													if (name == "special")
 													{
-														server.special = Convert.ToInt32(current2.Value);
+														server.special = Convert.ToInt32(attribute.Value);
 													}
 												}
 												else
 												{
-													server.sports = current2.Value;
+													server.sports = attribute.Value;
 												}
 											}
 											else
 											{
-												server.ports = current2.Value;
+												server.ports = attribute.Value;
 											}
 										}
 										else
 										{
-											server.host = current2.Value;
+											server.host = attribute.Value;
 										}
 									}
-									else if (!string.IsNullOrEmpty(current2.Value))
+									else if (!string.IsNullOrEmpty(attribute.Value))
 									{
-										server.active = Convert.ToInt32(current2.Value);
+										server.active = Convert.ToInt32(attribute.Value);
 									}
 								}
-								else if (!string.IsNullOrEmpty(current2.Value))
+								else if (!string.IsNullOrEmpty(attribute.Value))
 								{
-									server.secure = Convert.ToInt32(current2.Value);
+									server.secure = Convert.ToInt32(attribute.Value);
 								}
 							}
-							else if (!string.IsNullOrEmpty(current2.Value))
+							else if (!string.IsNullOrEmpty(attribute.Value))
 							{
-								server.name = current2.Value;
+								server.name = attribute.Value;
 							}
 						}
 						else
 						{
-							server.id = Convert.ToInt32(current2.Value);
+							server.id = Convert.ToInt32(attribute.Value);
 						}
 					}
 				}
@@ -395,28 +395,28 @@ public class ConfigurationData : Singleton<ConfigurationData>
 		/// </summary>
 		public Money(XElement _element)
 		{
-			foreach (XAttribute current in _element.Attributes())
+			foreach (XAttribute attribute in _element.Attributes())
 			{
-				string a;
-				if ((a = current.Name.ToString()) != null)
+				string name;
+				if ((name = attribute.Name.ToString()) != null)
 				{
-					if (!(a == "postfixes"))
+					if (!(name == "postfixes"))
 					{
-						if (!(a == "zeros"))
+						if (!(name == "zeros"))
 						{
-							if (a == "digits")
+							if (name == "digits")
 							{
-								this.digits = Convert.ToInt32(current.Value);
+								this.digits = Convert.ToInt32(attribute.Value);
 							}
 						}
 						else
 						{
-							this.zeros = Convert.ToInt32(current.Value);
+							this.zeros = Convert.ToInt32(attribute.Value);
 						}
 					}
 					else
 					{
-						this.postfixes = current.Value;
+						this.postfixes = attribute.Value;
 					}
 				}
 			}
@@ -442,24 +442,24 @@ public class ConfigurationData : Singleton<ConfigurationData>
 
 		public Speeds(IEnumerable<XElement> _elements)
 		{
-			foreach (XElement current in _elements)
+			foreach (XElement element in _elements)
 			{
 				ConfigurationData.Speeds.Speed speed = new ConfigurationData.Speeds.Speed();
-				foreach (XAttribute current2 in current.Attributes())
+				foreach (XAttribute attribute in element.Attributes())
 				{
-					string a;
-					if ((a = current2.Name.ToString()) != null)
+					string name;
+					if ((name = attribute.Name.ToString()) != null)
 					{
-						if (!(a == "name"))
+						if (!(name == "name"))
 						{
-							if (a == "value")
+							if (name == "value")
 							{
-								speed.value = Convert.ToInt32(current2.Value);
+								speed.value = Convert.ToInt32(attribute.Value);
 							}
 						}
 						else
 						{
-							speed.name = current2.Value;
+							speed.name = attribute.Value;
 						}
 					}
 				}
@@ -496,43 +496,43 @@ public class ConfigurationData : Singleton<ConfigurationData>
 		/// </summary>
 		public Bets(XElement _element)
 		{
-			foreach (XAttribute current in _element.Attributes())
+			foreach (XAttribute attribute in _element.Attributes())
 			{
-				string a;
-				if ((a = current.Name.ToString()) != null)
+				string name;
+				if ((name = attribute.Name.ToString()) != null)
 				{
-					if (!(a == "buyInMin"))
+					if (!(name == "buyInMin"))
 					{
-						if (!(a == "buyInMax"))
+						if (!(name == "buyInMax"))
 						{
 							// The attribute name includes the leading double underscore.
-							if (a == "__text")
+							if (name == "__text")
 							{
-								this.text = current.Value;
+								this.text = attribute.Value;
 							}
 						}
 						else
 						{
-							this.buyInMax = Convert.ToDecimal(current.Value, System.Globalization.CultureInfo.InvariantCulture);
+							this.buyInMax = Convert.ToDecimal(attribute.Value, System.Globalization.CultureInfo.InvariantCulture);
 						}
 					}
 					else
 					{
-						this.buyInMin = Convert.ToDecimal(current.Value, System.Globalization.CultureInfo.InvariantCulture);
+						this.buyInMin = Convert.ToDecimal(attribute.Value, System.Globalization.CultureInfo.InvariantCulture);
 					}
 				}
 			}
-			foreach (XElement current2 in _element.Elements())
+			foreach (XElement element in _element.Elements())
 			{
 				ConfigurationData.Bets.Bet bet = new ConfigurationData.Bets.Bet();
-				foreach (XAttribute current3 in current2.Attributes())
+				foreach (XAttribute attribute in element.Attributes())
 				{
-					string a2;
-					if ((a2 = current3.Name.ToString()) != null)
+					string name;
+					if ((name = attribute.Name.ToString()) != null)
 					{
-						if (a2 == "value")
+						if (name == "value")
 						{
-							bet.value = Convert.ToDecimal(current3.Value, System.Globalization.CultureInfo.InvariantCulture);
+							bet.value = Convert.ToDecimal(attribute.Value, System.Globalization.CultureInfo.InvariantCulture);
 						}
 					}
 				}
@@ -568,38 +568,38 @@ public class ConfigurationData : Singleton<ConfigurationData>
 		/// </summary>
 		public Levels(IEnumerable<XElement> _elements)
 		{
-			foreach (XElement current in _elements)
+			foreach (XElement element in _elements)
 			{
 				ConfigurationData.Levels.Level level = new ConfigurationData.Levels.Level();
-				foreach (XAttribute current2 in current.Attributes())
+				foreach (XAttribute attribute in element.Attributes())
 				{
-					string a;
-					if ((a = current2.Name.ToString()) != null)
+					string name;
+					if ((name = attribute.Name.ToString()) != null)
 					{
-						if (!(a == "id"))
+						if (!(name == "id"))
 						{
-							if (!(a == "xp"))
+							if (!(name == "xp"))
 							{
-								if (!(a == "maxBet"))
+								if (!(name == "maxBet"))
 								{
-									if (a == "name")
+									if (name == "name")
 									{
-										level.name = current2.Value;
+										level.name = attribute.Value;
 									}
 								}
 								else
 								{
-									level.maxBet = Convert.ToInt32(current2.Value);
+									level.maxBet = Convert.ToInt32(attribute.Value);
 								}
 							}
 							else
 							{
-								level.xp = Convert.ToInt32(current2.Value);
+								level.xp = Convert.ToInt32(attribute.Value);
 							}
 						}
 						else
 						{
-							level.id = Convert.ToInt32(current2.Value);
+							level.id = Convert.ToInt32(attribute.Value);
 						}
 					}
 				}
@@ -631,38 +631,38 @@ public class ConfigurationData : Singleton<ConfigurationData>
 
 		public Gifts(IEnumerable<XElement> _elements)
 		{
-			foreach (XElement current in _elements)
+			foreach (XElement element in _elements)
 			{
 				ConfigurationData.Gifts.Gift gift = new ConfigurationData.Gifts.Gift();
-				foreach (XAttribute current2 in current.Attributes())
+				foreach (XAttribute attribute in element.Attributes())
 				{
-					string a;
-					if ((a = current2.Name.ToString()) != null)
+					string name;
+					if ((name = attribute.Name.ToString()) != null)
 					{
-						if (!(a == "id"))
+						if (!(name == "id"))
 						{
-							if (!(a == "name"))
+							if (!(name == "name"))
 							{
-								if (!(a == "pic"))
+								if (!(name == "pic"))
 								{
-									if (a == "category")
+									if (name == "category")
 									{
-										gift.category = current2.Value;
+										gift.category = attribute.Value;
 									}
 								}
 								else
 								{
-									gift.pic = current2.Value;
+									gift.pic = attribute.Value;
 								}
 							}
 							else
 							{
-								gift.name = current2.Value;
+								gift.name = attribute.Value;
 							}
 						}
 						else
 						{
-							gift.id = Convert.ToInt32(current2.Value);
+							gift.id = Convert.ToInt32(attribute.Value);
 						}
 					}
 				}
@@ -682,31 +682,31 @@ public class ConfigurationData : Singleton<ConfigurationData>
 
 		public Feeds(IEnumerable<XElement> _elements)
 		{
-			foreach (XElement current in _elements)
+			foreach (XElement element in _elements)
 			{
-				string text = string.Empty;
-				string text2 = string.Empty;
-				int num = 0;
-				foreach (XAttribute current2 in current.Attributes())
+				string key = string.Empty;
+				string value = string.Empty;
+				int position = 0;
+				foreach (XAttribute attribute in element.Attributes())
 				{
 					// Feeds are read by attribute position, not name: the first attribute is the
 					// key and the second the value, and any further attributes are ignored.
 					// Swapping attribute order in the XML swaps key and value.
-					if (num == 0)
+					if (position == 0)
 					{
-						text = current2.Value.ToString();
+						key = attribute.Value;
 					}
-					else if (num == 1)
+					else if (position == 1)
 					{
-						text2 = current2.Value.ToString();
+						value = attribute.Value;
 					}
-					num++;
+					position++;
 				}
 				// Entries missing either part are skipped. A repeated key makes Dictionary.Add
 				// throw and stops the whole load.
-				if (!string.IsNullOrEmpty(text) && !string.IsNullOrEmpty(text2))
+				if (!string.IsNullOrEmpty(key) && !string.IsNullOrEmpty(value))
 				{
-					this.feeds.Add(text, text2);
+					this.feeds.Add(key, value);
 				}
 			}
 		}
@@ -739,39 +739,39 @@ public class ConfigurationData : Singleton<ConfigurationData>
 		/// </summary>
 		public XP(IEnumerable<XElement> _elements)
 		{
-			foreach (XElement current in _elements)
+			foreach (XElement element in _elements)
 			{
 				ConfigurationData.XP.XpData xpData = new ConfigurationData.XP.XpData();
-				foreach (XAttribute current2 in current.Attributes())
+				foreach (XAttribute attribute in element.Attributes())
 				{
-					string a;
-					if ((a = current2.Name.ToString()) != null)
+					string name;
+					if ((name = attribute.Name.ToString()) != null)
 					{
-						if (!(a == "code"))
+						if (!(name == "code"))
 						{
-							if (!(a == "xp"))
+							if (!(name == "xp"))
 							{
 								// The XML uses the snake_case name "vip_xp" for the vipXp field.
-								if (!(a == "vip_xp"))
+								if (!(name == "vip_xp"))
 								{
-									if (a == "description")
+									if (name == "description")
 									{
-										xpData.description = current2.Value;
+										xpData.description = attribute.Value;
 									}
 								}
 								else
 								{
-									xpData.vipXp = current2.Value;
+									xpData.vipXp = attribute.Value;
 								}
 							}
 							else
 							{
-								xpData.xp = current2.Value;
+								xpData.xp = attribute.Value;
 							}
 						}
 						else
 						{
-							xpData.code = current2.Value;
+							xpData.code = attribute.Value;
 						}
 					}
 				}
@@ -814,59 +814,59 @@ public class ConfigurationData : Singleton<ConfigurationData>
 		/// </summary>
 		public VIP(IEnumerable<XElement> _elements)
 		{
-			foreach (XElement current in _elements)
+			foreach (XElement element in _elements)
 			{
 				ConfigurationData.VIP.VipData vipData = new ConfigurationData.VIP.VipData();
-				foreach (XAttribute current2 in current.Attributes())
+				foreach (XAttribute attribute in element.Attributes())
 				{
-					string a;
-					if ((a = current2.Name.ToString()) != null)
+					string name;
+					if ((name = attribute.Name.ToString()) != null)
 					{
-						if (!(a == "id"))
+						if (!(name == "id"))
 						{
-							if (!(a == "name"))
+							if (!(name == "name"))
 							{
-								if (!(a == "description"))
+								if (!(name == "description"))
 								{
-									if (!(a == "pic"))
+									if (!(name == "pic"))
 									{
-										if (!(a == "bonus"))
+										if (!(name == "bonus"))
 										{
-											if (!(a == "bonus_extra"))
+											if (!(name == "bonus_extra"))
 											{
-												if (a == "chips_extra")
+												if (name == "chips_extra")
 												{
-													vipData.chips_extra = decimal.Parse(current2.Value, System.Globalization.CultureInfo.InvariantCulture);
+													vipData.chips_extra = decimal.Parse(attribute.Value, System.Globalization.CultureInfo.InvariantCulture);
 												}
 											}
 											else
 											{
-												vipData.bonus_extra = decimal.Parse(current2.Value, System.Globalization.CultureInfo.InvariantCulture);
+												vipData.bonus_extra = decimal.Parse(attribute.Value, System.Globalization.CultureInfo.InvariantCulture);
 											}
 										}
 										else
 										{
-											vipData.bonus = decimal.Parse(current2.Value, System.Globalization.CultureInfo.InvariantCulture);
+											vipData.bonus = decimal.Parse(attribute.Value, System.Globalization.CultureInfo.InvariantCulture);
 										}
 									}
 									else
 									{
-										vipData.pic = current2.Value;
+										vipData.pic = attribute.Value;
 									}
 								}
 								else
 								{
-									vipData.description = current2.Value;
+									vipData.description = attribute.Value;
 								}
 							}
 							else
 							{
-								vipData.name = current2.Value;
+								vipData.name = attribute.Value;
 							}
 						}
 						else
 						{
-							vipData.id = current2.Value;
+							vipData.id = attribute.Value;
 						}
 					}
 				}
@@ -879,83 +879,83 @@ public class ConfigurationData : Singleton<ConfigurationData>
 
 	/// <summary>
 	/// Reports through the callback: ERROR when no configuration document is available, otherwise
-	/// SUCCESS after parsing.
+	/// OK after parsing.
 	/// </summary>
-	public void InitData(Action<RequestStatus> request)
+	public void InitData(Action<RequestStatus> callback)
 	{
-		bool flag = false;
+		bool parsed = false;
 		XDocument xmlPokerConfig = Singleton<DataLoadManager>.Instance.GetXmlPokerConfig();
 		if (xmlPokerConfig != null)
 		{
 			// A new object is made each call, so sections missing from this document are null
 			// rather than left over from an earlier load.
 			this.pokerConfiguration = new ConfigurationData.PokerConfiguration();
-			foreach (XElement current in xmlPokerConfig.Root.Elements())
+			foreach (XElement section in xmlPokerConfig.Root.Elements())
 			{
-				switch (current.Name.ToString())
+				switch (section.Name.ToString())
 				{
 				case "apps":
-					this.pokerConfiguration.apps = new ConfigurationData.Apps(current.Elements());
+					this.pokerConfiguration.apps = new ConfigurationData.Apps(section.Elements());
 					break;
 				case "urls":
-					this.pokerConfiguration.urls = new ConfigurationData.Urls(current.Elements());
+					this.pokerConfiguration.urls = new ConfigurationData.Urls(section.Elements());
 					break;
 				case "servers":
-					this.pokerConfiguration.servers = new ConfigurationData.Servers(current.Elements());
+					this.pokerConfiguration.servers = new ConfigurationData.Servers(section.Elements());
 					break;
 				case "money":
-					this.pokerConfiguration.money = new ConfigurationData.Money(current);
+					this.pokerConfiguration.money = new ConfigurationData.Money(section);
 					break;
 				case "speeds":
-					this.pokerConfiguration.speeds = new ConfigurationData.Speeds(current.Elements());
+					this.pokerConfiguration.speeds = new ConfigurationData.Speeds(section.Elements());
 					break;
 				case "bets":
-					this.pokerConfiguration.bets = new ConfigurationData.Bets(current);
+					this.pokerConfiguration.bets = new ConfigurationData.Bets(section);
 					break;
 				case "levels":
-					this.pokerConfiguration.levels = new ConfigurationData.Levels(current.Elements());
+					this.pokerConfiguration.levels = new ConfigurationData.Levels(section.Elements());
 					break;
 				case "gifts":
-					this.pokerConfiguration.gifts = new ConfigurationData.Gifts(current.Elements());
+					this.pokerConfiguration.gifts = new ConfigurationData.Gifts(section.Elements());
 					break;
 				case "feeds":
-					this.pokerConfiguration.feeds = new ConfigurationData.Feeds(current.Elements());
+					this.pokerConfiguration.feeds = new ConfigurationData.Feeds(section.Elements());
 					break;
 				case "xp":
-					this.pokerConfiguration.xp = new ConfigurationData.XP(current.Elements());
+					this.pokerConfiguration.xp = new ConfigurationData.XP(section.Elements());
 					break;
 				case "vips":
-					this.pokerConfiguration.vip = new ConfigurationData.VIP(current.Elements());
+					this.pokerConfiguration.vip = new ConfigurationData.VIP(section.Elements());
 					break;
 				case "promos":
-					this.pokerConfiguration.promos = new ConfigurationData.Promos(current.Elements());
+					this.pokerConfiguration.promos = new ConfigurationData.Promos(section.Elements());
 					break;
 				}
 			}
-			string[] array = ConstantData.POKER_CONFIG_PATH.Split(new char[]
+			string[] pathParts = ConstantData.POKER_CONFIG_PATH.Split(new char[]
 			{
 				':'
 			});
 			// Always true, because Split returns at least one element.
-			if (array.Length > 0)
+			if (pathParts.Length > 0)
 			{
-				string text2 = array[1].Substring(2, array[1].Length - 2);
+				string host = pathParts[1].Substring(2, pathParts[1].Length - 2);
 				// Keeps the host up to the first slash, e.g. "host/dir/file.xml" becomes "host". A
 				// path with no slash after the host makes IndexOf return -1 and Substring throw.
-				text2 = text2.Substring(0, text2.IndexOf("/"));
+				host = host.Substring(0, host.IndexOf("/"));
 				// The scheme is always rebuilt as plain http, whatever scheme the configuration
 				// path used.
-				ConstantData.CASINO_PATH = "http://" + text2;
+				ConstantData.CASINO_PATH = "http://" + host;
 				// This needs the "urls" section to have been parsed; if the document has none,
 				// urls is null and this line throws.
-				foreach (ConfigurationData.Urls.Url current2 in this.pokerConfiguration.urls.urls)
+				foreach (ConfigurationData.Urls.Url url in this.pokerConfiguration.urls.urls)
 				{
-					if (current2.type == "i18n")
+					if (url.type == "i18n")
 					{
 						// Only the first "i18n" entry is used, and the English feed file name is
 						// appended straight to its path, so that path must end with a separator,
 						// e.g. "…/i18n/" + "en.xml".
-						ConstantData.POKER_FEED_PATH = current2.path + "en.xml";
+						ConstantData.POKER_FEED_PATH = url.path + "en.xml";
 						// Runs after POKER_FEED_PATH is set so the feed list loads from the new
 						// path; if no "i18n" entry exists, neither the path nor the feed list is
 						// set.
@@ -964,18 +964,18 @@ public class ConfigurationData : Singleton<ConfigurationData>
 					}
 				}
 			}
-			// Runs after all sections are parsed; it presumably reads the money postfixes, which
-			// would be null if "money" was absent.
+			// Runs after all sections are parsed, as it reads the money postfixes; without a "money"
+			// section it uses K, M, B and T.
 			Provider.Instance.ApplicationManager.InitPostfixes();
 			// Success is reported only when a document was returned; any exception thrown while
 			// parsing escapes before the callback runs.
-			flag = true;
+			parsed = true;
 		}
-		if (!flag)
+		if (!parsed)
 		{
-			request(RequestStatus.ERROR);
+			callback(RequestStatus.ERROR);
 			return;
 		}
-		request(RequestStatus.OK);
+		callback(RequestStatus.OK);
 	}
 }
