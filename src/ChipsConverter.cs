@@ -42,7 +42,7 @@ public class BigDecimal : System.IComparable
     public BigDecimal(string value)
     {
         layers = new List<decimal>();
-        for (int i = value.Length, index = 0; index < i; index++)
+        for (int length = value.Length, index = 0; index < length; index++)
         {
             layers.Add(decimal.Parse(value[index].ToString()));
         }
@@ -60,11 +60,11 @@ public class BigDecimal : System.IComparable
     {
         layers = new List<decimal>();
 
-        int i = value.ToString().Length;
-        string v = value.ToString();
-        for (int index = 0; index < i; index++)
+        int length = value.ToString().Length;
+        string digits = value.ToString();
+        for (int index = 0; index < length; index++)
         {
-            layers.Add(decimal.Parse(v[index].ToString()));
+            layers.Add(decimal.Parse(digits[index].ToString()));
         }
 
 
@@ -259,12 +259,12 @@ public class BigDecimal : System.IComparable
     {
         if (bg1 < bg2)
         {
-            BigDecimal v = new BigDecimal();
-            v.layers = new List<decimal>();
-            v.layers.Add(0);
+            BigDecimal zero = new BigDecimal();
+            zero.layers = new List<decimal>();
+            zero.layers.Add(0);
 
-            UnityEngine.Debug.LogError(v);
-            return v;
+            UnityEngine.Debug.LogError(zero);
+            return zero;
         }
         for (int j = 0; j < bg2.layers.Count; j++)
         {
@@ -308,12 +308,12 @@ public class BigDecimal : System.IComparable
     {
         if (bg1 < bg2)
         {
-            BigDecimal v = new BigDecimal();
-            v.layers = new List<decimal>();
-            v.layers.Add(0);
+            BigDecimal zero = new BigDecimal();
+            zero.layers = new List<decimal>();
+            zero.layers.Add(0);
 
-            UnityEngine.Debug.LogError(v);
-            return v;
+            UnityEngine.Debug.LogError(zero);
+            return zero;
         }
 
         BigDecimal little = new BigDecimal(bg2.ToString());
@@ -539,16 +539,16 @@ public class BigDecimal : System.IComparable
         }
 
         bg1.layers.Reverse();
-        var big = new BigDecimal(bg2.ToString());
-        big.layers.Reverse();
+        var other = new BigDecimal(bg2.ToString());
+        other.layers.Reverse();
         for (int j = 0; j < bg1.layers.Count; j++)
         {
-            if (bg1.layers[j] > big.layers[j])
+            if (bg1.layers[j] > other.layers[j])
             {
                 bg1.layers.Reverse();
                 return true;
             }
-            if (bg1.layers[j] < big.layers[j])
+            if (bg1.layers[j] < other.layers[j])
             {
                 bg1.layers.Reverse();
                 return false;
@@ -573,16 +573,16 @@ public class BigDecimal : System.IComparable
         }
 
         bg1.layers.Reverse();
-        var big = new BigDecimal(bg2.ToString());
-        big.layers.Reverse();
+        var other = new BigDecimal(bg2.ToString());
+        other.layers.Reverse();
         for (int j = 0; j < bg1.layers.Count; j++)
         {
-            if (bg1.layers[j] > big.layers[j])
+            if (bg1.layers[j] > other.layers[j])
             {
                 bg1.layers.Reverse();
                 return false;
             }
-            if (bg1.layers[j] < big.layers[j])
+            if (bg1.layers[j] < other.layers[j])
             {
                 bg1.layers.Reverse();
                 return true;
@@ -605,10 +605,10 @@ public class BigDecimal : System.IComparable
             return false;
         }
 
-        var big = new BigDecimal(bg2.ToString());
+        var other = new BigDecimal(bg2.ToString());
         for (int j = 0; j < bg1.layers.Count; j++)
         {
-            if (bg1.layers[j] != big.layers[j])
+            if (bg1.layers[j] != other.layers[j])
             {
                 return false;
             }
@@ -623,10 +623,10 @@ public class BigDecimal : System.IComparable
             return true;
         }
 
-        var big = new BigDecimal(bg2.ToString());
+        var other = new BigDecimal(bg2.ToString());
         for (int j = 0; j < bg1.layers.Count; j++)
         {
-            if (bg1.layers[j] != big.layers[j])
+            if (bg1.layers[j] != other.layers[j])
             {
                 return true;
             }
