@@ -20,7 +20,7 @@ public class ChatField : MonoBehaviour
 
     public IEnumerator Hide(float time)
     {
-        yield return (object) new WaitForSeconds(time);
+        yield return new WaitForSeconds(time);
         if (this.chatField.activeInHierarchy)
             this.chatField.SetActive(false);
     }

@@ -32,7 +32,7 @@ public class CheckBoxController : Singleton<CheckBoxController>
     /// </summary>
     public void SetEnableData(CheckBoxButton button)
     {
-        Debug.LogError((object) "Incomming set");
+        Debug.LogError("Incomming set");
         bool isOn = button.toggleController.isOn;
         if (this.boxes.Count > 0)
         {
