@@ -13,7 +13,7 @@ public class AudioManager : Singleton<AudioManager>
     private AudioState m_state;
 
     /// <summary>
-    /// MuteAll stops the shared source and On restarts it only if it is idle. Other states change
+    /// MuteAll stops the shared source and PlayAll restarts it only if it is idle. Other states change
     /// only which effects CanPlaySFX allows.
     /// </summary>
     public AudioState State
@@ -45,7 +45,7 @@ public class AudioManager : Singleton<AudioManager>
             PlayerPrefs.SetInt("Vibration", 1);
         }
 
-        // Settings volume 0 starts muted and any other volume starts On. The field is set
+        // Settings volume 0 starts muted and any other volume starts PlayAll. The field is set
         // directly, so the shared source is neither started nor stopped here.
         m_state = Singleton<DirectoryHolder>.Instance.userData.settings.volume == 0 ? AudioState.MuteAll : AudioState.PlayAll;
     }
@@ -140,7 +140,7 @@ public class AudioManager : Singleton<AudioManager>
     }
 
     /// <summary>
-    /// MuteAll and every other state block effects.
+    /// PlayAll, PlaySFX and MuteMusic allow effects; MuteAll and every other state block them.
     /// </summary>
     private bool CanPlaySFX()
     {
