@@ -17,10 +17,10 @@ public class CloseSNGPopUp_Button : MonoBehaviour
     {
         Singleton<PopupViewManager>.Instance.OpenNextWinner();
 
-        Transform trn = transform.root;
-        if (trn != null)
+        Transform root = transform.root;
+        if (root != null)
         {
-            SNG_Winner sngWinner = trn.gameObject.GetComponent<SNG_Winner>();
+            SNG_Winner sngWinner = root.gameObject.GetComponent<SNG_Winner>();
             // Leaves the room only when the place label matches the text SNG_Winner writes for
             // first place.
             if (sngWinner != null && sngWinner.place.text == "The 1 place in Sit'N'Go")
