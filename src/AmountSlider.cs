@@ -6,17 +6,17 @@ using UnityEngine.UI;
 /// </summary>
 public class AmountSlider : MonoBehaviour
 {
-    private Slider component;
-    private bool check;
+    private Slider slider;
+    private bool isEnabled;
 
     private void OnEnable()
     {
-        this.check = true;
+        this.isEnabled = true;
     }
 
     private void OnDisable()
     {
-        this.check = false;
+        this.isEnabled = false;
     }
 
     private void Update()
