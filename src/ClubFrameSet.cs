@@ -97,10 +97,9 @@ public class ClubFrameSet : MonoBehaviour
 
     void Move(Vector3 endPos, bool moveLeft)
     {
-        MoveSettings movesettings = new MoveSettings(endPos, moveLeft);
         // Started by name, so it can be stopped by name, but it runs alongside any move already in
         // progress on this set.
-        StartCoroutine("MoveNow", movesettings);
+        StartCoroutine("MoveNow", new MoveSettings(endPos, moveLeft));
     }
 
     IEnumerator MoveNow(MoveSettings settings)
@@ -143,7 +142,7 @@ public class ClubFrameSet : MonoBehaviour
             {
                 // Wraps from Right back to Left when moving left, so three sets can rotate through
                 // three slots without running off the end.
-                curPosition = (FramePosition)(++curPosition);
+                curPosition++;
             }
             else
             {
@@ -154,7 +153,7 @@ public class ClubFrameSet : MonoBehaviour
         {
             if(curPosition != FramePosition.Left)
             {
-                curPosition = (FramePosition)(--curPosition);
+                curPosition--;
             }
             else
             {
