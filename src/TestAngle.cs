@@ -12,8 +12,8 @@ public class TestAngle : MonoBehaviour {
     float AngleBetweenVector2(Vector2 vec1, Vector2 vec2)
     {
         // The perpendicular (-y, x) decides the sign: counter-clockwise angles come out positive.
-        Vector2 diference = new Vector2(-vec1.y, vec1.x);
-        float sign =Vector2.Dot(diference, vec2) < 0 ? -1.0f : 1.0f;
+        Vector2 perpendicular = new Vector2(-vec1.y, vec1.x);
+        float sign =Vector2.Dot(perpendicular, vec2) < 0 ? -1.0f : 1.0f;
 
         return Vector2.Angle(vec1, vec2) * sign;
     }

@@ -80,13 +80,13 @@ public class TimeBonusTimer : MonoBehaviour
 	{
         // This pads to two digits so each digit has its own Text. A value of 100 or more would
         // show only its first two digits.
-        string tempSec = sec <= 9 ? "0" + sec : sec.ToString();
-        string tempMin = min <= 9 ? "0" + min : min.ToString();
+        string secText = sec <= 9 ? "0" + sec : sec.ToString();
+        string minText = min <= 9 ? "0" + min : min.ToString();
 
-        lSec.text = tempSec[0].ToString();
-        rSec.text = tempSec[1].ToString();
-        lMin.text = tempMin[0].ToString();
-        rMin.text = tempMin[1].ToString();
+        lSec.text = secText[0].ToString();
+        rSec.text = secText[1].ToString();
+        lMin.text = minText[0].ToString();
+        rMin.text = minText[1].ToString();
     }
 
     void Update()
