@@ -72,62 +72,62 @@ public class StartScreenButton : MonoBehaviour
         Provider.Instance.ConnectionManager.GetRoomsDataEvent -= GetRoomRequest;
         if (status == iCore.RequestStatus.OK)
         {
-            var tempRooms = Singleton<DirectoryHolder>.Instance.rooms.rooms;
+            var rooms = Singleton<DirectoryHolder>.Instance.rooms.rooms;
 
-			if (tempRooms.Count > 0)
+			if (rooms.Count > 0)
 			{
 				// find by max bet
-				var tempItems = new System.Collections.Generic.List<PocketRoom>();
+				var occupiedRooms = new System.Collections.Generic.List<PocketRoom>();
 
-				for (int i = 0; i < tempRooms.Count; i++)
+				for (int i = 0; i < rooms.Count; i++)
 				{
 					// The first pass only keeps rooms that already have players, still have a
 					// seat, and have no password.
-					if (tempRooms[i].takenPlaces != 0 && tempRooms[i].freePlaces != 0 && !tempRooms[i].password)
+					if (rooms[i].takenPlaces != 0 && rooms[i].freePlaces != 0 && !rooms[i].password)
 					{
 						// The player's level indexes levels at level - 1, so level must be 1 or
 						// more. A maxBet of 0 means no stake cap for that level.
-						if (tempRooms[i].smallBet <= Singleton<ConfigurationData>.Instance.pokerConfiguration.levels.levels[Singleton<PlayerHolder>.Instance.userInfo.level - 1].maxBet || Singleton<ConfigurationData>.Instance.pokerConfiguration.levels.levels[Singleton<PlayerHolder>.Instance.userInfo.level - 1].maxBet == 0)
+						if (rooms[i].smallBet <= Singleton<ConfigurationData>.Instance.pokerConfiguration.levels.levels[Singleton<PlayerHolder>.Instance.userInfo.level - 1].maxBet || Singleton<ConfigurationData>.Instance.pokerConfiguration.levels.levels[Singleton<PlayerHolder>.Instance.userInfo.level - 1].maxBet == 0)
 						{
-							tempItems.Add(tempRooms[i]);
+							occupiedRooms.Add(rooms[i]);
 						}
 					}
 				}
 
 
-				if (tempItems.Count > 0)
+				if (occupiedRooms.Count > 0)
 				{
-					var tempItemsBeforeFilters = new System.Collections.Generic.List<PocketRoom>();
+					var affordableRooms = new System.Collections.Generic.List<PocketRoom>();
 
-					for (int i = 0; i < tempItems.Count; i++)
+					for (int i = 0; i < occupiedRooms.Count; i++)
 					{
 						// Strictly greater, so a balance equal to minBuyIn does not count as
 						// affordable.
-						if (Singleton<PlayerHolder>.Instance.userInfo.balance > tempItems[i].minBuyIn)
-							tempItemsBeforeFilters.Add(tempItems[i]);
+						if (Singleton<PlayerHolder>.Instance.userInfo.balance > occupiedRooms[i].minBuyIn)
+							affordableRooms.Add(occupiedRooms[i]);
 					}
 
-					tempItems = null;
+					occupiedRooms = null;
 
-					if (tempItemsBeforeFilters.Count > 0)
+					if (affordableRooms.Count > 0)
 					{
 						// This picks at random among occupied, affordable rooms. Range's upper
 						// bound is exclusive.
-						int index = UnityEngine.Random.Range(0, tempItemsBeforeFilters.Count);
-						Provider.Instance.ApplicationManager.PutInRoom(tempItemsBeforeFilters[index].roomId, tempItemsBeforeFilters[index].minBuyIn, string.Empty, "poker");
+						int index = UnityEngine.Random.Range(0, affordableRooms.Count);
+						Provider.Instance.ApplicationManager.PutInRoom(affordableRooms[index].roomId, affordableRooms[index].minBuyIn, string.Empty, "poker");
 						return;
 					}
 					else
 					{
 						// If no room is affordable, this joins the first open, unlocked room
 						// within the stake cap, empty or not.
-						for (int i = 0; i < tempRooms.Count; i++)
+						for (int i = 0; i < rooms.Count; i++)
 						{
-							if (tempRooms[i].freePlaces != 0 && !tempRooms[i].password)
+							if (rooms[i].freePlaces != 0 && !rooms[i].password)
 							{
-								if (tempRooms[i].smallBet <= Singleton<ConfigurationData>.Instance.pokerConfiguration.levels.levels[Singleton<PlayerHolder>.Instance.userInfo.level - 1].maxBet || Singleton<ConfigurationData>.Instance.pokerConfiguration.levels.levels[Singleton<PlayerHolder>.Instance.userInfo.level - 1].maxBet == 0)
+								if (rooms[i].smallBet <= Singleton<ConfigurationData>.Instance.pokerConfiguration.levels.levels[Singleton<PlayerHolder>.Instance.userInfo.level - 1].maxBet || Singleton<ConfigurationData>.Instance.pokerConfiguration.levels.levels[Singleton<PlayerHolder>.Instance.userInfo.level - 1].maxBet == 0)
 								{
-									Provider.Instance.ApplicationManager.PutInRoom(tempRooms[i].roomId, tempRooms[i].minBuyIn, string.Empty, "poker");
+									Provider.Instance.ApplicationManager.PutInRoom(rooms[i].roomId, rooms[i].minBuyIn, string.Empty, "poker");
 									return;
 								}
 							}
@@ -138,13 +138,13 @@ public class StartScreenButton : MonoBehaviour
 				{
 					// If no room has players yet, the same fallback applies: the first open,
 					// unlocked room within the stake cap.
-					for (int i = 0; i < tempRooms.Count; i++)
+					for (int i = 0; i < rooms.Count; i++)
 					{
-						if (tempRooms[i].freePlaces != 0 && !tempRooms[i].password)
+						if (rooms[i].freePlaces != 0 && !rooms[i].password)
 						{
-							if (tempRooms[i].smallBet <= Singleton<ConfigurationData>.Instance.pokerConfiguration.levels.levels[Singleton<PlayerHolder>.Instance.userInfo.level - 1].maxBet || Singleton<ConfigurationData>.Instance.pokerConfiguration.levels.levels[Singleton<PlayerHolder>.Instance.userInfo.level - 1].maxBet == 0)
+							if (rooms[i].smallBet <= Singleton<ConfigurationData>.Instance.pokerConfiguration.levels.levels[Singleton<PlayerHolder>.Instance.userInfo.level - 1].maxBet || Singleton<ConfigurationData>.Instance.pokerConfiguration.levels.levels[Singleton<PlayerHolder>.Instance.userInfo.level - 1].maxBet == 0)
 							{
-								Provider.Instance.ApplicationManager.PutInRoom(tempRooms[i].roomId, tempRooms[i].minBuyIn, string.Empty, "poker");
+								Provider.Instance.ApplicationManager.PutInRoom(rooms[i].roomId, rooms[i].minBuyIn, string.Empty, "poker");
 								return;
 							}
 						}
