@@ -230,9 +230,9 @@ public class UserMenuController : MonoBehaviour
     /// </summary>
     private void BlockInChatResponce(string responce)
     {
-        ResponceDefaultData errorResult = JsonConvert.DeserializeObject<ResponceDefaultData>(responce);
+        ResponceDefaultData result = JsonConvert.DeserializeObject<ResponceDefaultData>(responce);
 
-        if (errorResult != null && errorResult.success == true)
+        if (result != null && result.success == true)
         {
             if (DirectoryHolder.Instance.userData.ignored.Count > 0)
             {
@@ -257,8 +257,8 @@ public class UserMenuController : MonoBehaviour
 
     private void UnBlockInChatResponce(string responce)
     {
-        ResponceDefaultData errorResult = JsonConvert.DeserializeObject<ResponceDefaultData>(responce);
-        if (errorResult != null && errorResult.success == true)
+        ResponceDefaultData result = JsonConvert.DeserializeObject<ResponceDefaultData>(responce);
+        if (result != null && result.success == true)
         {
             Debug.LogError("Tick UnBlockInChatResponce");
             // Only the first match is removed. The loop stops right after Remove, because changing
