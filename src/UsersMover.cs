@@ -100,18 +100,18 @@ public class UsersMover : MonoBehaviour
                 {
                     smallPhoto[i].color = new Color(smallPhoto[i].color.r, smallPhoto[i].color.g, smallPhoto[i].color.b, Mathf.Lerp(0f, 1f, fade));
                     smallFrame[i].color = new Color(smallFrame[i].color.r, smallFrame[i].color.g, smallFrame[i].color.b, Mathf.Lerp(0f, 1f, fade));
-                    float cccc = 1;
+                    float frameScale = 1;
                     // The anchor seat ends slightly larger when a local player controller exists;
                     // every other frame ends at 0.9.
                     if(i == rotateTo && SingletonCustom<RoomGameManager>.Instance.playerController != null)
                     {
-                        cccc = 1.1f;
+                        frameScale = 1.1f;
                     }
                     else
                     {
-                        cccc = 0.9f;
+                        frameScale = 0.9f;
                     }
-                    userFrames[i].transform.localScale = new Vector3(Mathf.Lerp(cccc, 0f, fade),Mathf.Lerp(cccc, 0f, fade),Mathf.Lerp(cccc, 0f, fade));
+                    userFrames[i].transform.localScale = new Vector3(Mathf.Lerp(frameScale, 0f, fade),Mathf.Lerp(frameScale, 0f, fade),Mathf.Lerp(frameScale, 0f, fade));
                 }
                 if (fade <= 0) break;
                 fade -= Time.deltaTime / timer;
