@@ -83,10 +83,10 @@ public class SwipeController : MonoBehaviour
         hits = Physics.RaycastAll(ray);
         foreach (RaycastHit h in hits)
         {
-            var i = h.transform.gameObject.GetComponent(typeof(ICustomButton)) as ICustomButton;
-            if (i != null)
+            var button = h.transform.gameObject.GetComponent(typeof(ICustomButton)) as ICustomButton;
+            if (button != null)
             {
-                i.Click();
+                button.Click();
                 break;
             }
         }
@@ -105,15 +105,15 @@ public class SwipeController : MonoBehaviour
 
 	private bool HitMyCollider()
 	{
-		bool returner = false;
+		bool hitMine = false;
         ray = Provider.Instance.ApplicationManager.PopupsCamera.ScreenPointToRay(Input.mousePosition);
         ray = Camera.main.ScreenPointToRay(Input.touches[0].position);
         if (Physics.Raycast(ray, out hit))
         {
 			if (hit.collider == m_collider)
-				returner = true;
+				hitMine = true;
         }
 
-		return returner;
+		return hitMine;
 	}
 }
