@@ -392,10 +392,10 @@ public class StompMessageHandler : Singleton<StompMessageHandler>
                     // If a FakeReset object exists in the scene, the connection is left open and
                     // no popup is shown. The logout is then treated as part of a deliberate reset
                     // rather than a real sign-out.
-                    FakeReset fr = (FakeReset) FindObjectOfType(typeof(FakeReset));
+                    FakeReset fakeReset = (FakeReset) FindObjectOfType(typeof(FakeReset));
                     
                     //if not mistake
-                    if (fr == null)
+                    if (fakeReset == null)
                     {
                         // The socket is closed before the LogOut popup opens, so nothing more is
                         // received while the popup is showing.
@@ -690,15 +690,15 @@ public class StompMessageHandler : Singleton<StompMessageHandler>
                     // element carries its own eventType and payload. The elements are fed through
                     // the room chain one at a time, in array order, so table updates are applied
                     // in the order the server sent them.
-                    RoomData[] datas = JsonConvert.DeserializeObject<RoomData[]>(data.data["events"].ToString());
+                    RoomData[] roomEvents = JsonConvert.DeserializeObject<RoomData[]>(data.data["events"].ToString());
 
-                    if (datas != null)
+                    if (roomEvents != null)
                     {
-                        if (datas.Length > 0)
+                        if (roomEvents.Length > 0)
                         {
-                            for (int i = 0; i < datas.Length; i++)
+                            for (int i = 0; i < roomEvents.Length; i++)
                             {
-                                entryRoomHandler.Handledata(datas[i]);
+                                entryRoomHandler.Handledata(roomEvents[i]);
                             }
                         }
                     }
@@ -746,14 +746,14 @@ public class StompMessageHandler : Singleton<StompMessageHandler>
             {
                 if (data.data["events"] != null)
                 {
-                    RoomData[] datas = JsonConvert.DeserializeObject<RoomData[]>(data.data["events"].ToString());
-                    if (datas != null)
+                    RoomData[] roomEvents = JsonConvert.DeserializeObject<RoomData[]>(data.data["events"].ToString());
+                    if (roomEvents != null)
                     {
-                        if (datas.Length > 0)
+                        if (roomEvents.Length > 0)
                         {
-                            for (int i = 0; i < datas.Length; i++)
+                            for (int i = 0; i < roomEvents.Length; i++)
                             {
-                                entryRoomHandler.Handledata(datas[i]);
+                                entryRoomHandler.Handledata(roomEvents[i]);
                             }
                         }
                     }
@@ -1380,13 +1380,13 @@ public class StompMessageHandler : Singleton<StompMessageHandler>
     /// <param name="data"></param>
     private void InBoxHandler(Hashtable data)
     {
-        InBoxEventData iebd = new InBoxEventData();
+        InBoxEventData inboxEvent = new InBoxEventData();
         // An inbox event needs "playerId", "gameId" and "value". A missing gameId or value throws
         // on ToString. The value is a nested JSON object parsed into InBoxEventData.Value.
-        iebd.playerId = Convert.ToInt32(data["playerId"]);
-        iebd.gameId = data["gameId"].ToString();
-        iebd.value = JsonConvert.DeserializeObject<InBoxEventData.Value>(data["value"].ToString());
-        Singleton<RoomHandler>.Instance.SetInboxEvent(iebd);
+        inboxEvent.playerId = Convert.ToInt32(data["playerId"]);
+        inboxEvent.gameId = data["gameId"].ToString();
+        inboxEvent.value = JsonConvert.DeserializeObject<InBoxEventData.Value>(data["value"].ToString());
+        Singleton<RoomHandler>.Instance.SetInboxEvent(inboxEvent);
     }
 
 }
