@@ -179,7 +179,7 @@ public class UserViewController : MonoBehaviour
         playerState = PlayerState.None;
     }
 
-    void MessageHandler(object obj, MessageData data)
+    void MessageHandler(object sender, MessageData data)
     {
         // Empty seats ignore every table message.
         if (userId != 0)
@@ -266,11 +266,11 @@ public class UserViewController : MonoBehaviour
                         if (Singleton<PlayerHolder>.Instance.userInfo.id == data.userId)
                         {
                             Singleton<PlayerHolder>.Instance.userState = UserState.Fold;
-                            decimal data2 = SingletonCustom<RoomGameManager>.Instance.GetUserChips();
+                            decimal userChips = SingletonCustom<RoomGameManager>.Instance.GetUserChips();
                             // The rebuy button shows when the stack is at most maxBuyIn minus
                             // smallBet. For example, with maxBuyIn 1000 and smallBet 10, a stack
                             // of 990 or less qualifies.
-                            if (data2 <= (Singleton<PlayerHolder>.Instance.roomInfo.maxBuyIn - Singleton<PlayerHolder>.Instance.gameInfo.smallBet))
+                            if (userChips <= (Singleton<PlayerHolder>.Instance.roomInfo.maxBuyIn - Singleton<PlayerHolder>.Instance.gameInfo.smallBet))
                             {
                                 SingletonCustom<RoomGameManager>.Instance.SetRebuyButton(true);
                             }
@@ -621,25 +621,25 @@ public class UserViewController : MonoBehaviour
     /// Only the text up to the first space is shown. For example, "Ann Lee" becomes "Ann". An empty
     /// name clears the label and hides it.
     /// </summary>
-    public void SetName(string data)
+    public void SetName(string userName)
     {
         if (myName != null)
         {
-            if (data != string.Empty)
+            if (userName != string.Empty)
             {
                 if (!myName.transform.gameObject.activeSelf)
                 {
                     myName.transform.gameObject.SetActive(true);
                 }
-                if (data.Contains(" "))
+                if (userName.Contains(" "))
                 {
-                    data = data.Substring(0, data.IndexOf(" "));
+                    userName = userName.Substring(0, userName.IndexOf(" "));
                 }
-                myName.text = data;
+                myName.text = userName;
             }
             else
             {
-                myName.text = data;
+                myName.text = userName;
                 myName.transform.gameObject.SetActive(false);
             }
         }
@@ -806,7 +806,7 @@ public class UserViewController : MonoBehaviour
         }
     }
 
-    float tempTime = 0;
+    float clockOrigin = 0;
     float startTime = 0;
 
     /// <summary>
@@ -822,17 +822,17 @@ public class UserViewController : MonoBehaviour
             {
                 float maxTime = Singleton<PlayerHolder>.Instance.roomInfo.autoFold;
                 startTime = maxTime - time;
-                tempTime = time;
+                clockOrigin = time;
             }
             else
             {
 
-                tempTime = Time.time;
+                clockOrigin = Time.time;
                 startTime = 0;
             }
 
             // The clock origin is always the moment of this call, whichever branch ran above.
-            tempTime = Time.time;
+            clockOrigin = Time.time;
 
             // A second call while the ring is running only moves the offsets. It does not start
             // another RadialMove chain.
@@ -876,22 +876,22 @@ public class UserViewController : MonoBehaviour
     /// </summary>
     IEnumerator RadialMove(float time)
     {
-        // Elapsed turn seconds: the offset from SetRadialTimer plus the seconds since tempTime,
+        // Elapsed turn seconds: the offset from SetRadialTimer plus the seconds since clockOrigin,
         // wrapped into 0..time. For example, with autoFold 20 and startTime 5, 3 seconds later
-        // _time is 8 and the fill is 1 - 8/20 = 0.6.
-        float _time = startTime + Mathf.Repeat(Time.time - tempTime, time);
-        timer.fillAmount = 1 - _time / time;
+        // elapsed is 8 and the fill is 1 - 8/20 = 0.6.
+        float elapsed = startTime + Mathf.Repeat(Time.time - clockOrigin, time);
+        timer.fillAmount = 1 - elapsed / time;
         if (timerAnimation != null)
         {
             // The "Timer" clip is posed by hand at the turn's progress, with speed 0, so the
             // animation follows the fill instead of playing on its own.
-            timerAnimation["Timer"].time = (_time / time);
+            timerAnimation["Timer"].time = (elapsed / time);
             timerAnimation["Timer"].speed = 0;
             timerAnimation.Play("Timer");
         }
 
         yield return new WaitForEndOfFrame();
-        if (_time / time < 0.99 && moveTimer)
+        if (elapsed / time < 0.99 && moveTimer)
         {
             StartCoroutine("RadialMove", time);
         }
@@ -976,15 +976,15 @@ public class UserViewController : MonoBehaviour
         userStack = stack;
     }
 
-    public void UpdateMoney(decimal mn)
+    public void UpdateMoney(decimal amount)
     {
         decimal userMoney = GetUserStack();
-        SetMoney(userMoney + mn);
+        SetMoney(userMoney + amount);
     }
 
-    public void SetMoney(decimal data)
+    public void SetMoney(decimal stack)
     {
-        userStack = data;
+        userStack = stack;
 
         UpdateViewUserChips();
     }
@@ -1016,10 +1016,10 @@ public class UserViewController : MonoBehaviour
     /// Adds to the amount in front of the seat after 0.5 seconds, instead of replacing it as
     /// SetShapeData does.
     /// </summary>
-    IEnumerator UpdateShape(decimal data)
+    IEnumerator UpdateShape(decimal amount)
     {
         yield return new WaitForSeconds(0.5f);
-        SetShapeData(GetShapeData() + data);
+        SetShapeData(GetShapeData() + amount);
     }
 
     public decimal GetShapeData()
@@ -1031,18 +1031,18 @@ public class UserViewController : MonoBehaviour
     /// Setting a positive amount shows the shape and chip pile when they are hidden. A zero or
     /// negative amount never hides them here; DisableUserShape does that.
     /// </summary>
-    void SetShapeData(decimal data)
+    void SetShapeData(decimal amount)
     {
         if (shapeData != null)
         {
-            shapeData.text = Provider.Instance.Helper.ConvertMoney(data.ToString(), MoneyDisplayMode.MODE_FLOAT, 0, null, null);
-            if (data > 0 && !shape.activeSelf)
+            shapeData.text = Provider.Instance.Helper.ConvertMoney(amount.ToString(), MoneyDisplayMode.MODE_FLOAT, 0, null, null);
+            if (amount > 0 && !shape.activeSelf)
             {
                 shape.SetActive(true);
                 targetChips.SetActive(true);
             }
         }
-        shapeMoney = data;
+        shapeMoney = amount;
     }
 
     /// <summary>
@@ -1074,8 +1074,8 @@ public class UserViewController : MonoBehaviour
             }
             // The pile drawn in front of the seat is this bet plus what the seat already has in
             // front of it. For example, 50 on top of an existing 100 draws a pile of 150.
-            decimal newData = money + GetShapeData();
-            SingletonCustom<RoomGameManager>.Instance.VievChips(targetChips, newData);
+            decimal pileAmount = money + GetShapeData();
+            SingletonCustom<RoomGameManager>.Instance.VievChips(targetChips, pileAmount);
         }
     }
 
@@ -1101,8 +1101,8 @@ public class UserViewController : MonoBehaviour
             {
                 Destroy(child.gameObject);
             }
-            decimal newData = money + GetShapeData();
-            SingletonCustom<RoomGameManager>.Instance.VievChips(targetChips, newData);
+            decimal pileAmount = money + GetShapeData();
+            SingletonCustom<RoomGameManager>.Instance.VievChips(targetChips, pileAmount);
         }
     }
 
@@ -1116,8 +1116,8 @@ public class UserViewController : MonoBehaviour
         {
             Destroy(child.gameObject);
         }
-        decimal newData = money + GetShapeData();
-        SingletonCustom<RoomGameManager>.Instance.VievChips(targetChips, newData);
+        decimal pileAmount = money + GetShapeData();
+        SingletonCustom<RoomGameManager>.Instance.VievChips(targetChips, pileAmount);
     }
 
     public void DisableUserChips()
@@ -1192,21 +1192,21 @@ public class UserViewController : MonoBehaviour
     float alpha = 0;
 
     /// <summary>
-    /// Fades the action label and frame by deltaTime * _delta per frame, starting from alpha 1.
+    /// Fades the action label and frame by deltaTime * fadeSpeed per frame, starting from alpha 1.
     /// Winner uses 0.2, which takes about 5 seconds; other actions use 0.6, about 1.7 seconds. When
     /// the fade ends, the money text comes back in place of the label.
     /// </summary>
-    IEnumerator SetProgress(float _delta)
+    IEnumerator SetProgress(float fadeSpeed)
     {
         SetAlpha(movingText, alpha);
         SetAlpha(actionFrame, alpha);
         yield return null;
         // The alpha is lowered after the yield, so each step applies the value from the previous
         // frame.
-        alpha -= Time.deltaTime * _delta;
+        alpha -= Time.deltaTime * fadeSpeed;
         if (alpha > 0)
         {
-            StartCoroutine(SetProgress(_delta));
+            StartCoroutine(SetProgress(fadeSpeed));
         }
         else
         {
@@ -1217,16 +1217,16 @@ public class UserViewController : MonoBehaviour
 
     void SetAlpha(Text source, float alpha)
     {
-        Color temp = source.color;
-        temp.a = alpha;
-        source.color = temp;
+        Color color = source.color;
+        color.a = alpha;
+        source.color = color;
     }
 
     void SetAlpha(Image source, float alpha)
     {
-        Color temp = source.color;
-        temp.a = alpha;
-        source.color = temp;
+        Color color = source.color;
+        color.a = alpha;
+        source.color = color;
     }
     /// <summary>
     /// At ChechState, a local player whose stack is below the small bet gets the BuyNow popup if
