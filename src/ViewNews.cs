@@ -107,15 +107,15 @@ public class ViewNews : MonoBehaviour
 
     void SetNews(List<News> _news)
     {
-        News tempNews = _news[newsIndex];
+        News newsItem = _news[newsIndex];
 
-        if (tempNews != null)
+        if (newsItem != null)
         {
             // Everything from the first "[" onward is cut off. The item is changed in place, so
             // the cut persists.
-            if(tempNews.text.Contains("["))
+            if(newsItem.text.Contains("["))
             {
-                tempNews.text = tempNews.text.Substring(0, tempNews.text.IndexOf ("["));
+                newsItem.text = newsItem.text.Substring(0, newsItem.text.IndexOf ("["));
             }
 
             // The index wraps so the next call starts again from the first item.
@@ -124,8 +124,8 @@ public class ViewNews : MonoBehaviour
             {
                 newsIndex = 0;
             }
-            SetText(tempNews.text);
-            link = tempNews.link;
+            SetText(newsItem.text);
+            link = newsItem.link;
         }
     }
 	IEnumerator NewsWork;
