@@ -161,17 +161,17 @@ public partial class RoomGameManager : SingletonCustom<RoomGameManager>
 	public bool GetAutoWin()
 	{
 		bool result = false;
-		int i = 0;
+		int activePlayers = 0;
 		for (int j = 0; j < placesGame.Length; j++) {
 			if (placesGame[j].rootObject.activeSelf) {
 				var field = placesGame[j].rootObject.GetComponent<UserViewController>();
 				if (field != null && field.userId != 0 && field.isDisable == false) {
-					i++;
+					activePlayers++;
 				}
 			}
 		}
 
-		if (i == 1) result = true;
+		if (activePlayers == 1) result = true;
 		return result;
 	}
 
@@ -429,14 +429,14 @@ public partial class RoomGameManager : SingletonCustom<RoomGameManager>
 	public void AddShapeData(decimal money)
 	{
 		if (shapeData != null) {
-			decimal d = 0;
+			decimal previousMoney = 0;
 			if (money > 0) {
 				SetShape(true);
-				d = shapeMoney;
-				shapeMoney = d + money;
-				shapeData.text = Provider.Instance.Helper.ConvertMoney((d + money).ToString(), MoneyDisplayMode.MODE_FLOAT);
+				previousMoney = shapeMoney;
+				shapeMoney = previousMoney + money;
+				shapeData.text = Provider.Instance.Helper.ConvertMoney((previousMoney + money).ToString(), MoneyDisplayMode.MODE_FLOAT);
 				foreach (Transform chip in bankChips.transform) Destroy(chip.gameObject);
-				VievChips(bankChips, d + money);
+				VievChips(bankChips, previousMoney + money);
 			}
 		}
 	}
@@ -795,8 +795,8 @@ public partial class RoomGameManager : SingletonCustom<RoomGameManager>
 	{
 		Debug.LogError("OPENED");
 
-		int places = Singleton<PlayerHolder>.Instance.roomInfo.maxPlaces;
-		int[] mask = this.mask.GetMask(places);
+		int maxPlaces = Singleton<PlayerHolder>.Instance.roomInfo.maxPlaces;
+		int[] mask = this.mask.GetMask(maxPlaces);
 
 		// roomUser.placeId must be within the mask for maxPlaces, or this indexing throws.
 		int placeIndex = mask[roomUser.placeId];
@@ -1233,16 +1233,16 @@ public partial class RoomGameManager : SingletonCustom<RoomGameManager>
 					// Restores the pre-selected wait action only when it was saved for this same
 					// game id.
 					if(PlayerPrefs.HasKey("gameid")) {
-						string data = PlayerPrefs.GetString("gameid");
-						if(!string.IsNullOrEmpty(data) && data == Singleton<PlayerHolder>.Instance.gameInfo.gameId.ToString()) {
+						string savedGameId = PlayerPrefs.GetString("gameid");
+						if(!string.IsNullOrEmpty(savedGameId) && savedGameId == Singleton<PlayerHolder>.Instance.gameInfo.gameId.ToString()) {
 							if (PlayerPrefs.HasKey("waitui")) {
-								string saveData = PlayerPrefs.GetString("waitui");
-								if (!string.IsNullOrEmpty(saveData)) {
+								string savedWaitState = PlayerPrefs.GetString("waitui");
+								if (!string.IsNullOrEmpty(savedWaitState)) {
 								
 									CheckBoxButton[] waitUiButtons = FindObjectsOfType<CheckBoxButton>();
 									if (waitUiButtons.Length > 0) {
 										foreach (var item in waitUiButtons) {
-										if (item.state.ToString() == saveData) {
+										if (item.state.ToString() == savedWaitState) {
 												item.SetState();
 												break;
 											}
@@ -1581,30 +1581,30 @@ public partial class RoomGameManager : SingletonCustom<RoomGameManager>
 	}
 
 	/// <summary>
-	/// Renders count as a chip stack under target. The chips are added as children, so destroying
+	/// Renders amount as a chip stack under target. The chips are added as children, so destroying
 	/// target also removes them.
 	/// </summary>
-	public void VievChips(GameObject target, decimal count)
+	public void VievChips(GameObject target, decimal amount)
 	{
 		List<GameObject> chips = new List<GameObject>();
 		var action = new Action<List<GameObject>>(FinalizeCalculateChips);
 		chips.Add(target);
-		GetChips(count, chips, action);
+		GetChips(amount, chips, action);
 	}
 
 	/// <summary>
-	/// Builds a chip stack greedily: picks the largest denomination not above count, adds one chip
+	/// Builds a chip stack greedily: picks the largest denomination not above amount, adds one chip
 	/// of it, and recurses on the remainder until nothing is left. Example with 130: 100 is taken,
 	/// leaving 30; 20 is taken, leaving 10; 10 is taken, leaving 0, so three chips are produced.
 	/// </summary>
-	private void GetChips(decimal count, List<GameObject> _chips, Action<List<GameObject>> action)
+	private void GetChips(decimal amount, List<GameObject> _chips, Action<List<GameObject>> action)
 	{
-		// If count is below 10, or the loop never breaks because count reaches the top
-		// denomination, this stays 0 and a 10 chip is used. Any count that is zero or negative
+		// If amount is below 10, or the loop never breaks because amount reaches the top
+		// denomination, this stays 0 and a 10 chip is used. Any amount that is zero or negative
 		// still produces exactly one chip and then stops.
 		int carrentMask = 0;
 		for (int i = 0; i < chipsMask.Length; i++) {
-			if (count < chipsMask[i]) {
+			if (amount < chipsMask[i]) {
 				carrentMask = i - 1;
 				if (carrentMask < 0) carrentMask = 0;
 				break;
@@ -1615,17 +1615,16 @@ public partial class RoomGameManager : SingletonCustom<RoomGameManager>
 		int masIndex = carrentMask;
 
 		if (masIndex >= Chips.Length) {
-			int minus = (masIndex / Chips.Length);
-			masIndex = masIndex - (Chips.Length * minus);
+			int wraps = (masIndex / Chips.Length);
+			masIndex = masIndex - (Chips.Length * wraps);
 		}
-		GameObject chip = Instantiate(Chips[masIndex]) as GameObject;
+		GameObject chip = Instantiate(Chips[masIndex]);
 		_chips.Add(chip);
 
 		// Recursion goes one level deep per chip, so a large amount of small remainders can
 		// produce a long chain of calls and many instantiated chips.
-		if (count - (chipsMask[carrentMask]) > 0) {
-			decimal val = count - chipsMask[carrentMask];
-			GetChips(val, _chips, action);
+		if (amount - (chipsMask[carrentMask]) > 0) {
+			GetChips(amount - chipsMask[carrentMask], _chips, action);
 		}
 		else {
 			action.Invoke(_chips);
