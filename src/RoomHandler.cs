@@ -45,11 +45,11 @@ public class RoomHandler : Singleton<RoomHandler> {
                     }
                     Singleton<SliderDataController>.Instance.SetMinAmount(min);
                     if(SingletonCustom<RoomGameManager>.Instance.playerController != null) {
-                        decimal c = SingletonCustom<RoomGameManager>.Instance.playerController.GetUserStack();
+                        decimal stack = SingletonCustom<RoomGameManager>.Instance.playerController.GetUserStack();
                         // The slider maximum is what the user can still add this street, the stack
                         // less the amount already bet. For example, a stack of 500 with 120
                         // already in gives 380.
-                        Singleton<SliderDataController>.Instance.SetMaxAmount(c - obj.currentBetAmount);
+                        Singleton<SliderDataController>.Instance.SetMaxAmount(stack - obj.currentBetAmount);
                     }
 
                     SingletonCustom<RoomGameManager>.Instance.SetGameUI(true);
@@ -248,13 +248,13 @@ public class RoomHandler : Singleton<RoomHandler> {
         SingletonCustom<RoomGameManager>.Instance.gameState = GameState.ViewResult;
         SingletonCustom<RoomGameManager>.Instance.SetWinnerPart(WinnerCheckState.None);
         
-        Winner[] winner = obj.winners;
+        Winner[] winners = obj.winners;
         bool isMyWin = false;
 
-        if((winner != null) && (winner.Length > 0)) {
-            SingletonCustom<RoomGameManager>.Instance.winners = winner;
+        if((winners != null) && (winners.Length > 0)) {
+            SingletonCustom<RoomGameManager>.Instance.winners = winners;
             SingletonCustom<RoomGameManager>.Instance.SetWinnerPart(WinnerCheckState.MoveChipsToUser);
-            foreach(Winner item in winner) {
+            foreach(Winner item in winners) {
                 if(item.playerId == Singleton<PlayerHolder>.Instance.userInfo.id) {
                     isMyWin = true;
                     // On a river win the user's hand is revealed automatically unless showMuck is
@@ -270,17 +270,17 @@ public class RoomHandler : Singleton<RoomHandler> {
                 }
 
                 string cardNames = string.Empty;
-                foreach(string resp in item.comboCards) {
-                    cardNames += Provider.Instance.Helper.ConvertCardsNameToSymbol(resp);
+                foreach(string card in item.comboCards) {
+                    cardNames += Provider.Instance.Helper.ConvertCardsNameToSymbol(card);
                 }
-                string groupCallString = "wins " + Provider.Instance.Helper.ConvertMoney(item.amount.ToString());
+                string message = "wins " + Provider.Instance.Helper.ConvertMoney(item.amount.ToString());
                 // On automatic wins, or when there is no description, only the amount is shown,
                 // without the hand name.
                 if(!string.IsNullOrEmpty(item.description) && !obj.auto) {
-                    groupCallString += " with " + item.description + " (" + cardNames + ")";
+                    message += " with " + item.description + " (" + cardNames + ")";
                 }
 
-                Provider.Instance.EventManager.SendIncommingMessage(new MessageData(IncommingMessage.Winner, item.playerId, groupCallString));
+                Provider.Instance.EventManager.SendIncommingMessage(new MessageData(IncommingMessage.Winner, item.playerId, message));
             }
         }
         // The rest list also counts as the user winning, so the loser sound is not played when the
@@ -297,16 +297,16 @@ public class RoomHandler : Singleton<RoomHandler> {
                 }
 
                 string cardNames = string.Empty;
-                foreach(string resp in item.comboCards) {
-                    cardNames += Provider.Instance.Helper.ConvertCardsNameToSymbol(resp);
+                foreach(string card in item.comboCards) {
+                    cardNames += Provider.Instance.Helper.ConvertCardsNameToSymbol(card);
                 }
 
-                string groupCallString = "gets " + Provider.Instance.Helper.ConvertMoney(item.amount.ToString(), MoneyDisplayMode.MODE_SHORT);
+                string message = "gets " + Provider.Instance.Helper.ConvertMoney(item.amount.ToString(), MoneyDisplayMode.MODE_SHORT);
                 if(!string.IsNullOrEmpty(item.description) && !obj.auto) {
-                    groupCallString += " gets " + item.description + " (" + cardNames + ")";
+                    message += " gets " + item.description + " (" + cardNames + ")";
                 }
 
-                Provider.Instance.EventManager.SendIncommingMessage(new MessageData(IncommingMessage.Gets, item.playerId, groupCallString));
+                Provider.Instance.EventManager.SendIncommingMessage(new MessageData(IncommingMessage.Gets, item.playerId, message));
             }
 
         }
@@ -599,10 +599,10 @@ public class RoomHandler : Singleton<RoomHandler> {
             // the sender.
             if(obj.player.inbox.Count > 0) {
                 foreach(string item in obj.player.inbox) {
-                    InboxGift data = JsonReader.Deserialize<InboxGift>(item);
-                    if(data != null) {
-                        if(data.type == "gift") {
-                            SingletonCustom<RoomGameManager>.Instance.MoveGift(-1, obj.player.id, data.gift.pic);
+                    InboxGift inboxGift = JsonReader.Deserialize<InboxGift>(item);
+                    if(inboxGift != null) {
+                        if(inboxGift.type == "gift") {
+                            SingletonCustom<RoomGameManager>.Instance.MoveGift(-1, obj.player.id, inboxGift.gift.pic);
                         }
                     }
                 }
