@@ -226,9 +226,9 @@ public class RoomsViewManager : SingletonCustom<RoomsViewManager>
 
         if (filterButtons != null)
         {
-            foreach (CheckEmptyRoom fBut in filterButtons)
+            foreach (CheckEmptyRoom filterButton in filterButtons)
             {
-                fBut.ToDefault();
+                filterButton.ToDefault();
             }
         }
 
@@ -394,8 +394,8 @@ public class RoomsViewManager : SingletonCustom<RoomsViewManager>
                 }
             }
 
-            List<GameObject> result1 = null;
-            List<GameObject> result2 = null;
+            List<GameObject> sortedOpenRooms = null;
+            List<GameObject> sortedClosedRooms = null;
 
 
 
@@ -404,8 +404,8 @@ public class RoomsViewManager : SingletonCustom<RoomsViewManager>
             {
                 Debug.Log("Sort:1");
 
-                result1 = openRoomList.OrderBy(o => o.GetComponent<RoomDataController>().roomName.text).ToList();
-                result2 = closedRoomList.OrderBy(o => o.GetComponent<RoomDataController>().roomName.text).ToList();
+                sortedOpenRooms = openRoomList.OrderBy(o => o.GetComponent<RoomDataController>().roomName.text).ToList();
+                sortedClosedRooms = closedRoomList.OrderBy(o => o.GetComponent<RoomDataController>().roomName.text).ToList();
             }
             else
             {
@@ -417,56 +417,56 @@ public class RoomsViewManager : SingletonCustom<RoomsViewManager>
                     Debug.Log("Sort:2");
                     // These keys are parsed from the rows' display strings; decimal.Parse throws
                     // if a string is not a number.
-                    result1 = openRoomList.OrderBy(o => decimal.Parse(o.GetComponent<RoomDataController>().minBetsStr)).ToList();
-                    result2 = closedRoomList.OrderBy(o => decimal.Parse(o.GetComponent<RoomDataController>().minBetsStr)).ToList();
+                    sortedOpenRooms = openRoomList.OrderBy(o => decimal.Parse(o.GetComponent<RoomDataController>().minBetsStr)).ToList();
+                    sortedClosedRooms = closedRoomList.OrderBy(o => decimal.Parse(o.GetComponent<RoomDataController>().minBetsStr)).ToList();
                 }
                 else if (betsFilter == BetsFilter.Down)
                 {
                     Debug.Log("Sort:3");
-                    result1 = openRoomList.OrderByDescending(o => decimal.Parse(o.GetComponent<RoomDataController>().minBetsStr)).ToList();
-                    result2 = closedRoomList.OrderByDescending(o => decimal.Parse(o.GetComponent<RoomDataController>().minBetsStr)).ToList();
+                    sortedOpenRooms = openRoomList.OrderByDescending(o => decimal.Parse(o.GetComponent<RoomDataController>().minBetsStr)).ToList();
+                    sortedClosedRooms = closedRoomList.OrderByDescending(o => decimal.Parse(o.GetComponent<RoomDataController>().minBetsStr)).ToList();
                 }
                 else if (buyInFilter == BuyInFilter.MinUp)
                 {
                     Debug.Log("Sort:4");
 
-                    result1 = openRoomList.OrderBy(o => decimal.Parse(o.GetComponent<RoomDataController>().minBuyInStr)).ToList();
-                    result2 = closedRoomList.OrderBy(o => decimal.Parse(o.GetComponent<RoomDataController>().minBuyInStr)).ToList();
+                    sortedOpenRooms = openRoomList.OrderBy(o => decimal.Parse(o.GetComponent<RoomDataController>().minBuyInStr)).ToList();
+                    sortedClosedRooms = closedRoomList.OrderBy(o => decimal.Parse(o.GetComponent<RoomDataController>().minBuyInStr)).ToList();
                 }
                 else if (buyInFilter == BuyInFilter.MinDown)
                 {
                     Debug.Log("Sort:5");
 
-                    result1 = openRoomList.OrderByDescending(o => decimal.Parse(o.GetComponent<RoomDataController>().minBuyInStr)).ToList();
-                    result2 = closedRoomList.OrderByDescending(o => decimal.Parse(o.GetComponent<RoomDataController>().minBuyInStr)).ToList();
+                    sortedOpenRooms = openRoomList.OrderByDescending(o => decimal.Parse(o.GetComponent<RoomDataController>().minBuyInStr)).ToList();
+                    sortedClosedRooms = closedRoomList.OrderByDescending(o => decimal.Parse(o.GetComponent<RoomDataController>().minBuyInStr)).ToList();
                 }
                 else if (buyInFilter == BuyInFilter.MaxUp)
                 {
                     Debug.Log("Sort:6");
 
-                    result1 = openRoomList.OrderBy(o => decimal.Parse(o.GetComponent<RoomDataController>().maxBuyInStr)).ToList();
-                    result2 = closedRoomList.OrderBy(o => decimal.Parse(o.GetComponent<RoomDataController>().maxBuyInStr)).ToList();
+                    sortedOpenRooms = openRoomList.OrderBy(o => decimal.Parse(o.GetComponent<RoomDataController>().maxBuyInStr)).ToList();
+                    sortedClosedRooms = closedRoomList.OrderBy(o => decimal.Parse(o.GetComponent<RoomDataController>().maxBuyInStr)).ToList();
                 }
                 else if (buyInFilter == BuyInFilter.MaxDown)
                 {
                     Debug.Log("Sort:7");
 
-                    result1 = openRoomList.OrderByDescending(o => decimal.Parse(o.GetComponent<RoomDataController>().maxBuyInStr)).ToList();
-                    result2 = closedRoomList.OrderByDescending(o => decimal.Parse(o.GetComponent<RoomDataController>().maxBuyInStr)).ToList();
+                    sortedOpenRooms = openRoomList.OrderByDescending(o => decimal.Parse(o.GetComponent<RoomDataController>().maxBuyInStr)).ToList();
+                    sortedClosedRooms = closedRoomList.OrderByDescending(o => decimal.Parse(o.GetComponent<RoomDataController>().maxBuyInStr)).ToList();
                 }
                 else if (nameFilter == NameFilter.Up)
                 {
                     Debug.Log("Sort:8");
 
-                    result1 = openRoomList.OrderBy(o => o.GetComponent<RoomDataController>().roomName.text).ToList();
-                    result2 = closedRoomList.OrderBy(o => o.GetComponent<RoomDataController>().roomName.text).ToList();
+                    sortedOpenRooms = openRoomList.OrderBy(o => o.GetComponent<RoomDataController>().roomName.text).ToList();
+                    sortedClosedRooms = closedRoomList.OrderBy(o => o.GetComponent<RoomDataController>().roomName.text).ToList();
                 }
                 else if (nameFilter == NameFilter.Down)
                 {
                     Debug.Log("Sort:9");
 
-                    result1 = openRoomList.OrderByDescending(o => o.GetComponent<RoomDataController>().roomName.text).ToList();
-                    result2 = closedRoomList.OrderByDescending(o => o.GetComponent<RoomDataController>().roomName.text).ToList();
+                    sortedOpenRooms = openRoomList.OrderByDescending(o => o.GetComponent<RoomDataController>().roomName.text).ToList();
+                    sortedClosedRooms = closedRoomList.OrderByDescending(o => o.GetComponent<RoomDataController>().roomName.text).ToList();
                 }
                 else if (playerFilter == PlayerFilter.Up)
                 {
@@ -474,63 +474,63 @@ public class RoomsViewManager : SingletonCustom<RoomsViewManager>
 
                     // Player sorting compares the count strings, with the maximum-seats string
                     // used as a tie-break.
-                    result1 = openRoomList.OrderBy(o => o.GetComponent<RoomDataController>().currentPlayersStr).ThenBy(o => o.GetComponent<RoomDataController>().maxPlayersStr).ToList();
-                    result2 = closedRoomList.OrderBy(o => o.GetComponent<RoomDataController>().currentPlayersStr).ThenBy(o => o.GetComponent<RoomDataController>().maxPlayersStr).ToList();
+                    sortedOpenRooms = openRoomList.OrderBy(o => o.GetComponent<RoomDataController>().currentPlayersStr).ThenBy(o => o.GetComponent<RoomDataController>().maxPlayersStr).ToList();
+                    sortedClosedRooms = closedRoomList.OrderBy(o => o.GetComponent<RoomDataController>().currentPlayersStr).ThenBy(o => o.GetComponent<RoomDataController>().maxPlayersStr).ToList();
                 }
                 else if (playerFilter == PlayerFilter.Down)
                 {
                     Debug.Log("Sort:11");
 
-                    result1 = openRoomList.OrderByDescending(o => o.GetComponent<RoomDataController>().currentPlayersStr).
+                    sortedOpenRooms = openRoomList.OrderByDescending(o => o.GetComponent<RoomDataController>().currentPlayersStr).
                         ThenByDescending(o => o.GetComponent<RoomDataController>().maxPlayersStr).ToList();
-                    result2 = closedRoomList.OrderByDescending(o => o.GetComponent<RoomDataController>().currentPlayersStr).
+                    sortedClosedRooms = closedRoomList.OrderByDescending(o => o.GetComponent<RoomDataController>().currentPlayersStr).
                         ThenByDescending(o => o.GetComponent<RoomDataController>().maxPlayersStr).ToList();
                 }
             }
 
-            if (result1.Count > 0)
+            if (sortedOpenRooms.Count > 0)
             {
-                for (int j = 0; j < result1.Count; j++)
+                for (int j = 0; j < sortedOpenRooms.Count; j++)
                 {
-                    result1[j].transform.SetSiblingIndex(j);
+                    sortedOpenRooms[j].transform.SetSiblingIndex(j);
                 }
             }
 
-            if (result2.Count > 0)
+            if (sortedClosedRooms.Count > 0)
             {
-                for (int j = 0; j < result2.Count; j++)
+                for (int j = 0; j < sortedClosedRooms.Count; j++)
                 {
-                    result2[j].transform.SetSiblingIndex(result1.Count + j);
+                    sortedClosedRooms[j].transform.SetSiblingIndex(sortedOpenRooms.Count + j);
                 }
             }
 
-            List<RoomDataController> result = new List<RoomDataController>();
+            List<RoomDataController> sortedRows = new List<RoomDataController>();
 
-            if(result1.Count > 0)
+            if(sortedOpenRooms.Count > 0)
             {
-                foreach (GameObject g in result1)
+                foreach (GameObject g in sortedOpenRooms)
                 {
                     if (g.GetComponent<RoomDataController>() != null)
                     {
-                        result.Add(g.GetComponent<RoomDataController>());
+                        sortedRows.Add(g.GetComponent<RoomDataController>());
                     }
                 }
             }
 
-            if (result2.Count > 0)
+            if (sortedClosedRooms.Count > 0)
             {
-                foreach (GameObject g in result2)
+                foreach (GameObject g in sortedClosedRooms)
                 {
                     if (g.GetComponent<RoomDataController>() != null)
                     {
-                        result.Add(g.GetComponent<RoomDataController>());
+                        sortedRows.Add(g.GetComponent<RoomDataController>());
                     }
                 }
             }
 
-            if (result.Count > 0)
+            if (sortedRows.Count > 0)
             {
-                for (int j = 0; j < result.Count; j++)
+                for (int j = 0; j < sortedRows.Count; j++)
                 {
                     // Stripes are counted across open rows first and then closed rows, so the
                     // alternation continues unbroken past the boundary. With 3 open rows and 2
@@ -538,11 +538,11 @@ public class RoomsViewManager : SingletonCustom<RoomsViewManager>
                     // the alternate background.
                     if (j % 2 != 0)
                     {
-                        result[j].InitBg(true);
+                        sortedRows[j].InitBg(true);
                     }
                     else
                     {
-                        result[j].InitBg(false);
+                        sortedRows[j].InitBg(false);
                     }
                 }
             }
@@ -604,7 +604,7 @@ public class RoomsViewManager : SingletonCustom<RoomsViewManager>
            
         // The template's lock image is switched on before cloning so the copy inherits it. It is
         // then switched off again so the next room starts from an unlocked template.
-        GameObject room1 = Instantiate(roomController.transform.gameObject) as GameObject;
+        GameObject roomRow = Instantiate(roomController.transform.gameObject);
         roomController.lockImage.SetActive(false);
 
         // Open and closed rooms are kept in separate lists so locked tables can be sorted on their
@@ -612,30 +612,30 @@ public class RoomsViewManager : SingletonCustom<RoomsViewManager>
         if (room.smallBet <= Singleton<ConfigurationData>.Instance.pokerConfiguration.levels.levels[lvl].maxBet
             || Singleton<ConfigurationData>.Instance.pokerConfiguration.levels.levels[lvl].maxBet == 0)
         {
-            openRoomList.Add(room1);
+            openRoomList.Add(roomRow);
         }
         else
         {
-            closedRoomList.Add(room1);
+            closedRoomList.Add(roomRow);
         }
-        room1.transform.SetParent(manualScrollableArea.content.transform, false);
+        roomRow.transform.SetParent(manualScrollableArea.content.transform, false);
     }
 
     private bool AddRoom(PocketRoom room)
     {
-        bool check = true;
+        bool show = true;
         // emptyView hides rooms with no seated players and fullView hides rooms with no free seat,
         // e.g. 6 taken of 6 places. Both are true by default.
         if (emptyView && room.takenPlaces == 0)
         {
-            check = false;
+            show = false;
         }
         if (fullView && ((room.maxPlaces - room.takenPlaces) == 0))
         {
-            check = false;
+            show = false;
         }
 
-        return check;
+        return show;
     }
 
     /// <summary>
