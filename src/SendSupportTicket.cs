@@ -43,29 +43,29 @@ public class SendSupportTicket : MonoBehaviour
     /// </summary>
     private string ConvertCategory(string text)
     {
-        string convert = string.Empty;
+        string categoryKey = string.Empty;
         switch (text)
         {
             case "Customer Support":
-                convert = "customer";
+                categoryKey = "customer";
                 break;
             case "Purchases":
-                convert = "purchases";
+                categoryKey = "purchases";
                 break;
             case "Feedback":
-                convert = "feedback";
+                categoryKey = "feedback";
                 break;
             case "Connections":
-                convert = "connections";
+                categoryKey = "connections";
                 break;
             case "Other":
-                convert = "other";
+                categoryKey = "other";
                 break;
             default:
                 Debug.Log("ConvertCategory error: " + text);
                 break;
         }
-        return convert;
+        return categoryKey;
     }
 
     private bool CheckFields()
@@ -81,11 +81,11 @@ public class SendSupportTicket : MonoBehaviour
     {
         if (text.Contains("@"))
         {
-            int index1 = 0;
-            index1 = text.IndexOf("@");
-            string a = text.Substring(index1);
+            int atIndex = 0;
+            atIndex = text.IndexOf("@");
+            string fromAt = text.Substring(atIndex);
 
-            if (a.Contains("."))
+            if (fromAt.Contains("."))
             {
                 return true;
             }
