@@ -15,23 +15,23 @@ public class ServersList : MonoBehaviour
     public bool isLobby = true;
 
 
-    private List<ServerField> tempList = new List<ServerField>();
+    private List<ServerField> serverRows = new List<ServerField>();
 
     public void SetDefeaultColor()
     {
-        for (int i = 0; i < tempList.Count; i++)
+        for (int i = 0; i < serverRows.Count; i++)
         {
-            tempList[i].serverName.color = Color.gray;
+            serverRows[i].serverName.color = Color.gray;
         }
     }
 
 	/// <summary>
-	/// Calling this again clears tempList but does not destroy rows already under ContentField, so
+	/// Calling this again clears serverRows but does not destroy rows already under ContentField, so
 	/// rows can double unless the list was cleared first.
 	/// </summary>
 	public void InitList()
     {
-        tempList.Clear();
+        serverRows.Clear();
         if (Singleton<ConfigurationData>.Instance.pokerConfiguration.servers.servers.Count > 0)
         {
             // The template is enabled only while cloning so clones start active, then it is hidden
@@ -43,33 +43,33 @@ public class ServersList : MonoBehaviour
                 if (Singleton<ConfigurationData>.Instance.pokerConfiguration.servers.servers[i].active == 1)
                 {
                     j++;
-                    ServerField tempServer = Instantiate(serverField.transform.gameObject).GetComponent<ServerField>();
-                    tempList.Add(tempServer);
-                    tempServer.serverId = Singleton<ConfigurationData>.Instance.pokerConfiguration.servers.servers[i].id;
-                    tempServer.serverName.text = Singleton<ConfigurationData>.Instance.pokerConfiguration.servers.servers[i].name;
+                    ServerField serverRow = Instantiate(serverField.transform.gameObject).GetComponent<ServerField>();
+                    serverRows.Add(serverRow);
+                    serverRow.serverId = Singleton<ConfigurationData>.Instance.pokerConfiguration.servers.servers[i].id;
+                    serverRow.serverName.text = Singleton<ConfigurationData>.Instance.pokerConfiguration.servers.servers[i].name;
                     // The user's current server is checked and red. In the lobby it cannot be
                     // toggled, since reconnecting to it would be pointless.
-                    if (tempServer.serverId == Singleton<DirectoryHolder>.Instance.user.serverId)
+                    if (serverRow.serverId == Singleton<DirectoryHolder>.Instance.user.serverId)
                     {
-                        tempServer.controlToggle.isOn = true;
-                        tempServer.serverName.color = new Color(0.74f, 0, 0);
-                        if (isLobby && tempServer.controlToggle != null)
+                        serverRow.controlToggle.isOn = true;
+                        serverRow.serverName.color = new Color(0.74f, 0, 0);
+                        if (isLobby && serverRow.controlToggle != null)
                         {
-                            tempServer.controlToggle.interactable = false;
+                            serverRow.controlToggle.interactable = false;
                         }
                     }
                     else
                     {
-                        tempServer.serverName.color = Color.gray;
-                        tempServer.controlToggle.isOn = false;
+                        serverRow.serverName.color = Color.gray;
+                        serverRow.controlToggle.isOn = false;
                     }
-                    tempServer.gameObject.SetActive(true);
-                    tempServer.transform.parent = ContentField;
+                    serverRow.gameObject.SetActive(true);
+                    serverRow.transform.parent = ContentField;
                     // Compares the config index, not the active count, so the last separator hides
                     // only if the last configured server is active.
                     if (i == Singleton<ConfigurationData>.Instance.pokerConfiguration.servers.servers.Count - 1)
                     {
-                        tempServer.spliter.SetActive(false);
+                        serverRow.spliter.SetActive(false);
                     }
                     Canvas.ForceUpdateCanvases();
                 }
