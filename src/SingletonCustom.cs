@@ -12,11 +12,11 @@ public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
     public static T Instance {
         get {
             if (instance == null) {
-                var obj = FindObjectOfType (typeof(T));
-                if (obj == null) {
+                var found = FindObjectOfType (typeof(T));
+                if (found == null) {
                     instance = new GameObject (typeof(T).ToString ()).AddComponent<T> ();
                 } else {
-                    instance = obj as T;
+                    instance = found as T;
                 }
             
                 if (instance == null) {
