@@ -135,9 +135,9 @@ public class SitDownController : Singleton<SitDownController>
     /// Steps rate by one bigBlind: up for a positive argument, otherwise down, staying inside
     /// minRate..maxRate. The slider is then moved to match.
     /// </summary>
-    public void InitRate(int money)
+    public void InitRate(int direction)
     {
-        if (money > 0)
+        if (direction > 0)
         {
             if (rate <= maxRate - bigBlind && ballance >= bigBlind)
             {
@@ -199,9 +199,9 @@ public class SitDownController : Singleton<SitDownController>
     {
         decimal money = (maxRate - minRate) * (decimal)percent;
 
-        int temp = System.Math.Min(System.Convert.ToInt32(money / bigBlind), (int)((maxRate - minRate) / bigBlind));
+        int steps = System.Math.Min(System.Convert.ToInt32(money / bigBlind), (int)((maxRate - minRate) / bigBlind));
 
-        decimal newMoney = temp * bigBlind;
+        decimal newMoney = steps * bigBlind;
 
         rate = minRate + newMoney;
 
