@@ -111,9 +111,9 @@ public class RoomDataController : MonoBehaviour
         this.password = data.password;
     }
 
-	public void InitBg (bool change)
+	public void InitBg (bool hide)
 	{
 		// True hides the background and false shows it.
-		background.enabled = !change;
+		background.enabled = !hide;
 	}
 }
