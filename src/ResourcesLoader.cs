@@ -31,9 +31,9 @@ public class ResourcesLoader : MonoBehaviour
 
     public GameObject GetPopUp(WindowType type)
     {
-        GameObject rootWindow = Load(skin + popUp + type);
+        GameObject popUpWindow = Load(skin + popUp + type);
         Debug.LogError(skin + popUp + type);
-        GameObject instanceWindow = Instantiate(rootWindow);
+        GameObject instanceWindow = Instantiate(popUpWindow);
         if (instanceWindow != null)
         {
             instanceWindow.name = type.ToString();
