@@ -57,17 +57,17 @@ public class RoomHelper : MonoBehaviour
 
     public IEnumerator MoveCard(float time, Transform startPos, Transform finishPos, GameObject card, bool rotate = true)
     {
-        float tempTime = 0;
+        float progress = 0;
         // Progress rises by 0.03 per step, so there are 34 steps, each waiting time/100. For time
         // = 1 that is 34 waits of 0.01 s: at least 0.34 s, and longer because each wait ends on a
         // frame.
         float delta = time / 100;
-        while (tempTime < 1)
+        while (progress < 1)
         {
-            card.transform.position = Vector3.Lerp(startPos.position, finishPos.position, tempTime);
+            card.transform.position = Vector3.Lerp(startPos.position, finishPos.position, progress);
             if (rotate)
-                card.transform.rotation = Quaternion.Lerp(startPos.rotation, finishPos.rotation, tempTime);
-            tempTime += 0.03f;
+                card.transform.rotation = Quaternion.Lerp(startPos.rotation, finishPos.rotation, progress);
+            progress += 0.03f;
             yield return new WaitForSeconds(delta);
         }
 
