@@ -79,25 +79,25 @@ public class LeftUIController : SingletonCustom<LeftUIController>
 
     private bool GetAutorebuy()
     {
-        bool flag = false;
+        bool isOn = false;
         // A key that was never saved reads as false.
         if (PlayerPrefs.HasKey("AutoreBuy"))
-            flag = PlayerPrefs.GetInt("AutoreBuy") != 0;
-        return flag;
+            isOn = PlayerPrefs.GetInt("AutoreBuy") != 0;
+        return isOn;
     }
 
     public void SaveShowMuck(bool isOn)
     {
-        Debug.Log((object) ("save: " + (object) isOn));
+        Debug.Log("save: " + isOn);
         PlayerPrefs.SetInt("ShowMuck", !isOn ? 0 : 1);
     }
 
     private bool GetShowMuck()
     {
-        bool flag = false;
+        bool isOn = false;
         if (PlayerPrefs.HasKey("ShowMuck"))
-            flag = PlayerPrefs.GetInt("ShowMuck") != 0;
-        return flag;
+            isOn = PlayerPrefs.GetInt("ShowMuck") != 0;
+        return isOn;
     }
 
     /// <summary>

@@ -70,27 +70,27 @@ public class OptionsViewController : MonoBehaviour
 
     private bool GetAutorebuy()
     {
-        bool flag = false;
+        bool isOn = false;
         if (PlayerPrefs.HasKey("AutoreBuy"))
-            flag = PlayerPrefs.GetInt("AutoreBuy") != 0;
-        return flag;
+            isOn = PlayerPrefs.GetInt("AutoreBuy") != 0;
+        return isOn;
     }
 
     private bool GetShowMuck()
     {
-        bool flag = false;
+        bool isOn = false;
         if (PlayerPrefs.HasKey("ShowMuck"))
-            flag = PlayerPrefs.GetInt("ShowMuck") != 0;
-        Debug.Log((object) ("ShowMuck: " + (object) flag));
-        return flag;
+            isOn = PlayerPrefs.GetInt("ShowMuck") != 0;
+        Debug.Log("ShowMuck: " + isOn);
+        return isOn;
     }
 
     private bool GetBlockChat()
     {
-        bool flag = false;
+        bool isOn = false;
         if (PlayerPrefs.HasKey("BlockChat"))
-            flag = PlayerPrefs.GetInt("BlockChat") != 0;
-        return flag;
+            isOn = PlayerPrefs.GetInt("BlockChat") != 0;
+        return isOn;
     }
 
     public void SaveBlockChat(bool isOn)
@@ -100,18 +100,14 @@ public class OptionsViewController : MonoBehaviour
 
     private bool GetBlockBuddyRequest()
     {
-        bool flag = false;
         // Read from user settings held in memory, not from PlayerPrefs; any non-zero value counts
         // as blocked.
-        flag = Singleton<DirectoryHolder>.Instance.userData.settings.block_requests != 0;
-        return flag;
+        return Singleton<DirectoryHolder>.Instance.userData.settings.block_requests != 0;
     }
 
     private bool GetBlockTableGift()
     {
-        bool flag = false;
-        flag = Singleton<DirectoryHolder>.Instance.userData.settings.block_gifts != 0;
-        return flag;
+        return Singleton<DirectoryHolder>.Instance.userData.settings.block_gifts != 0;
     }
 
     public void SaveBlockBuddyRequest(bool isOn)
