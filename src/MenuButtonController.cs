@@ -32,8 +32,8 @@ public class MenuButtonController : MonoBehaviour
 
     private void Awake()
     {
-        if ((Object) MenuButtonController.instance != (Object) null)
-            Object.Destroy((Object) this.gameObject);
+        if (MenuButtonController.instance != null)
+            Object.Destroy(this.gameObject);
         else
             MenuButtonController.instance = this;
     }
@@ -70,9 +70,9 @@ public class MenuButtonController : MonoBehaviour
     /// Handlers that close the menu themselves are followed by another close call, so Close is
     /// played twice.
     /// </summary>
-    public void OnButtonClick(GameObject but)
+    public void OnButtonClick(GameObject button)
     {
-        switch (but.GetComponent<MenuButton>().m_name)
+        switch (button.GetComponent<MenuButton>().m_name)
         {
             case MenuButtonName.Achievements:
                 this.OnAchievementsClick();
@@ -213,7 +213,7 @@ public class MenuButtonController : MonoBehaviour
     private void PlayTurnEvent(int userId)
     {
         // Ignored when there is no player controller at the table.
-        if (!((Object) SingletonCustom<RoomGameManager>.Instance.playerController != (Object) null))
+        if (!(SingletonCustom<RoomGameManager>.Instance.playerController != null))
             return;
         if (userId == Singleton<PlayerHolder>.Instance.userInfo.id)
             this.HideAllButtons();
