@@ -39,16 +39,16 @@ public class Helper
     public string SmallMoney(string money, int limit=0, bool point=false)
     {
         string result = ConvertToDecimalPrefixes(money, limit, point);
-        if (money.ToString().Length - (money.ToString().Length / 3 * 3) != 0)
+        if (money.Length - (money.Length / 3 * 3) != 0)
         {
-            if (limit > 0 && money.ToString().Length > 3 && money.ToString()[money.ToString().Length - ((money.ToString().Length / 3 * 3))] != '0')
+            if (limit > 0 && money.Length > 3 && money[money.Length - ((money.Length / 3 * 3))] != '0')
             {
-                result = result.Insert(money.ToString().Length - ((money.ToString().Length / 3 * 3)), "." + money.ToString()[money.ToString().Length - ((money.ToString().Length / 3 * 3))]);
+                result = result.Insert(money.Length - ((money.Length / 3 * 3)), "." + money[money.Length - ((money.Length / 3 * 3))]);
             }
         }
-        else if (limit > 0 && money.ToString().Length > 3 && money.ToString()[3] != '0')
+        else if (limit > 0 && money.Length > 3 && money[3] != '0')
         {
-            result = result.Insert(3, "." + money.ToString()[3]);
+            result = result.Insert(3, "." + money[3]);
         }
         return result;
     }
@@ -97,10 +97,10 @@ public class Helper
                    
                     if (buffer.Length < lim)
                     {
-                        int dgts = (lim - buffer.Length) / 3;
-                        int sum = dgts * 3;
-                        digit_limit -= dgts;
-                        buffer = money.Substring(0, buffer.Length + sum);
+                        int addedGroups = (lim - buffer.Length) / 3;
+                        int addedDigits = addedGroups * 3;
+                        digit_limit -= addedGroups;
+                        buffer = money.Substring(0, buffer.Length + addedDigits);
                     }
                 }
 
@@ -114,13 +114,13 @@ public class Helper
             string format = "###,###";
             if (buffer.Length > 3)
             {
-                int tmp = buffer.Length / 3;
-                for (int i = 0; i < tmp; i++)
+                int groupCount = buffer.Length / 3;
+                for (int i = 0; i < groupCount; i++)
                 {
-                    string tmp2 = buffer.Substring(buffer.Length - 3, 3);
+                    string lastGroup = buffer.Substring(buffer.Length - 3, 3);
                     // Trailing "000" groups hold no information, so each one is moved into the
                     // suffix instead.
-                    if (tmp2 == "000")
+                    if (lastGroup == "000")
                     {
                         buffer = buffer.Substring(0, buffer.Length - 3);
                         digit_limit++;
@@ -141,8 +141,8 @@ public class Helper
                 buffer = result.ToString(format);
                 if (buffer.Length > 3)
                 {
-                    string tmp = buffer.Substring(buffer.Length - 3, 3);
-                    char[] chars = tmp.ToCharArray();
+                    string lastDigits = buffer.Substring(buffer.Length - 3, 3);
+                    char[] chars = lastDigits.ToCharArray();
                     string chunk = chars[2].ToString();
                     // With point set, "1,230" in one suffix step becomes "1.23" in the next step,
                     // and "1,200" becomes "1.2".
@@ -191,19 +191,19 @@ public class Helper
                     // "1,5", with keys[1]. "1000" gives "1" with keys[1].
                     if (money.Length > digit_limit * 3)
                     {
-                        int half = money.Length - (digit_limit * 3);
-                        buffer = money.Substring(0, half);
-                        if (chars[half + 2].ToString() != "0")
+                        int leadLength = money.Length - (digit_limit * 3);
+                        buffer = money.Substring(0, leadLength);
+                        if (chars[leadLength + 2].ToString() != "0")
                         {
-                            buffer = buffer + "," + money.Substring(half, 3);
+                            buffer = buffer + "," + money.Substring(leadLength, 3);
                         }
-                        else if (chars[half + 1].ToString() != "0")
+                        else if (chars[leadLength + 1].ToString() != "0")
                         {
-                            buffer = buffer + "," + money.Substring(half, 2);
+                            buffer = buffer + "," + money.Substring(leadLength, 2);
                         }
-                        else if (chars[half].ToString() != "0")
+                        else if (chars[leadLength].ToString() != "0")
                         {
-                            buffer = buffer + "," + money.Substring(half, 1);
+                            buffer = buffer + "," + money.Substring(leadLength, 1);
                         }
                     }
                     else
@@ -346,7 +346,7 @@ public class Helper
         }
         // Puts the separator every three digits from the right. Example: "2500" has 1 group and
         // becomes "2,500".
-        int groups = (int)Mathf.Ceil((float)valStr.Length / 3f) - 1;
+        int groups = (int)Mathf.Ceil(valStr.Length / 3f) - 1;
         if (groups > 0)
         {
             step = groups;
@@ -388,10 +388,10 @@ public class Helper
         }
         else
         {
-            int tmp = name.IndexOf(" ");
-            if (tmp > 0 && tmp + 1 <= lenght)
+            int firstSpace = name.IndexOf(" ");
+            if (firstSpace > 0 && firstSpace + 1 <= lenght)
             {
-                result += name.Substring(0, tmp + 1);
+                result += name.Substring(0, firstSpace + 1);
             }
             else
             {
@@ -412,10 +412,10 @@ public class Helper
         // none, the index is -1 and Substring throws.
         int underscore = card.IndexOf("_");
 
-        string num = card.Substring(0, underscore);
+        string rank = card.Substring(0, underscore);
         string suit = card.Substring(underscore + 1);
         string result = string.Empty;
-        switch (num)
+        switch (rank)
         {
             case "TWO": result += "2"; break;
             case "THREE": result += "3"; break;
@@ -431,7 +431,7 @@ public class Helper
             case "KING": result += "K"; break;
             case "ACE": result += "A"; break;
             // An unknown rank is logged and left out, so the result may hold only the suit.
-            default: Debug.Log("Error " + num); break;
+            default: Debug.Log("Error " + rank); break;
         }
         {
             switch (suit)
