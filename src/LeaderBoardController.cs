@@ -363,13 +363,13 @@ public class LeaderBoardController : SingletonCustom <LeaderBoardController>
     /// example, with 10 entries, perPage 4 and page 2, the result is the entries at 8 and 9
     /// followed by two nulls. A page past the end yields all nulls.
     /// </summary>
-    private T[] GetPageElements<T> (T[] array)
+    private T[] GetPageElements<T> (T[] ranking)
     {
         int startIndex = (page * perPage);
         int end = startIndex + perPage;
 
-        if (end > array.Length)
-            end = array.Length;
+        if (end > ranking.Length)
+            end = ranking.Length;
 
         // The array is sized perPage rather than end - startIndex. Callers rely on its length to
         // know how many frames to fill.
@@ -378,7 +378,7 @@ public class LeaderBoardController : SingletonCustom <LeaderBoardController>
         int j = 0;
         for (int i = startIndex; i < end; i++)
         {
-            elements[j] = array[i];
+            elements[j] = ranking[i];
             j++;
         }
         return elements;
@@ -439,10 +439,10 @@ public class LeaderBoardController : SingletonCustom <LeaderBoardController>
             // twice here.
             SetupPlayerFrameFriends(friendsLeaderboard.top_chips_friends);
 
-            Vector3 t = transform.position;
+            Vector3 screenPosition = transform.position;
             // The screen's y position is reset to 0 only after the data is shown.
-            t.y = 0;
-            transform.position = t;
+            screenPosition.y = 0;
+            transform.position = screenPosition;
 
             Singleton<PopupViewManager>.Instance.OpenRequestLoader(false);
         }
@@ -563,7 +563,7 @@ public class LeaderBoardController : SingletonCustom <LeaderBoardController>
     /// </summary>
     private int GetPageCount(int arrayLenght)
     {
-        return Convert.ToInt32(Math.Ceiling((double)arrayLenght / (double)perPage)) - 1;
+        return Convert.ToInt32(Math.Ceiling((double)arrayLenght / perPage)) - 1;
     }
 
     private void SetArrowsState(int arrayLenght)
@@ -598,9 +598,9 @@ public class LeaderBoardController : SingletonCustom <LeaderBoardController>
                 EnableInvitePage(true);
                 // The invite tab never waits for a response, so it resets the position and closes
                 // the loader immediately.
-                Vector3 t = transform.position;
-                t.y = 0;
-                transform.position = t;
+                Vector3 screenPosition = transform.position;
+                screenPosition.y = 0;
+                transform.position = screenPosition;
                 Singleton<PopupViewManager>.Instance.OpenRequestLoader(false);
                 break;
         }
