@@ -17,7 +17,7 @@ public class LeaderboardPage : MonoBehaviour
 	/// now at that slot.
 	/// </summary>
 	public FramePosition curPosition;
-	LeaderboardFrame[] frame;
+	LeaderboardFrame[] frames;
 
 	float smoothTime = 0.2f;
 	float delta = 0.8f;
@@ -49,7 +49,7 @@ public class LeaderboardPage : MonoBehaviour
 	void Start ()
 	{
 		// Includes inactive children, so frames hidden by an earlier page still get filled later.
-		frame = GetComponentsInChildren<LeaderboardFrame> (true);
+		frames = GetComponentsInChildren<LeaderboardFrame> (true);
 	}
 
 	#region Event Handlers
@@ -100,8 +100,8 @@ public class LeaderboardPage : MonoBehaviour
 	{
 		// Unlike the other setups, every frame is turned on first, then frames past the page and
 		// null entries are hidden again.
-		foreach (LeaderboardFrame l in frame) {
-			l.gameObject.SetActive (true);
+		foreach (LeaderboardFrame frame in frames) {
+			frame.gameObject.SetActive (true);
 		}
 		SetActiveImages (leaderboard.frame.Length);
 
@@ -111,31 +111,31 @@ public class LeaderboardPage : MonoBehaviour
 
 			if (leaderboard.frame [i] != null) {
 
-				frame [i].my_name.text = Provider.Instance.Helper.ConvertPlayerName (leaderboard.frame [i].name, 10);
-				frame [i].level.text = leaderboard.frame [i].rank;
-				frame [i].user_id = leaderboard.frame [i].id.ToString ();
-				frame [i].balance.text = Provider.Instance.Helper.ConvertMoney (leaderboard.frame [i].balance.ToString (), MoneyDisplayMode.MODE_SHORT_CUT);
-				StartCoroutine (Singleton<DataLoadManager>.Instance.LoadPhoto (leaderboard.frame [i].photo, frame [i].photo));
-				frame [i].playerPhoto = leaderboard.frame [i].photo;
+				frames [i].my_name.text = Provider.Instance.Helper.ConvertPlayerName (leaderboard.frame [i].name, 10);
+				frames [i].level.text = leaderboard.frame [i].rank;
+				frames [i].user_id = leaderboard.frame [i].id.ToString ();
+				frames [i].balance.text = Provider.Instance.Helper.ConvertMoney (leaderboard.frame [i].balance.ToString (), MoneyDisplayMode.MODE_SHORT_CUT);
+				StartCoroutine (Singleton<DataLoadManager>.Instance.LoadPhoto (leaderboard.frame [i].photo, frames [i].photo));
+				frames [i].playerPhoto = leaderboard.frame [i].photo;
 
-				frame [i].ChangeState (LeaderboardFrame.State.FriendActive);
-				frame [i].EnableBragButton (true);
+				frames [i].ChangeState (LeaderboardFrame.State.FriendActive);
+				frames [i].EnableBragButton (true);
 
 				// For the player's own entry the brag and gift controls are switched off; for
 				// others, brag depends on the facebook flag being "1".
 				if (leaderboard.frame [i].id == Singleton<PlayerHolder>.Instance.userInfo.id) {
-					frame [i].DeactivateBragSendGift (false);
+					frames [i].DeactivateBragSendGift (false);
 				} else {
-					frame [i].DeactivateBragSendGift (true);
+					frames [i].DeactivateBragSendGift (true);
 					if (leaderboard.frame[i].facebook != "1") {
-						frame [i].DeactivetaBrag (false);
+						frames [i].DeactivetaBrag (false);
 					} else {
-						frame [i].DeactivetaBrag (true);
+						frames [i].DeactivetaBrag (true);
 					}
 				}
 
 			} else {
-				frame [i].gameObject.SetActive (false);
+				frames [i].gameObject.SetActive (false);
 			}
 		}
 	}
@@ -148,27 +148,27 @@ public class LeaderboardPage : MonoBehaviour
 
 		for (int i = 0; i < leaderboard.frame.Length; i++) {
 			if (leaderboard.frame [i] != null) {
-				if (!frame [i].gameObject.activeInHierarchy) {
-					frame [i].gameObject.SetActive (true);
+				if (!frames [i].gameObject.activeInHierarchy) {
+					frames [i].gameObject.SetActive (true);
 				}
-				frame [i].my_name.text = Provider.Instance.Helper.ConvertPlayerName (leaderboard.frame [i].name, 10);
-				frame [i].level.text = leaderboard.frame [i].rank;
-				frame [i].user_id = leaderboard.frame [i].id.ToString ();
-				frame [i].balance.text = Provider.Instance.Helper.ConvertMoney (leaderboard.frame [i].balance.ToString (), MoneyDisplayMode.MODE_SHORT_CUT);
-				StartCoroutine (Singleton<DataLoadManager>.Instance.LoadPhoto (leaderboard.frame [i].photo, frame [i].photo));
-				frame [i].playerPhoto = leaderboard.frame [i].photo;
+				frames [i].my_name.text = Provider.Instance.Helper.ConvertPlayerName (leaderboard.frame [i].name, 10);
+				frames [i].level.text = leaderboard.frame [i].rank;
+				frames [i].user_id = leaderboard.frame [i].id.ToString ();
+				frames [i].balance.text = Provider.Instance.Helper.ConvertMoney (leaderboard.frame [i].balance.ToString (), MoneyDisplayMode.MODE_SHORT_CUT);
+				StartCoroutine (Singleton<DataLoadManager>.Instance.LoadPhoto (leaderboard.frame [i].photo, frames [i].photo));
+				frames [i].playerPhoto = leaderboard.frame [i].photo;
 
-				frame [i].ChangeState (LeaderboardFrame.State.CountryTop);
-				frame [i].EnableBragButton (false);
+				frames [i].ChangeState (LeaderboardFrame.State.CountryTop);
+				frames [i].EnableBragButton (false);
 
 				if (leaderboard.frame [i].id == Singleton<PlayerHolder>.Instance.userInfo.id) {
-					frame [i].DeactivateBragSendGift (false);
+					frames [i].DeactivateBragSendGift (false);
 				} else {
-					frame [i].DeactivateBragSendGift (true);
+					frames [i].DeactivateBragSendGift (true);
 				}
 
 			} else {
-				frame [i].gameObject.SetActive (false);
+				frames [i].gameObject.SetActive (false);
 			}
 		}
 	}
@@ -180,58 +180,58 @@ public class LeaderboardPage : MonoBehaviour
 		for (int i = 0; i < leaderboard.frame.Length; i++) {
 
 			if (leaderboard.frame [i] != null) {
-				if (!frame [i].gameObject.activeInHierarchy) {
-					frame [i].gameObject.SetActive (true);
+				if (!frames [i].gameObject.activeInHierarchy) {
+					frames [i].gameObject.SetActive (true);
 				}
-				frame [i].my_name.text = Provider.Instance.Helper.ConvertPlayerName (leaderboard.frame [i].name, 10);
-				frame [i].level.text = leaderboard.frame [i].rank;
-				frame [i].user_id = leaderboard.frame [i].id.ToString ();
-				frame [i].balance.text = Provider.Instance.Helper.ConvertMoney (leaderboard.frame [i].balance.ToString (), MoneyDisplayMode.MODE_SHORT_CUT);
-				StartCoroutine (Singleton<DataLoadManager>.Instance.LoadPhoto (leaderboard.frame [i].photo, frame [i].photo));
-				frame [i].playerPhoto = leaderboard.frame [i].photo;
+				frames [i].my_name.text = Provider.Instance.Helper.ConvertPlayerName (leaderboard.frame [i].name, 10);
+				frames [i].level.text = leaderboard.frame [i].rank;
+				frames [i].user_id = leaderboard.frame [i].id.ToString ();
+				frames [i].balance.text = Provider.Instance.Helper.ConvertMoney (leaderboard.frame [i].balance.ToString (), MoneyDisplayMode.MODE_SHORT_CUT);
+				StartCoroutine (Singleton<DataLoadManager>.Instance.LoadPhoto (leaderboard.frame [i].photo, frames [i].photo));
+				frames [i].playerPhoto = leaderboard.frame [i].photo;
 
-				frame [i].ChangeState (LeaderboardFrame.State.WorldTop);
-				frame [i].EnableBragButton (false);
+				frames [i].ChangeState (LeaderboardFrame.State.WorldTop);
+				frames [i].EnableBragButton (false);
 
 				if (leaderboard.frame [i].id == Singleton<PlayerHolder>.Instance.userInfo.id) {
-					frame [i].DeactivateBragSendGift (false);
+					frames [i].DeactivateBragSendGift (false);
 				} else {
-					frame [i].DeactivateBragSendGift (true);
+					frames [i].DeactivateBragSendGift (true);
 				}
 
 			} else {
-				frame [i].gameObject.SetActive (false);
+				frames [i].gameObject.SetActive (false);
 			}
 		}
 	}
 
-	void SetupBuddiesFrame (SetPage<Buddies.Buddy> buddy)
+	void SetupBuddiesFrame (SetPage<Buddies.Buddy> buddies)
 	{
-		SetActiveImages (buddy.frame.Length);
+		SetActiveImages (buddies.frame.Length);
 
-		for (int i = 0; i < buddy.frame.Length; i++) {
-			if (buddy.frame [i] != null) {
-				if (!frame [i].gameObject.activeInHierarchy) {
-					frame [i].gameObject.SetActive (true);
+		for (int i = 0; i < buddies.frame.Length; i++) {
+			if (buddies.frame [i] != null) {
+				if (!frames [i].gameObject.activeInHierarchy) {
+					frames [i].gameObject.SetActive (true);
 				}
-				frame [i].online = buddy.frame [i].online;
-				frame [i].gameInfo = buddy.frame [i].gameInfo;
-				frame [i].my_name.text = Provider.Instance.Helper.ConvertPlayerName (buddy.frame [i].name, 10);
-				frame [i].user_id = buddy.frame [i].id;
-				frame [i].balance.text = Provider.Instance.Helper.ConvertMoney (buddy.frame [i].balance.ToString (), MoneyDisplayMode.MODE_SHORT_CUT);
-				StartCoroutine (Singleton<DataLoadManager>.Instance.LoadPhoto (buddy.frame [i].photo, frame [i].photo));
-				frame [i].playerPhoto = buddy.frame [i].photo;
+				frames [i].online = buddies.frame [i].online;
+				frames [i].gameInfo = buddies.frame [i].gameInfo;
+				frames [i].my_name.text = Provider.Instance.Helper.ConvertPlayerName (buddies.frame [i].name, 10);
+				frames [i].user_id = buddies.frame [i].id;
+				frames [i].balance.text = Provider.Instance.Helper.ConvertMoney (buddies.frame [i].balance.ToString (), MoneyDisplayMode.MODE_SHORT_CUT);
+				StartCoroutine (Singleton<DataLoadManager>.Instance.LoadPhoto (buddies.frame [i].photo, frames [i].photo));
+				frames [i].playerPhoto = buddies.frame [i].photo;
 
 				// Only the AllBuddies and Online tabs set a state; on any other tab the frame
 				// keeps its previous state.
 				if (SingletonCustom<LeaderBoardController>.Instance.curTad == TabLeaderbordName.AllBuddies) {
-					frame [i].ChangeState (LeaderboardFrame.State.Buddy);
+					frames [i].ChangeState (LeaderboardFrame.State.Buddy);
 				} else if (SingletonCustom<LeaderBoardController>.Instance.curTad == TabLeaderbordName.Online) {
-					frame [i].ChangeState (LeaderboardFrame.State.Buddy_Online);
+					frames [i].ChangeState (LeaderboardFrame.State.Buddy_Online);
 				}
 
 			} else {
-				frame [i].gameObject.SetActive (false);
+				frames [i].gameObject.SetActive (false);
 			}
 		}
 	}
@@ -239,26 +239,26 @@ public class LeaderboardPage : MonoBehaviour
 	void SetupClubFrames (SetPage<ClubLeaderboard.Club> leaderboard)
 	{
 		// Read again in their present order: the leaderboard list's slides move frames between its ends.
-		frame = GetComponentsInChildren<LeaderboardFrame> (true);
+		frames = GetComponentsInChildren<LeaderboardFrame> (true);
 		SetActiveImages (leaderboard.frame.Length);
 
 		for (int i = 0; i < leaderboard.frame.Length; i++) {
 
 			if (leaderboard.frame [i] != null) {
-				if (!frame [i].gameObject.activeInHierarchy) {
-					frame [i].gameObject.SetActive (true);
+				if (!frames [i].gameObject.activeInHierarchy) {
+					frames [i].gameObject.SetActive (true);
 				}
-				frame [i].my_name.text = Provider.Instance.Helper.ConvertPlayerName (leaderboard.frame [i].name, 10);
-				frame [i].level.text = leaderboard.frame [i].rank;
-				frame [i].user_id = leaderboard.frame [i].id.ToString ();
-				frame [i].balance.text = Provider.Instance.Helper.ConvertMoney (leaderboard.frame [i].balance.ToString (), MoneyDisplayMode.MODE_SHORT_CUT);
-				StartCoroutine (Singleton<DataLoadManager>.Instance.LoadPhoto (leaderboard.frame [i].photo, frame [i].photo));
-				frame [i].playerPhoto = leaderboard.frame [i].photo;
+				frames [i].my_name.text = Provider.Instance.Helper.ConvertPlayerName (leaderboard.frame [i].name, 10);
+				frames [i].level.text = leaderboard.frame [i].rank;
+				frames [i].user_id = leaderboard.frame [i].id.ToString ();
+				frames [i].balance.text = Provider.Instance.Helper.ConvertMoney (leaderboard.frame [i].balance.ToString (), MoneyDisplayMode.MODE_SHORT_CUT);
+				StartCoroutine (Singleton<DataLoadManager>.Instance.LoadPhoto (leaderboard.frame [i].photo, frames [i].photo));
+				frames [i].playerPhoto = leaderboard.frame [i].photo;
 
-				frame [i].ChangeState (LeaderboardFrame.State.ClubTop);
+				frames [i].ChangeState (LeaderboardFrame.State.ClubTop);
 
 			} else {
-				frame [i].gameObject.SetActive (false);
+				frames [i].gameObject.SetActive (false);
 			}
 		}
 	}
@@ -269,20 +269,20 @@ public class LeaderboardPage : MonoBehaviour
 	/// </summary>
 	void SetActiveImages (int length)
 	{
-		if (frame.Length != length) {
+		if (frames.Length != length) {
 
-			// With length above the frame count, k is negative and the loop does nothing.
-			int k = frame.Length - length;
+			// With length above the frame count, hiddenCount is negative and the loop does nothing.
+			int hiddenCount = frames.Length - length;
 
-			for (int i = frame.Length - k; i < frame.Length; i++) {
-				frame [i].gameObject.SetActive (false);
+			for (int i = frames.Length - hiddenCount; i < frames.Length; i++) {
+				frames [i].gameObject.SetActive (false);
 			}
 
 		} else {
 
-			foreach (LeaderboardFrame l in frame) {
-				if (!l.gameObject.activeInHierarchy) {
-					l.gameObject.SetActive (true);
+			foreach (LeaderboardFrame frame in frames) {
+				if (!frame.gameObject.activeInHierarchy) {
+					frame.gameObject.SetActive (true);
 				}
 			}
 
