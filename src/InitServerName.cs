@@ -100,9 +100,9 @@ public class InitServerName : MonoBehaviour
         }
     }
 
-    public void OnChange(int other)
+    public void OnChange(int index)
     {
-        Debug.LogError(other);
+        Debug.LogError(index);
     }
 
     public void Reconnect()
@@ -119,7 +119,7 @@ public class InitServerName : MonoBehaviour
         yield return new WaitForEndOfFrame();
         Provider.Instance.ConnectionManager.portIndex = 0;
         // Find returns null when no server name equals the caption, and reading id then throws.
-        Provider.Instance.ApplicationManager.ReconnectToServer(Singleton<ConfigurationData>.Instance.pokerConfiguration.servers.servers.Find((pred) => pred.name == servers.captionText.text).id, string.Empty);
+        Provider.Instance.ApplicationManager.ReconnectToServer(Singleton<ConfigurationData>.Instance.pokerConfiguration.servers.servers.Find((server) => server.name == servers.captionText.text).id, string.Empty);
         Singleton<PopupViewManager>.Instance.ClosePopup();
     }
 }
