@@ -72,7 +72,7 @@ public class LeaderboardList : MonoBehaviour
 	IEnumerator MoveElements(float timer, int smooth, int direction)
 	{
 		_isMoving = true;
-		float tempTimer = 0f;
+		float elapsed = 0f;
 		
 		profileBlock.SetActive(true);
 		tabsBlock.SetActive(true);
@@ -81,8 +81,8 @@ public class LeaderboardList : MonoBehaviour
 		// slide below always restarts from the opposite end.
 		if(((Mathf.RoundToInt(mainScrollRect.horizontalNormalizedPosition) != 0 && direction > 0)) || (Mathf.RoundToInt(mainScrollRect.horizontalNormalizedPosition) == 0 && direction < 0))
 		{
-			Transform tempTransform = content.transform.GetChild(direction > 0 ? 0 : content.transform.childCount - 1);;
-			tempTransform.SetSiblingIndex(direction > 0 ? content.transform.childCount - 1 : 0);
+			Transform movedChild = content.transform.GetChild(direction > 0 ? 0 : content.transform.childCount - 1);;
+			movedChild.SetSiblingIndex(direction > 0 ? content.transform.childCount - 1 : 0);
 
 			frames.Clear();
 
@@ -96,10 +96,10 @@ public class LeaderboardList : MonoBehaviour
 		for(int i = 0; i < frames.Count; i++)frames[i].photo.tag = "WithoutLoading";
 
 		// smooth steps of timer / smooth seconds: timer 0.5 and smooth 10 give 10 steps of 0.05 s.
-		while(tempTimer < timer)
+		while(elapsed < timer)
 		{
-        	mainScrollRect.horizontalNormalizedPosition = (direction > 0 ? Mathf.Lerp(0f, 1f, tempTimer/timer) : Mathf.Lerp(1f, 0f, tempTimer/timer));
-			tempTimer += timer / smooth;
+        	mainScrollRect.horizontalNormalizedPosition = (direction > 0 ? Mathf.Lerp(0f, 1f, elapsed/timer) : Mathf.Lerp(1f, 0f, elapsed/timer));
+			elapsed += timer / smooth;
 			
 			yield return(new WaitForSeconds(timer / smooth));
 		}
