@@ -34,8 +34,8 @@ public class OpenSendChipsButton : MonoBehaviour, ICustomButton
                 {
                     // Remaining daily allowance, limit minus already sent, e.g. "1000" and "300"
                     // give 700; non-numeric strings throw.
-                    int aaa = int.Parse(limit.limit) - int.Parse(limit.send);
-                    Singleton<PopupViewManager>.Instance.OpenPopup(WindowType.SendChips, WindowState.Null, playerId, playerName, limit.amount.ToString(), limit.limit, aaa.ToString()
+                    int remainingLimit = int.Parse(limit.limit) - int.Parse(limit.send);
+                    Singleton<PopupViewManager>.Instance.OpenPopup(WindowType.SendChips, WindowState.Null, playerId, playerName, limit.amount.ToString(), limit.limit, remainingLimit.ToString()
                         );
                     Singleton<PopupViewManager>.Instance.RemovePopupFromStackFromType(WindowType.ProfileRoot);
                 }
