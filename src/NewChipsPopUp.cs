@@ -21,11 +21,11 @@ public class NewChipsPopUp : MonoBehaviour, IPopUpMsg
     {
         // A formatted amount with a "|" is split into a currency part and a number-word key. If
         // the key is not in convertDataList the label stays unchanged.
-        string tempName = Provider.Instance.Helper.ConvertMoney(msg[2]);
-        if (tempName.Contains("|"))
+        string amount = Provider.Instance.Helper.ConvertMoney(msg[2]);
+        if (amount.Contains("|"))
         {
-            string currencyKey = tempName.Substring(0, tempName.IndexOf("|"));
-            string numberKey = "number-" + tempName.Substring(tempName.IndexOf("|") + 1, tempName.Length - (tempName.IndexOf("|") + 1)).ToLower();
+            string currencyKey = amount.Substring(0, amount.IndexOf("|"));
+            string numberKey = "number-" + amount.Substring(amount.IndexOf("|") + 1, amount.Length - (amount.IndexOf("|") + 1)).ToLower();
             if (Provider.Instance.ApplicationManager.convertDataList.ContainsKey(numberKey))
             {
                 nameHolder.text = currencyKey + " " + Provider.Instance.ApplicationManager.convertDataList[numberKey].ToUpper();
@@ -33,7 +33,7 @@ public class NewChipsPopUp : MonoBehaviour, IPopUpMsg
         }
         else
         {
-            nameHolder.text = tempName;
+            nameHolder.text = amount;
         }
 
         if (name != null)
