@@ -48,9 +48,9 @@ public class JoinBuddy : MonoBehaviour
         // Old rows are destroyed first so a refresh never shows duplicates.
         if(budiesList.Count>0)
         {
-            foreach(var v in budiesList)
+            foreach(var row in budiesList)
             {
-                Destroy(v);
+                Destroy(row);
             }
             budiesList.Clear();
         }
@@ -63,7 +63,7 @@ public class JoinBuddy : MonoBehaviour
                 {
                     // A friend is listed only when their room is in the room directory, their
                     // server id is known to the configuration, and gameInfo is not "0".
-                    PocketRoom room = Singleton<DirectoryHolder>.Instance.allRooms.rooms.Find(pred => buddies.buddies[i].gameInfo == pred.roomId);
+                    PocketRoom room = Singleton<DirectoryHolder>.Instance.allRooms.rooms.Find(pocketRoom => buddies.buddies[i].gameInfo == pocketRoom.roomId);
                     if (!string.IsNullOrEmpty(GetServerName(buddies.buddies[i].serverId)) && buddies.buddies[i].gameInfo != "0" && room!=null)
                     {
                         GameObject go = Instantiate(userFrame);
