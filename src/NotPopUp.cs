@@ -8,9 +8,9 @@ public class NotPopUp {
 	public GameObject window;
     public WindowType name;
 
-    public NotPopUp(WindowType type, GameObject obj)
+    public NotPopUp(WindowType type, GameObject windowObject)
     {
         name = type;
-        window = obj;
+        window = windowObject;
     }
 }
