@@ -18,12 +18,12 @@ public class LobbyHandler : Singleton<LobbyHandler>
     {
         if (data["roomInfo"] != null)
         {
-            string room = data["roomInfo"].ToString();
+            string roomJson = data["roomInfo"].ToString();
 
-            if (!string.IsNullOrEmpty(room))
+            if (!string.IsNullOrEmpty(roomJson))
             {
 
-                RoomInfo roomData = JsonConvert.DeserializeObject<RoomInfo>(room);
+                RoomInfo roomData = JsonConvert.DeserializeObject<RoomInfo>(roomJson);
                 if (roomData != null)
                 {
                     if (roomData.creatorId == Singleton<PlayerHolder>.Instance.userInfo.id)
