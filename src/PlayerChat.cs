@@ -20,7 +20,7 @@ public class PlayerChat : MonoBehaviour
     {
         get
         {
-            return (double) this.m_view.alpha == 1.0;
+            return this.m_view.alpha == 1f;
         }
     }
 
@@ -72,7 +72,7 @@ public class PlayerChat : MonoBehaviour
 
     public void SetActive(bool enable)
     {
-        this.m_view.alpha = (float) Convert.ToInt32(enable);
+        this.m_view.alpha = Convert.ToInt32(enable);
         this.m_view.interactable = enable;
         this.m_view.blocksRaycasts = enable;
         Provider.Instance.EventManager.ShowPlayerChat(enable);
