@@ -173,7 +173,7 @@ public class PlayerHandler : Singleton<PlayerHandler>
 				// Progress toward the next level: levels[level] is the entry after the current
 				// one, because levels are 1-based and the list is 0-based. For example, at level 3
 				// with 450 xp and levels[3].xp of 900, the slider shows 0.5.
-				controller.expirienceSlider.value = ((float)Singleton<PlayerHolder>.Instance.userInfo.xp / (float)Singleton<ConfigurationData>.Instance.pokerConfiguration.levels.levels[Singleton<PlayerHolder>.Instance.userInfo.level].xp);
+				controller.expirienceSlider.value = ((float)Singleton<PlayerHolder>.Instance.userInfo.xp / Singleton<ConfigurationData>.Instance.pokerConfiguration.levels.levels[Singleton<PlayerHolder>.Instance.userInfo.level].xp);
 			}
 			else
 			{
@@ -549,40 +549,40 @@ public class PlayerHandler : Singleton<PlayerHandler>
 
 							if (Provider.Instance.FacebookPost.feedDataList != null && Provider.Instance.FacebookPost.feedDataList.Count > 0)
 							{
-								Dictionary<string, string> temp = Provider.Instance.FacebookPost.feedDataList;
+								Dictionary<string, string> feedTexts = Provider.Instance.FacebookPost.feedDataList;
 								// Name, caption and description are filled only when all three
 								// localized feed texts and a feed image key exist. "[user]" is
 								// replaced with the player's name.
-								if (temp.ContainsKey(name)
-									&& temp.ContainsKey(caption)
-									&& temp.ContainsKey(description)
+								if (feedTexts.ContainsKey(name)
+									&& feedTexts.ContainsKey(caption)
+									&& feedTexts.ContainsKey(description)
 									&& Singleton<ConfigurationData>.Instance.pokerConfiguration.feeds.feeds.ContainsKey(key))
 								{
-									postContex.FeedLinkName = temp[name].Replace("[user]", Singleton<PlayerHolder>.Instance.userInfo.userName);
-									postContex.FeedLinkCaption = temp[caption].Replace("[user]", Singleton<PlayerHolder>.Instance.userInfo.userName);
-									postContex.FeedLinkDescription = temp[description].Replace("[user]", Singleton<PlayerHolder>.Instance.userInfo.userName);
+									postContex.FeedLinkName = feedTexts[name].Replace("[user]", Singleton<PlayerHolder>.Instance.userInfo.userName);
+									postContex.FeedLinkCaption = feedTexts[caption].Replace("[user]", Singleton<PlayerHolder>.Instance.userInfo.userName);
+									postContex.FeedLinkDescription = feedTexts[description].Replace("[user]", Singleton<PlayerHolder>.Instance.userInfo.userName);
 
 									string urlPath = string.Empty;
 									if (Singleton<ConfigurationData>.Instance.pokerConfiguration.urls.urls.Count > 0)
 									{
-										foreach (ConfigurationData.Urls.Url app in Singleton<ConfigurationData>.Instance.pokerConfiguration.urls.urls)
+										foreach (ConfigurationData.Urls.Url url in Singleton<ConfigurationData>.Instance.pokerConfiguration.urls.urls)
 										{
-											if (app.type == "feeds")
+											if (url.type == "feeds")
 											{
-												urlPath = app.path;
+												urlPath = url.path;
 												break;
 											}
 										}
 									}
 									if (!string.IsNullOrEmpty(urlPath) && Singleton<ConfigurationData>.Instance.pokerConfiguration.feeds.feeds.ContainsKey(key))
 									{
-										string images = Singleton<ConfigurationData>.Instance.pokerConfiguration.feeds.feeds[key];
-										if (!string.IsNullOrEmpty(images))
+										string imageName = Singleton<ConfigurationData>.Instance.pokerConfiguration.feeds.feeds[key];
+										if (!string.IsNullOrEmpty(imageName))
 										{
 											// The picture URL is the configured "feeds" base path
 											// joined with the image name. It is set only when both
 											// are non-empty.
-											postContex.FeedPicture = urlPath + images;
+											postContex.FeedPicture = urlPath + imageName;
 										}
 									}
 								}
