@@ -274,11 +274,11 @@ public class PopupViewManager : Singleton<PopupViewManager>
 	{
 		if (gamePopUpHolder.Count > 0)
 		{
-			foreach (var i in gamePopUpHolder)
+			foreach (var heldPopup in gamePopUpHolder)
 			{
-				if (i != null)
+				if (heldPopup != null)
 				{
-					Destroy(i);
+					Destroy(heldPopup);
 				}
 			}
 			gamePopUpHolder.Clear();
@@ -486,17 +486,17 @@ public class PopupViewManager : Singleton<PopupViewManager>
 			case WindowType.ProClubManager_FindClub:
 				if (gamePopUpHolder.Count > 0)
 				{
-					foreach (var i in gamePopUpHolder)
+					foreach (var heldPopup in gamePopUpHolder)
 					{
-						if (i != null)
+						if (heldPopup != null)
 						{
-							if (i.GetComponent<CreateJoinClubPage>() != null)
+							if (heldPopup.GetComponent<CreateJoinClubPage>() != null)
 							{
 								// Every removal inside a foreach over the list is followed by
 								// break. Continuing to enumerate after List.Remove would throw.
-								gamePopUpHolder.Remove(i);
-								CheckOpenedType(i.name);
-								Destroy(i);
+								gamePopUpHolder.Remove(heldPopup);
+								CheckOpenedType(heldPopup.name);
+								Destroy(heldPopup);
 								break;
 							}
 						}
@@ -505,15 +505,15 @@ public class PopupViewManager : Singleton<PopupViewManager>
 				result = false;
 				break;
 			case WindowType.ProClubManager_StartPage:
-				foreach (var i in gamePopUpHolder)
+				foreach (var heldPopup in gamePopUpHolder)
 				{
-					if (i != null)
+					if (heldPopup != null)
 					{
-						if(i.GetComponent<JoinClub>() != null)
+						if(heldPopup.GetComponent<JoinClub>() != null)
 						{
-							gamePopUpHolder.Remove(i);
-                            CheckOpenedType(i.name);
-                            Destroy(i);
+							gamePopUpHolder.Remove(heldPopup);
+                            CheckOpenedType(heldPopup.name);
+                            Destroy(heldPopup);
 							break;
 						}
                     }
@@ -671,16 +671,16 @@ public class PopupViewManager : Singleton<PopupViewManager>
 	{
 		if (gamePopUpHolder.Count > 0)
 		{
-			foreach (var i in gamePopUpHolder)
+			foreach (var heldPopup in gamePopUpHolder)
 			{
 				// Closing a tracked pop-up by name makes the last holder entry the current pop-up,
 				// or leaves none when the list empties.
-				if (i.name.Contains(WindowType.PvPGameRequest_Wait.ToString()))
+				if (heldPopup.name.Contains(WindowType.PvPGameRequest_Wait.ToString()))
 				{
-					gamePopUpHolder.Remove(i);
+					gamePopUpHolder.Remove(heldPopup);
 					Provider.Instance.EventManager.ShowPopup(false);
-					CheckOpenedType(i.name);
-					Destroy(i);
+					CheckOpenedType(heldPopup.name);
+					Destroy(heldPopup);
 					openedGamePopup = null;
 					if (gamePopUpHolder.Count > 0)
 					{
@@ -720,13 +720,13 @@ public class PopupViewManager : Singleton<PopupViewManager>
     {
         if (gamePopUpHolder.Count > 0)
         {
-            foreach (var i in gamePopUpHolder)
+            foreach (var heldPopup in gamePopUpHolder)
             {
-                if (i.name.Contains(type.ToString()))
+                if (heldPopup.name.Contains(type.ToString()))
                 {
-                    gamePopUpHolder.Remove(i);
-                    CheckOpenedType(i.name);
-                    Destroy(i);
+                    gamePopUpHolder.Remove(heldPopup);
+                    CheckOpenedType(heldPopup.name);
+                    Destroy(heldPopup);
                     openedGamePopup = null;
                     if (gamePopUpHolder.Count > 0)
                     {
@@ -782,35 +782,35 @@ public class PopupViewManager : Singleton<PopupViewManager>
 		{
 			yield return new WaitForEndOfFrame();
 		}
-		foreach (Winner i in SingletonCustom<RoomGameManager>.Instance.winners)
+		foreach (Winner winner in SingletonCustom<RoomGameManager>.Instance.winners)
 		{
-			if ( i.playerId.ToString() == winnerId  )
+			if ( winner.playerId.ToString() == winnerId  )
 			{
                 // Layout is name, combination, short money, photo, then the combo cards. With 5
                 // combo cards the array holds 9 strings and the cards fill indexes 4 to 8.
-                string[] holderCards = new string[i.comboCards.Length + 4];
-                holderCards[0] = i.userName;
-				if (jackpotCombination.ContainsKey(i.shortDescription))
+                string[] jackpotMessage = new string[winner.comboCards.Length + 4];
+                jackpotMessage[0] = winner.userName;
+				if (jackpotCombination.ContainsKey(winner.shortDescription))
 				{
-					holderCards[1] = jackpotCombination[i.shortDescription];
+					jackpotMessage[1] = jackpotCombination[winner.shortDescription];
 				}
 				else
 				{
-					holderCards[1] = string.Empty;
+					jackpotMessage[1] = string.Empty;
 				}
 				
-				holderCards[2] = Provider.Instance.Helper.ConvertMoney(amount, MoneyDisplayMode.MODE_SHORT);
+				jackpotMessage[2] = Provider.Instance.Helper.ConvertMoney(amount, MoneyDisplayMode.MODE_SHORT);
 				// winnerId must parse as an int, or int.Parse throws and no pop-up opens.
-				holderCards[3] = Singleton<PlayerHolder>.Instance.GetUserPhoto(int.Parse(winnerId));
+				jackpotMessage[3] = Singleton<PlayerHolder>.Instance.GetUserPhoto(int.Parse(winnerId));
 				int index = 4;
 				int cardIndex = 0;
-				while (index < holderCards.Length)
+				while (index < jackpotMessage.Length)
 				{
-					holderCards[index] = i.comboCards[cardIndex];
+					jackpotMessage[index] = winner.comboCards[cardIndex];
 					index++;
 					cardIndex++;
 				}
-				OpenPopup(WindowType.JackpotWinner, WindowState.Null, holderCards);
+				OpenPopup(WindowType.JackpotWinner, WindowState.Null, jackpotMessage);
 			
 				break;
 			}
@@ -864,16 +864,16 @@ public class PopupViewManager : Singleton<PopupViewManager>
 			// The dealer chat reuses a PlayerChat component. Input is enabled only while the room
 			// has a player controller, and the coroutine below re-checks this every frame while
 			// the chat is open.
-			var p = dillerChat.GetComponent<PlayerChat>();
+			var chat = dillerChat.GetComponent<PlayerChat>();
 			if (SingletonCustom<RoomGameManager>.Instance != null && SingletonCustom<RoomGameManager>.Instance.playerController != null)
 			{
-				p.inputText.interactable = true;
-				p.button.interactable = true;
+				chat.inputText.interactable = true;
+				chat.button.interactable = true;
 			}
 			else
 			{
-				p.inputText.interactable = false;
-				p.button.interactable = false;
+				chat.inputText.interactable = false;
+				chat.button.interactable = false;
 			}
 			AudioManager.Instance.PlaySFX_WithoutStop(AudioClipName.Alert);
 			StartCoroutine(ChatActiveHandlelling());
@@ -882,18 +882,18 @@ public class PopupViewManager : Singleton<PopupViewManager>
 
 	public IEnumerator ChatActiveHandlelling()
 	{
-		var p = dillerChat.GetComponent<PlayerChat>();
+		var chat = dillerChat.GetComponent<PlayerChat>();
 		while (dillerChat.isActive)
 		{
 			if (SingletonCustom<RoomGameManager>.Instance != null && SingletonCustom<RoomGameManager>.Instance.playerController != null)
 			{
-				p.inputText.interactable = true;
-				p.button.interactable = true;
+				chat.inputText.interactable = true;
+				chat.button.interactable = true;
 			}
 			else
 			{
-				p.inputText.interactable = false;
-				p.button.interactable = false;
+				chat.inputText.interactable = false;
+				chat.button.interactable = false;
 			}
 			yield return new WaitForEndOfFrame();
 		}
@@ -966,12 +966,12 @@ public class PopupViewManager : Singleton<PopupViewManager>
 		if (gamePopUpHolder.Count > 0)
         {
 			GameObject popup = null;
-            foreach (var i in gamePopUpHolder)
+            foreach (var heldPopup in gamePopUpHolder)
             {
-				string name = i.transform.name;
+				string name = heldPopup.transform.name;
 				if (name.Contains(WindowType.PvPGameRequest.ToString()))
 				{
-					PvpGameRequestPopUp pvpRequest = i.GetComponent<PvpGameRequestPopUp>();
+					PvpGameRequestPopUp pvpRequest = heldPopup.GetComponent<PvpGameRequestPopUp>();
 					if (pvpRequest != null)
 					{
 						// Finds the PvP request whose receivers include senderId. Only the inner
@@ -982,7 +982,7 @@ public class PopupViewManager : Singleton<PopupViewManager>
                             {
 								if (r == senderId)
 								{
-									popup = i;
+									popup = heldPopup;
 									break;
 								}
                             }	
@@ -1008,17 +1008,17 @@ public class PopupViewManager : Singleton<PopupViewManager>
 		if (gamePopUpHolder.Count > 0)
 		{
 			GameObject popup = null;
-			foreach (var i in gamePopUpHolder)
+			foreach (var heldPopup in gamePopUpHolder)
 			{
-				string name = i.transform.name;
+				string name = heldPopup.transform.name;
 				if (name.Contains(WindowType.Buddy_Request.ToString()))
 				{
-					BuddyRequstPopUp buddyRequest = i.GetComponent<BuddyRequstPopUp>();
+					BuddyRequstPopUp buddyRequest = heldPopup.GetComponent<BuddyRequstPopUp>();
 					if (buddyRequest != null)
 					{
 						if (buddyRequest.senderId == senderId)
 						{
-							popup = i;
+							popup = heldPopup;
 							break;
 						}
 					}
@@ -1041,14 +1041,14 @@ public class PopupViewManager : Singleton<PopupViewManager>
 	{
 		if (gamePopUpHolder.Count > 0)
 		{
-			foreach (var i in gamePopUpHolder)
+			foreach (var heldPopup in gamePopUpHolder)
 			{
-				if (i.name.Contains(WindowType.SitIn.ToString()))
+				if (heldPopup.name.Contains(WindowType.SitIn.ToString()))
 				{
-					gamePopUpHolder.Remove(i);
+					gamePopUpHolder.Remove(heldPopup);
 					Provider.Instance.EventManager.ShowPopup(false);
-					CheckOpenedType(i.name);
-					Destroy(i);
+					CheckOpenedType(heldPopup.name);
+					Destroy(heldPopup);
 					openedGamePopup = null;
 					if (gamePopUpHolder.Count > 0)
 					{
@@ -1064,13 +1064,13 @@ public class PopupViewManager : Singleton<PopupViewManager>
 	{
 		if (gamePopUpHolder.Count > 0)
 		{
-			foreach (var i in gamePopUpHolder)
+			foreach (var heldPopup in gamePopUpHolder)
 			{
-				if (i.name.Contains(WindowType.ProfileRoot.ToString()))
+				if (heldPopup.name.Contains(WindowType.ProfileRoot.ToString()))
 				{
-					gamePopUpHolder.Remove(i);
-					CheckOpenedType(i.name);
-					Destroy(i);
+					gamePopUpHolder.Remove(heldPopup);
+					CheckOpenedType(heldPopup.name);
+					Destroy(heldPopup);
 					if (gamePopUpHolder.Count > 0)
 					{
 						openedGamePopup = gamePopUpHolder[gamePopUpHolder.Count - 1];
@@ -1086,9 +1086,9 @@ public class PopupViewManager : Singleton<PopupViewManager>
 		bool contains = false;
 		if (gamePopUpHolder.Count > 0)
 		{
-			foreach (var i in gamePopUpHolder)
+			foreach (var heldPopup in gamePopUpHolder)
 			{
-				if (i.name.Contains(type.ToString()))
+				if (heldPopup.name.Contains(type.ToString()))
 				{
 					contains = true;
 					break;
