@@ -311,7 +311,7 @@ public class PopupViewManager : Singleton<PopupViewManager>
             }
 			Destroy(openedGamePopup);
         }
-		if (!TakeFromStack())
+		if (!HasStackedPopups())
 		{
 			Provider.Instance.EventManager.ShowPopup(false);
 		}
@@ -366,11 +366,9 @@ public class PopupViewManager : Singleton<PopupViewManager>
 		_popUp.SetActive(false);
     }
 
-    private bool TakeFromStack()
+    private bool HasStackedPopups()
     {
-		bool enable = false;
-		enable = _stack.Count > 0;
-		return enable;
+		return _stack.Count > 0;
     }
 
     /// <summary>
