@@ -164,11 +164,11 @@ public class Profile_Page : MonoBehaviour
         }
         if (flag != null)
         {
-            var flagView = Singleton<PlayerHolder>.Instance.userProfile.info.country;
+            var country = Singleton<PlayerHolder>.Instance.userProfile.info.country;
 
             // Country is expected to look like "CODE|rest"; with no separator the flag is hidden,
             // and an empty code leaves the current sprite unchanged.
-            if (flagView.Contains("|"))
+            if (country.Contains("|"))
             {
                 string nameFlag = Singleton<PlayerHolder>.Instance.userProfile.info.country.Substring(0,Singleton<PlayerHolder>.Instance.userProfile.info.country.IndexOf("|"));
                 if (!string.IsNullOrEmpty(nameFlag))
@@ -204,16 +204,16 @@ public class Profile_Page : MonoBehaviour
             if (Singleton<PlayerHolder>.Instance.userProfile.info.level != Singleton<ConfigurationData>.Instance.pokerConfiguration.levels.levels.Count)
             {
                 int exp = Singleton<PlayerHolder>.Instance.userProfile.info.experience;
-                int gainXP = Singleton<ConfigurationData>.Instance.pokerConfiguration.levels.levels[Singleton<PlayerHolder>.Instance.userProfile.info.level].xp;
+                int nextLevelXp = Singleton<ConfigurationData>.Instance.pokerConfiguration.levels.levels[Singleton<PlayerHolder>.Instance.userProfile.info.level].xp;
 
                 if (expa != null)
                 {
-                    expa.text = exp.ToString() + "/" + gainXP.ToString() + " XP";
+                    expa.text = exp.ToString() + "/" + nextLevelXp.ToString() + " XP";
                 }
 
                 if (expirienceSlider != null)
                 {
-                    expirienceSlider.value = (float)exp / gainXP;
+                    expirienceSlider.value = (float)exp / nextLevelXp;
                 }
             }
             else
@@ -451,11 +451,11 @@ public class Profile_Page : MonoBehaviour
     /// <summary>
     /// Configures only the listed buttons.
     /// </summary>
-    void InitButtonData(params Button[] button)
+    void InitButtonData(params Button[] buttons)
     {
-        for (int i = 0; i < button.Length; i++)
+        for (int i = 0; i < buttons.Length; i++)
         {
-            SetupButtonData(button[i]);
+            SetupButtonData(buttons[i]);
         }
     }
     void SetupButtonData(Button button)
