@@ -68,16 +68,15 @@ namespace RalriRen
         /// </summary>
         private void ChangeState()
         {
-            var b = true;
-            var a = isOn;
+            var wasOn = isOn;
 
-            if (!a)
+            if (!wasOn)
             {
                 offState.gameObject.SetActive(false);
                 onState.gameObject.SetActive(true);
                 isOn = true;
             }
-            else if (a == b)
+            else if (wasOn)
             {
                 onState.gameObject.SetActive(false);
                 offState.gameObject.SetActive(true);
