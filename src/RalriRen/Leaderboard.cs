@@ -216,14 +216,14 @@ namespace RalriRen
         /// entries, perPage 4, page 2 gives items 8 and 9 followed by two empty slots. A page past
         /// the end gives all empty slots.
         /// </summary>
-        private T[] GetPageElements<T>(T[] array, int page)
+        private T[] GetPageElements<T>(T[] entries, int page)
         {
             int startPos = page * perPage;
             int endPos = startPos + perPage;
 
-            if (endPos > array.Length)
+            if (endPos > entries.Length)
             {
-                endPos = array.Length;
+                endPos = entries.Length;
             }
 
             T[] leaders = new T[perPage];
@@ -231,7 +231,7 @@ namespace RalriRen
             int index = 0;
             while (startPos < endPos)
             {
-                leaders[index] = array[startPos];
+                leaders[index] = entries[startPos];
                 startPos++;
                 index++;
             }
@@ -474,7 +474,7 @@ namespace RalriRen
         /// </summary>
         private int GetPageCount(int arrayLenght)
         {
-            return Convert.ToInt32(Math.Ceiling(((double)arrayLenght / (double)perPage))) - 1;
+            return Convert.ToInt32(Math.Ceiling(((double)arrayLenght / perPage))) - 1;
         }
 
         private void SetArrowsState(int arrayLenght)
@@ -535,8 +535,7 @@ namespace RalriRen
 
                 // FrameMove(true) means the views move right, which brings in the previous page
                 // from the left.
-                FrameMove e = new FrameMove(true);
-                Move(e);
+                Move(new FrameMove(true));
             }
         }
 
@@ -549,8 +548,7 @@ namespace RalriRen
 
                 SendPage(curPageType, FramePosition.Right);
 
-                FrameMove e = new FrameMove(false);
-                Move(e);
+                Move(new FrameMove(false));
             }
         }
 
@@ -563,8 +561,7 @@ namespace RalriRen
 
                 SendPage(PageType.Buddies, FramePosition.Left);
 
-                FrameMove e = new FrameMove(true);
-                BuddyMove(e);
+                BuddyMove(new FrameMove(true));
             }
         }
 
@@ -577,8 +574,7 @@ namespace RalriRen
 
                 SendPage(PageType.Buddies, FramePosition.Right);
 
-                FrameMove e = new FrameMove(false);
-                BuddyMove(e);
+                BuddyMove(new FrameMove(false));
             }
         }
 
