@@ -92,8 +92,8 @@ namespace RalriRen
         {
             if (frame.Length != length)
             {
-                int size = frame.Length - length;
-                for (int i = frame.Length - size; i < frame.Length; i++)
+                int extraFrames = frame.Length - length;
+                for (int i = frame.Length - extraFrames; i < frame.Length; i++)
                 {
                     frame[i].gameObject.SetActive(false);
                 }

@@ -197,16 +197,16 @@ namespace RalriRen
         }
 
         /// <summary>
-        /// Hides frames from index length onward. With 10 frames and length 7, start is 3 and
+        /// Hides frames from index length onward. With 10 frames and length 7, extraFrames is 3 and
         /// frames 7 to 9 are hidden.
         /// </summary>
         private void SetActiveImages(int length)
         {
             if (frame.Length != length)
             {
-                int start = frame.Length - length;
+                int extraFrames = frame.Length - length;
 
-                for (int i = frame.Length - start; i < frame.Length; i++)
+                for (int i = frame.Length - extraFrames; i < frame.Length; i++)
                 {
                     frame[i].gameObject.SetActive(false);
                 }
@@ -285,9 +285,7 @@ namespace RalriRen
             {
                 if (curPosition != FramePosition.Right)
                 {
-                    int pos = (int)curPosition;
-                    pos++;
-                    curPosition = (FramePosition)pos;
+                    curPosition++;
                 }
                 else {
                     curPosition = FramePosition.Left;
@@ -296,9 +294,7 @@ namespace RalriRen
             else {
                 if (curPosition != FramePosition.Left)
                 {
-                    int pos = (int)curPosition;
-                    pos--;
-                    curPosition = (FramePosition)pos;
+                    curPosition--;
                 }
                 else {
                     curPosition = FramePosition.Right;
