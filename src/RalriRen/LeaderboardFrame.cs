@@ -157,8 +157,8 @@ namespace RalriRen
                         // Remaining send allowance, worked out as limit minus amount already sent.
                         // Example: "500" and "120" give 380. int.Parse throws if either value is
                         // missing or not a number.
-                        int limit = int.Parse(res.limit) - int.Parse(res.send);
-                        Singleton<PopupViewManager>.Instance.OpenPopup(WindowType.SendChips, WindowState.Null, user_id, my_name.text, res.amount.ToString(), res.limit, limit.ToString());
+                        int remainingLimit = int.Parse(res.limit) - int.Parse(res.send);
+                        Singleton<PopupViewManager>.Instance.OpenPopup(WindowType.SendChips, WindowState.Null, user_id, my_name.text, res.amount.ToString(), res.limit, remainingLimit.ToString());
                     }
                 }
             }
@@ -251,11 +251,11 @@ namespace RalriRen
             }
         }
 
-        private void ShowButton(params Button[] name)
+        private void ShowButton(params Button[] buttons)
         {
-            for (int i = 0; i < name.Length; i++)
+            for (int i = 0; i < buttons.Length; i++)
             {
-                int key = (int)name[i];
+                int key = (int)buttons[i];
 
                 if (buttonHolder[key] != null)
                 {
@@ -279,18 +279,18 @@ namespace RalriRen
             }
         }
 
-        private void SetButtonInteractable(Button name, bool enable)
+        private void SetButtonInteractable(Button button, bool enable)
         {
-            int key = (int)name;
+            int key = (int)button;
             if (key < buttonHolder.Length && buttonHolder[key] != null && buttonHolder[key].GetComponent<Selectable>() != null)
             {
                 buttonHolder[key].GetComponent<Selectable>().interactable = enable;
             }
         }
 
-        private void SetupButton(System.Action action, Button name)
+        private void SetupButton(System.Action action, Button button)
         {
-            int key = (int)name;
+            int key = (int)button;
             if (buttonHolder[key] != null)
             {
                 buttonHolder[key].OnClick = action;
