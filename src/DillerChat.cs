@@ -24,8 +24,8 @@ public class DillerChat : MonoBehaviour
     {
         get
         {
-            // Exact comparison to 1.0; SetActive only ever writes 0 or 1.
-            return (double) this.m_view.alpha == 1.0;
+            // Exact comparison to 1; SetActive only ever writes 0 or 1.
+            return this.m_view.alpha == 1f;
         }
     }
 
@@ -58,12 +58,12 @@ public class DillerChat : MonoBehaviour
         if (string.IsNullOrEmpty(e.name))
         {
             if (e.color == ChatClient.MessageColor.System)
-                this.chatText.AppendFormat(Environment.NewLine + "<color=red>{0}</color>" + Environment.NewLine, (object) e.text);
+                this.chatText.AppendFormat(Environment.NewLine + "<color=red>{0}</color>" + Environment.NewLine, e.text);
             else
-                this.chatText.AppendFormat("<color={1}>{0}</color>" + Environment.NewLine, (object) e.text, (object) e.color.ToString());
+                this.chatText.AppendFormat("<color={1}>{0}</color>" + Environment.NewLine, e.text, e.color.ToString());
         }
         else
-            this.chatText.AppendFormat("<b><color={0}>{2}</color></b><color={0}> {3}</color>{1}", (object) e.color.ToString(), (object) Environment.NewLine, (object) e.name, (object) e.text);
+            this.chatText.AppendFormat("<b><color={0}>{2}</color></b><color={0}> {3}</color>{1}", e.color.ToString(), Environment.NewLine, e.name, e.text);
         // Assigned before CheckBufferSize, which measures the displayed text to decide on
         // trimming.
         this.text.text = this.chatText.ToString();
@@ -75,7 +75,7 @@ public class DillerChat : MonoBehaviour
 
     private IEnumerator SetRepositionScroll()
     {
-        yield return (object) new WaitForSeconds(0.5f);
+        yield return new WaitForSeconds(0.5f);
         this.scroll.verticalScrollbar.value = 0.0f;
     }
 
@@ -117,7 +117,7 @@ public class DillerChat : MonoBehaviour
         if (string.IsNullOrEmpty(msg))
             return;
         // Announcements skip the bracket filter used for chat messages.
-        this.chatText.AppendFormat("<color=red>{0}{1}</color> " + Environment.NewLine, (object) "Announcement: ", (object) msg);
+        this.chatText.AppendFormat("<color=red>{0}{1}</color> " + Environment.NewLine, "Announcement: ", msg);
         this.text.text = this.chatText.ToString();
         this.CheckBufferSize();
         this.scroll.verticalNormalizedPosition = 0.0f;
