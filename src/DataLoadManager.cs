@@ -90,7 +90,7 @@ public class DataLoadManager : Singleton<DataLoadManager>
 			Sprite spriteFromTexture = sprite.sprite;
 			if (photo.tag != "WithoutLoading")
 			{
-				loader = Instantiate(imageLoader) as GameObject;
+				loader = Instantiate(imageLoader);
 				if (loader != null)
 				{
 					// The loader is drawn at the photo's sorting order, and z -1 puts it in front.
@@ -180,9 +180,7 @@ public class DataLoadManager : Singleton<DataLoadManager>
 									}
 									// The "isInit" suffix marks the photo as loaded. Each
 									// successful load appends it again.
-									string name = photo.name;
-									name += "isInit";
-									photo.name = name;
+									photo.name += "isInit";
 								}
 								else
 								{
