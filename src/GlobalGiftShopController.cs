@@ -17,13 +17,13 @@ public class GlobalGiftShopController : Singleton<GlobalGiftShopController> {
     /// </summary>
     public void InitPage (string category) {
         foreach (var item in buttons) {
-            Toggle btn = item.GetComponent<Toggle> ();
-            GlobalGiftShopButton _btn = item.GetComponent<GlobalGiftShopButton> ();
-            if (btn != null && _btn != null) {
-                if (_btn.category != category) {
-                    btn.isOn = false;
+            Toggle toggle = item.GetComponent<Toggle> ();
+            GlobalGiftShopButton shopButton = item.GetComponent<GlobalGiftShopButton> ();
+            if (toggle != null && shopButton != null) {
+                if (shopButton.category != category) {
+                    toggle.isOn = false;
                 } else {
-                    StartCoroutine (EnableButton (btn));
+                    StartCoroutine (EnableButton (toggle));
                 }
             }
         }
@@ -46,9 +46,9 @@ public class GlobalGiftShopController : Singleton<GlobalGiftShopController> {
                 if (targetButton != null) {
                     GameObject newButton = Instantiate<GameObject> (targetButton.transform.gameObject);
                     newButton.transform.SetParent (tabsContent, false);
-                    GlobalGiftShopButton _btn = newButton.GetComponent<GlobalGiftShopButton> ();
-                    if (_btn != null) {
-                        _btn.InitButton (categories [i]);
+                    GlobalGiftShopButton shopButton = newButton.GetComponent<GlobalGiftShopButton> ();
+                    if (shopButton != null) {
+                        shopButton.InitButton (categories [i]);
                     }
                     buttons.Add (newButton);
                 }
