@@ -88,7 +88,7 @@ public class GiftShop : Singleton<GiftShop>, IPopUpMsg
     public void SetGifts(string category)
     {
         page = 0;
-        GameObject obj = null;
+        GameObject frameObject = null;
         GiftShopFrame frame = null;
 
         if (currenCategoryGifts == null)
@@ -117,10 +117,10 @@ public class GiftShop : Singleton<GiftShop>, IPopUpMsg
         // Needs at least ten frames in giftFrames when a category has ten or more gifts.
         for (int i = 0; i < count; i++)
         {
-            obj = giftFrames[i];
-            obj.SetActive(true);
-            gifts.Add(obj);
-            frame = obj.GetComponent<GiftShopFrame>();
+            frameObject = giftFrames[i];
+            frameObject.SetActive(true);
+            gifts.Add(frameObject);
+            frame = frameObject.GetComponent<GiftShopFrame>();
             frame.id = currenCategoryGifts[i].id;
             frame.my_name.text = currenCategoryGifts[i].name;
             // Resets the photo to the default sprite so a previous gift's image does not show
@@ -178,7 +178,7 @@ public class GiftShop : Singleton<GiftShop>, IPopUpMsg
 
     private void ChangePage(int newPage)
     {
-        GameObject obj = null;
+        GameObject frameObject = null;
         GiftShopFrame frame = null;
 
         // Items left from this page on, capped at 10: for 23 gifts, page 2 shows 3.
@@ -192,10 +192,10 @@ public class GiftShop : Singleton<GiftShop>, IPopUpMsg
 
         for (int i = 0; i < count; i++)
         {
-            obj = giftFrames[i];
-            obj.SetActive(true);
-            gifts.Add(obj);
-            frame = obj.GetComponent<GiftShopFrame>();
+            frameObject = giftFrames[i];
+            frameObject.SetActive(true);
+            gifts.Add(frameObject);
+            frame = frameObject.GetComponent<GiftShopFrame>();
             // Page offset: page 2, slot 1 reads gift index 21.
             frame.id = currenCategoryGifts[newPage * 10 + i].id;
             frame.my_name.text = currenCategoryGifts[newPage * 10 + i].name;
