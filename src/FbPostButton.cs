@@ -87,15 +87,15 @@ public class FbPostButton : MonoBehaviour {
                         string descriptionKey = "feed-" + valueKey + "-description";
 
                         if (Provider.Instance.FacebookPost.feedDataList != null && Provider.Instance.FacebookPost.feedDataList.Count > 0) {
-                            Dictionary<string, string> dict = Provider.Instance.FacebookPost.feedDataList;
+                            Dictionary<string, string> feedData = Provider.Instance.FacebookPost.feedDataList;
 
                             // Nothing is posted unless all three texts exist and the feeds config
                             // has an entry for this kind, even for kinds that use no feed image.
-                            if (dict.ContainsKey (nameKey) && dict.ContainsKey (captionKey) && dict.ContainsKey (descriptionKey) && Singleton<ConfigurationData>.Instance.pokerConfiguration.feeds.feeds.ContainsKey (valueKey)) {
+                            if (feedData.ContainsKey (nameKey) && feedData.ContainsKey (captionKey) && feedData.ContainsKey (descriptionKey) && Singleton<ConfigurationData>.Instance.pokerConfiguration.feeds.feeds.ContainsKey (valueKey)) {
                                 Debug.LogError ("nameKey: " + nameKey);
-                                msg.FeedLinkName = dict [nameKey].Replace ("[user]", Singleton<PlayerHolder>.Instance.userInfo.userName);
-                                msg.FeedLinkCaption = dict [captionKey].Replace ("[user]", Singleton<PlayerHolder>.Instance.userInfo.userName);
-                                msg.FeedLinkDescription = dict [descriptionKey].Replace ("[user]", Singleton<PlayerHolder>.Instance.userInfo.userName);
+                                msg.FeedLinkName = feedData [nameKey].Replace ("[user]", Singleton<PlayerHolder>.Instance.userInfo.userName);
+                                msg.FeedLinkCaption = feedData [captionKey].Replace ("[user]", Singleton<PlayerHolder>.Instance.userInfo.userName);
+                                msg.FeedLinkDescription = feedData [descriptionKey].Replace ("[user]", Singleton<PlayerHolder>.Instance.userInfo.userName);
 
                                 switch (key) {
                                 case FbPost.achievement:
