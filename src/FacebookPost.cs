@@ -36,10 +36,9 @@ public class FacebookPost : MonoBehaviour
 		var xmlFeed = Singleton<DataLoadManager>.Instance.GetXmlPokerFeed();
 		if (xmlFeed != null)
 		{
-			foreach (var track in xmlFeed.Root.Elements())
+			foreach (var element in xmlFeed.Root.Elements())
 			{
-				var arg = track.Attributes();
-				foreach (var attribute in arg)
+				foreach (var attribute in element.Attributes())
 				{
 					if (attribute.Value.Contains("number"))
 					{
