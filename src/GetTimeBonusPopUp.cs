@@ -6,7 +6,7 @@ public class GetTimeBonusPopUp : MonoBehaviour, IPopUpMsg
     public Text chips;
     public Canvas UIObject;
 
-    private string data;
+    private string amount;
     private string key;
 
     void Start()
@@ -26,13 +26,13 @@ public class GetTimeBonusPopUp : MonoBehaviour, IPopUpMsg
         if (money.Contains("|"))
         {
             int separator = money.IndexOf("|");
-            data = money.Substring(0, separator);
+            amount = money.Substring(0, separator);
             key = "number-" + money.Substring(separator + 1).ToLower();
 
             // If the key is missing, the label keeps its previous text.
             if (Provider.Instance.ApplicationManager.convertDataList.ContainsKey(key))
             {
-                chips.text = data + " " + Provider.Instance.ApplicationManager.convertDataList[key].ToUpper();
+                chips.text = amount + " " + Provider.Instance.ApplicationManager.convertDataList[key].ToUpper();
             }
         }
         else
