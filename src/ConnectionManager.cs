@@ -395,7 +395,7 @@ public class ConnectionManager : MonoBehaviour
         }
         else if (loginType == 2)
         {
-            SendGuestAuеhorization(uid);
+            SendGuestAutorization(uid);
         }
     }
 
@@ -413,7 +413,7 @@ public class ConnectionManager : MonoBehaviour
         post = null;
     }
 
-    void SendGuestAuеhorization(string uid)
+    void SendGuestAutorization(string uid)
     {
         Dictionary<string, string> post = new Dictionary<string, string>();
 
