@@ -31,8 +31,7 @@ public class ConnectionManager : MonoBehaviour
 
     public WWW GetRequest(string url)
     {
-        WWW www = new WWW(url);
-        return www;
+        return new WWW(url);
     }
 
     public WWW PostRequest(string url, Dictionary<string, string> post)
@@ -44,30 +43,27 @@ public class ConnectionManager : MonoBehaviour
             form.AddField(post_arg.Key, post_arg.Value);
         }
 
-        WWW www = new WWW(url, form);
-        return www;
+        return new WWW(url, form);
     }
 
     public WWW GetRequest(string url, Dictionary<string, string> get)
     {
-        string param = "?";
-        bool parOneAdded = false;
-        foreach (KeyValuePair<string, string> post_arg in get)
+        string query = "?";
+        bool firstAdded = false;
+        foreach (KeyValuePair<string, string> get_arg in get)
         {
-            if (!parOneAdded)
+            if (!firstAdded)
             {
-                parOneAdded = true;
+                firstAdded = true;
             }
             else
             {
-                param += "&";
+                query += "&";
             }
-            param += post_arg.Key + "=" + Uri.EscapeDataString(post_arg.Value ?? string.Empty);
+            query += get_arg.Key + "=" + Uri.EscapeDataString(get_arg.Value ?? string.Empty);
         }
 
-        WWW www = new WWW(url + param);
-
-        return www;
+        return new WWW(url + query);
     }
 
     void SetRequest(WWW www, System.Action<string> responce)
