@@ -788,8 +788,8 @@ public class ConnectionManager : MonoBehaviour
                             ConstantData.POCKER_PATH = "http://" + server.host;
                             if (server.ports.Contains(","))
                             {
-                                string fPort = server.ports.Substring(0, server.ports.IndexOf(","));
-                                ConstantData.CASINO_PORT = Convert.ToInt32(fPort);
+                                string firstPort = server.ports.Substring(0, server.ports.IndexOf(","));
+                                ConstantData.CASINO_PORT = Convert.ToInt32(firstPort);
                             }
                             else
                             {
@@ -1089,12 +1089,12 @@ public class ConnectionManager : MonoBehaviour
 		Debug.Log ("responce: " + response);
         if (!string.IsNullOrEmpty(response))
         {
-            UpdateUsrInfoData uuid = JsonConvert.DeserializeObject<UpdateUsrInfoData>(response);
+            UpdateUsrInfoData info = JsonConvert.DeserializeObject<UpdateUsrInfoData>(response);
 
-            if (uuid != null && uuid.player != null)
+            if (info != null && info.player != null)
             {
-                Singleton<PlayerHolder>.Instance.userInfo.balance = uuid.player.balance;
-                Singleton<PlayerHolder>.Instance.userInfo.xp = uuid.player.experience;
+                Singleton<PlayerHolder>.Instance.userInfo.balance = info.player.balance;
+                Singleton<PlayerHolder>.Instance.userInfo.xp = info.player.experience;
             }
         }
     }
@@ -1416,7 +1416,7 @@ public class ConnectionManager : MonoBehaviour
 
 	#endregion CreateRoom
 
-    bool openProfile()
+    bool CanOpenProfile()
     {
         bool canOpen = true;
 
@@ -1439,7 +1439,7 @@ public class ConnectionManager : MonoBehaviour
     public void GetProfile()
     {
         
-        if (openProfile())
+        if (CanOpenProfile())
         {
             Dictionary<string, string> post = new Dictionary<string, string>();
 
@@ -1457,7 +1457,7 @@ public class ConnectionManager : MonoBehaviour
     public void GetUserProfile(int userId)
     {
         
-        if (openProfile())
+        if (CanOpenProfile())
         {
             Dictionary<string, string> post = new Dictionary<string, string>();
 
@@ -1729,10 +1729,10 @@ public class ConnectionManager : MonoBehaviour
 
         post.Add("authToken", Singleton<DirectoryHolder>.Instance.user.authToken);
 
-        foreach (string element in userIds)
+        foreach (string userId in userIds)
         {
             // list[0], list[1], …: the token is the post's first entry.
-            post.Add("list[" + (post.Count - 1) + "]", element.ToString());
+            post.Add("list[" + (post.Count - 1) + "]", userId.ToString());
         }
 
         string path = ConstantData.CASINO_BUDDIES_CHECK;
@@ -1917,7 +1917,7 @@ public class ConnectionManager : MonoBehaviour
                 }
 
                 string feedKey = "chips-send";
-                string urlKey = "feed-" + feedKey + "-name";
+                string nameKey = "feed-" + feedKey + "-name";
                 string captionKey = "feed-" + feedKey + "-caption";
                 string descriptKey = "feed-" + feedKey + "-description";
 
@@ -1937,11 +1937,11 @@ public class ConnectionManager : MonoBehaviour
                         }
                     }
                     Dictionary<string, string> msgData = Provider.Instance.FacebookPost.feedDataList;
-                    if (msgData.ContainsKey(urlKey) && msgData.ContainsKey(captionKey) && msgData.ContainsKey(descriptKey))
+                    if (msgData.ContainsKey(nameKey) && msgData.ContainsKey(captionKey) && msgData.ContainsKey(descriptKey))
                     {
                         if (Singleton<ConfigurationData>.Instance.pokerConfiguration.feeds.feeds.ContainsKey(feedKey))
                         {
-                            msg.FeedLinkName = msgData[urlKey].Replace("[user]", Singleton<PlayerHolder>.Instance.userInfo.userName);
+                            msg.FeedLinkName = msgData[nameKey].Replace("[user]", Singleton<PlayerHolder>.Instance.userInfo.userName);
                             msg.FeedLinkCaption = msgData[captionKey].Replace("[user]", Singleton<PlayerHolder>.Instance.userInfo.userName);
                             msg.FeedLinkDescription = msgData[descriptKey].Replace("[user]", Singleton<PlayerHolder>.Instance.userInfo.userName);
 
@@ -2112,16 +2112,16 @@ public class ConnectionManager : MonoBehaviour
                 feedKey = "brag-higher";
             }
 
-            string urlKey = "feed-" + feedKey + "-name";
+            string nameKey = "feed-" + feedKey + "-name";
             string captionKey = "feed-" + feedKey + "-caption";
             string descriptKey = "feed-" + feedKey + "-description";
 
             if (Provider.Instance.FacebookPost.feedDataList != null && Provider.Instance.FacebookPost.feedDataList.Count > 0)
             {
                 Dictionary<string, string> msgData = Provider.Instance.FacebookPost.feedDataList;
-                if (msgData.ContainsKey(urlKey) && msgData.ContainsKey(captionKey) && msgData.ContainsKey(descriptKey) && Singleton<ConfigurationData>.Instance.pokerConfiguration.feeds.feeds.ContainsKey(feedKey))
+                if (msgData.ContainsKey(nameKey) && msgData.ContainsKey(captionKey) && msgData.ContainsKey(descriptKey) && Singleton<ConfigurationData>.Instance.pokerConfiguration.feeds.feeds.ContainsKey(feedKey))
                 {
-                    msg.FeedLinkName = msgData[urlKey].Replace("[user]", Singleton<PlayerHolder>.Instance.userInfo.userName);
+                    msg.FeedLinkName = msgData[nameKey].Replace("[user]", Singleton<PlayerHolder>.Instance.userInfo.userName);
                     msg.FeedLinkCaption = msgData[captionKey].Replace("[user]", Singleton<PlayerHolder>.Instance.userInfo.userName);
                     msg.FeedLinkDescription = msgData[descriptKey].Replace("[user]", Singleton<PlayerHolder>.Instance.userInfo.userName);
                     msg.FeedLinkDescription = msg.FeedLinkDescription.Replace("[my_rank]", myRank).Replace("[friend_rank]", friendRank);
