@@ -1080,8 +1080,7 @@ public class ConnectionManager : MonoBehaviour
         post.Add("authToken", Singleton<DirectoryHolder>.Instance.user.authToken);
         post.Add("list", "player");
         responceAction = GetUpdateUserInfoResponce;
-        string path = ConstantData.CASINO_USERS_DETAILS;
-        SetRequest(PostRequest(ConstantData.CASINO_PATH + path, post), responceAction);
+        SetRequest(PostRequest(ConstantData.CASINO_PATH + ConstantData.CASINO_USERS_DETAILS, post), responceAction);
     }
 
     void GetUpdateUserInfoResponce(string response)
@@ -1505,8 +1504,7 @@ public class ConnectionManager : MonoBehaviour
         post.Add("game", "MP_POKER");
 
         responceAction = GetAchievementsHandler;
-        string path = ConstantData.CASINO_ACHIVMENTS;
-        SetRequest(GetRequest(ConstantData.CASINO_PATH + path, post), responceAction);
+        SetRequest(GetRequest(ConstantData.CASINO_PATH + ConstantData.CASINO_ACHIVMENTS, post), responceAction);
     }
 
 
@@ -1531,8 +1529,7 @@ public class ConnectionManager : MonoBehaviour
         post.Add("game", "CASINO");
 
         responceAction = Responce_SendSupportTicket;
-        string path = ConstantData.CASINO_SUPPORT;
-        SetRequest(PostRequest(ConstantData.CASINO_PATH + path, post), responceAction);
+        SetRequest(PostRequest(ConstantData.CASINO_PATH + ConstantData.CASINO_SUPPORT, post), responceAction);
     }
 
     void Responce_SendSupportTicket(string response)
@@ -1551,8 +1548,7 @@ public class ConnectionManager : MonoBehaviour
         post.Add("name", name);
         post.Add("pic", pic);
 
-        string path = ConstantData.CASINO_CLUBS_CREATE;
-        SetRequest(PostRequest(ConstantData.CASINO_PATH + path, post), response);
+        SetRequest(PostRequest(ConstantData.CASINO_PATH + ConstantData.CASINO_CLUBS_CREATE, post), response);
     }
 
     public void GetClubDetails(System.Action<string> response, string club_id)
@@ -1573,8 +1569,7 @@ public class ConnectionManager : MonoBehaviour
         post.Add("authToken", Singleton<DirectoryHolder>.Instance.user.authToken);
 
         string path = ConstantData.CASINO_CLUBS_JOIN.Replace("{ID}", club_id);
-        System.Action<string> response = JoinClubResponse;
-        SetRequest(PostRequest(ConstantData.CASINO_PATH + path, post), response);
+        SetRequest(PostRequest(ConstantData.CASINO_PATH + path, post), JoinClubResponse);
     }
 
     void JoinClubResponse(string response)
@@ -1594,8 +1589,7 @@ public class ConnectionManager : MonoBehaviour
         post.Add("authToken", Singleton<DirectoryHolder>.Instance.user.authToken);
 
         string path = ConstantData.CASINO_CLUBS_LEAVE.Replace("{ID}", club_id);
-        System.Action<string> response = LeaveClubResponse;
-        SetRequest(PostRequest(ConstantData.CASINO_PATH + path, post), response);
+        SetRequest(PostRequest(ConstantData.CASINO_PATH + path, post), LeaveClubResponse);
     }
 
     void LeaveClubResponse(string response)
@@ -1630,8 +1624,7 @@ public class ConnectionManager : MonoBehaviour
         post.Add("q", search);
 
 
-        string path = ConstantData.CASINO_CLUBS;
-        SetRequest(GetRequest(ConstantData.CASINO_PATH + path, post), response);
+        SetRequest(GetRequest(ConstantData.CASINO_PATH + ConstantData.CASINO_CLUBS, post), response);
     }
 
     public void GetImagesForClub(System.Action<string> response)
@@ -1640,8 +1633,7 @@ public class ConnectionManager : MonoBehaviour
 
         post.Add("authToken", Singleton<DirectoryHolder>.Instance.user.authToken);
 
-        string path = ConstantData.CASINO_CLUBS_IMAGE;
-        SetRequest(GetRequest(ConstantData.CASINO_PATH + path, post), response);
+        SetRequest(GetRequest(ConstantData.CASINO_PATH + ConstantData.CASINO_CLUBS_IMAGE, post), response);
     }
 
     #endregion Clubs
@@ -1688,8 +1680,7 @@ public class ConnectionManager : MonoBehaviour
 
         post.Add("authToken", Singleton<DirectoryHolder>.Instance.user.authToken);
 
-        string path = ConstantData.CASINO_BUDDIES;
-        SetRequest(GetRequest(ConstantData.CASINO_PATH + path, post), response);
+        SetRequest(GetRequest(ConstantData.CASINO_PATH + ConstantData.CASINO_BUDDIES, post), response);
     }
 
     public void SearchBuddies(System.Action<string> response, string search, string page, string online, string level = "2", int perpPage = 8)
@@ -1703,8 +1694,7 @@ public class ConnectionManager : MonoBehaviour
         post.Add("level", level);
 		post.Add ("perPage", perpPage.ToString());
 
-        string path = ConstantData.CASINO_BUDDIES;
-        SetRequest(GetRequest(ConstantData.CASINO_PATH + path, post), response);
+        SetRequest(GetRequest(ConstantData.CASINO_PATH + ConstantData.CASINO_BUDDIES, post), response);
     }
 
     public void SearchBuddiesFromId(System.Action<string> response, string search, string page, string online, int userId, string level = "2", int perpPage = 8)
@@ -1719,8 +1709,7 @@ public class ConnectionManager : MonoBehaviour
         post.Add("level", level);
         post.Add("perPage", perpPage.ToString());
 
-        string path = ConstantData.CASINO_BUDDIES;
-        SetRequest(GetRequest(ConstantData.CASINO_PATH + path, post), response);
+        SetRequest(GetRequest(ConstantData.CASINO_PATH + ConstantData.CASINO_BUDDIES, post), response);
     }
 
     public void CheckBuddyState(System.Action<string> response, params string[] userIds)
@@ -1735,9 +1724,7 @@ public class ConnectionManager : MonoBehaviour
             post.Add("list[" + (post.Count - 1) + "]", userId.ToString());
         }
 
-        string path = ConstantData.CASINO_BUDDIES_CHECK;
-
-        SetRequest(PostRequest(ConstantData.CASINO_PATH + path, post), response);
+        SetRequest(PostRequest(ConstantData.CASINO_PATH + ConstantData.CASINO_BUDDIES_CHECK, post), response);
     }
 
     public void SendBuddyRequest(string userId)
@@ -1747,9 +1734,7 @@ public class ConnectionManager : MonoBehaviour
         post.Add("authToken", Singleton<DirectoryHolder>.Instance.user.authToken);
         post.Add("id", userId);
 
-        string path = ConstantData.CASINO_REQUEST;
-        System.Action<string> response = SendBuddyRequest_Response;
-        SetRequest(PostRequest(ConstantData.CASINO_PATH + path, post), response);
+        SetRequest(PostRequest(ConstantData.CASINO_PATH + ConstantData.CASINO_REQUEST, post), SendBuddyRequest_Response);
     }
 
     public void SendBuddyRequest(string userId, System.Action<string> response)
@@ -1759,8 +1744,7 @@ public class ConnectionManager : MonoBehaviour
         post.Add("authToken", Singleton<DirectoryHolder>.Instance.user.authToken);
         post.Add("id", userId);
 
-        string path = ConstantData.CASINO_REQUEST;
-        SetRequest(PostRequest(ConstantData.CASINO_PATH + path, post), response);
+        SetRequest(PostRequest(ConstantData.CASINO_PATH + ConstantData.CASINO_REQUEST, post), response);
     }
 
     void SendBuddyRequest_Response(string response)
@@ -1775,9 +1759,7 @@ public class ConnectionManager : MonoBehaviour
         post.Add("authToken", Singleton<DirectoryHolder>.Instance.user.authToken);
         post.Add("id", userId);
 
-        string path = ConstantData.CASINO_ACCEPT;
-        System.Action<string> response = SendBuddyAccepted_Response;
-        SetRequest(PostRequest(ConstantData.CASINO_PATH + path, post), response);
+        SetRequest(PostRequest(ConstantData.CASINO_PATH + ConstantData.CASINO_ACCEPT, post), SendBuddyAccepted_Response);
     }
 
     void SendBuddyAccepted_Response(string response)
@@ -1794,9 +1776,7 @@ public class ConnectionManager : MonoBehaviour
         post.Add("authToken", Singleton<DirectoryHolder>.Instance.user.authToken);
         post.Add("id", userId);
 
-        string path = ConstantData.CASINO_REFUSE;
-        System.Action<string> response = SendBuddyRefuse_Response;
-        SetRequest(PostRequest(ConstantData.CASINO_PATH + path, post), response);
+        SetRequest(PostRequest(ConstantData.CASINO_PATH + ConstantData.CASINO_REFUSE, post), SendBuddyRefuse_Response);
     }
 
     void SendBuddyRefuse_Response(string response)
@@ -1811,10 +1791,9 @@ public class ConnectionManager : MonoBehaviour
         post.Add("authToken", Singleton<DirectoryHolder>.Instance.user.authToken);
         post.Add("id", userId);
 
-        string path = ConstantData.CASINO_DELETE;
         DeleteBuddyHandler handler = new DeleteBuddyHandler(userId);
 
-        SetRequest(PostRequest(ConstantData.CASINO_PATH + path, post), handler.GetResponce());
+        SetRequest(PostRequest(ConstantData.CASINO_PATH + ConstantData.CASINO_DELETE, post), handler.GetResponce());
     }
 
     public void SendBuddyDelete(string userId, System.Action<string> response)
@@ -1824,9 +1803,7 @@ public class ConnectionManager : MonoBehaviour
         post.Add("authToken", Singleton<DirectoryHolder>.Instance.user.authToken);
         post.Add("id", userId);
 
-        string path = ConstantData.CASINO_DELETE;
-
-        SetRequest(PostRequest(ConstantData.CASINO_PATH + path, post), response);
+        SetRequest(PostRequest(ConstantData.CASINO_PATH + ConstantData.CASINO_DELETE, post), response);
     }
     private class DeleteBuddyHandler
     {
@@ -1866,9 +1843,8 @@ public class ConnectionManager : MonoBehaviour
 
         post.Add("authToken", Singleton<DirectoryHolder>.Instance.user.authToken);
         post.Add("type", "table");
-        string path = ConstantData.CASINO_GIFTS;
 
-        SetRequest(GetRequest(ConstantData.CASINO_PATH + path, post), response);
+        SetRequest(GetRequest(ConstantData.CASINO_PATH + ConstantData.CASINO_GIFTS, post), response);
     }
 
     public void SendChips(string user_id)
@@ -1878,10 +1854,8 @@ public class ConnectionManager : MonoBehaviour
         post.Add("authToken", Singleton<DirectoryHolder>.Instance.user.authToken);
 
         post.Add("user_id", user_id);
-        System.Action<string> response = SendChipsResponse;
-        string path = ConstantData.CASINO_GIFTS_SEND_CHIPS;
 
-        SetRequest(PostRequest(ConstantData.CASINO_PATH + path, post), response);
+        SetRequest(PostRequest(ConstantData.CASINO_PATH + ConstantData.CASINO_GIFTS_SEND_CHIPS, post), SendChipsResponse);
     }
 
     void SendChipsResponse(string response)
@@ -2056,10 +2030,7 @@ public class ConnectionManager : MonoBehaviour
         post.Add("authToken", Singleton<DirectoryHolder>.Instance.user.authToken);
         post.Add("id", user_id);
 
-        System.Action<string> response = BragToFriendResponce;
-        string path = ConstantData.CASINO_USERS_FRIEND;
-
-        SetRequest(GetRequest(ConstantData.CASINO_PATH + path, post), response);
+        SetRequest(GetRequest(ConstantData.CASINO_PATH + ConstantData.CASINO_USERS_FRIEND, post), BragToFriendResponce);
     }
 
     void BragToFriendResponce(string responce)
@@ -2154,9 +2125,8 @@ public class ConnectionManager : MonoBehaviour
         post.Add("authToken", Singleton<DirectoryHolder>.Instance.user.authToken);
 
         post.Add("user_id", user_id);
-        string path = ConstantData.CASINO_GIFTS_GET_CHIPS_LIMIT;
 
-        SetRequest(GetRequest(ConstantData.CASINO_PATH + path, post), response);
+        SetRequest(GetRequest(ConstantData.CASINO_PATH + ConstantData.CASINO_GIFTS_GET_CHIPS_LIMIT, post), response);
     }
 
     public void SendGift(string user_id, string gift_id, string game_id = "0")
@@ -2169,10 +2139,7 @@ public class ConnectionManager : MonoBehaviour
         post.Add("id", gift_id);
         post.Add("game_id", game_id);
 
-        System.Action<string> response = SendGiftResponse;
-        string path = ConstantData.CASINO_GIFTS_SEND;
-
-        SetRequest(PostRequest(ConstantData.CASINO_PATH + path, post), response);
+        SetRequest(PostRequest(ConstantData.CASINO_PATH + ConstantData.CASINO_GIFTS_SEND, post), SendGiftResponse);
     }
 
     void SendGiftResponse(string responce)
@@ -2193,10 +2160,7 @@ public class ConnectionManager : MonoBehaviour
         post.Add("authToken", Singleton<DirectoryHolder>.Instance.user.authToken);
         post.Add("id", gift_id);
 
-        System.Action<string> response = AcceptGiftResponse;
-        string path = ConstantData.CASINO_GIFTS_ACCEPT;
-
-        SetRequest(PostRequest(ConstantData.CASINO_PATH + path, post), response);
+        SetRequest(PostRequest(ConstantData.CASINO_PATH + ConstantData.CASINO_GIFTS_ACCEPT, post), AcceptGiftResponse);
     }
 
     void AcceptGiftResponse(string response)
@@ -2211,10 +2175,7 @@ public class ConnectionManager : MonoBehaviour
         post.Add("authToken", Singleton<DirectoryHolder>.Instance.user.authToken);
         post.Add("id", gift_id);
 
-        System.Action<string> response = RefuseGiftResponse;
-        string path = ConstantData.CASINO_GIFTS_REFUSE;
-
-        SetRequest(PostRequest(ConstantData.CASINO_PATH + path, post), response);
+        SetRequest(PostRequest(ConstantData.CASINO_PATH + ConstantData.CASINO_GIFTS_REFUSE, post), RefuseGiftResponse);
     }
 
     void RefuseGiftResponse(string response)
@@ -2232,9 +2193,7 @@ public class ConnectionManager : MonoBehaviour
         post.Add("authToken", Singleton<DirectoryHolder>.Instance.user.authToken);
         post.Add("id", userId);
 
-        string path = ConstantData.CASINO_USERS_IGNORE;
-
-        SetRequest(PostRequest(ConstantData.CASINO_PATH + path, post), responce);
+        SetRequest(PostRequest(ConstantData.CASINO_PATH + ConstantData.CASINO_USERS_IGNORE, post), responce);
     }
 
     public void UnBlockInChat(string userId, System.Action<string> responce)
@@ -2243,9 +2202,7 @@ public class ConnectionManager : MonoBehaviour
         post.Add("authToken", Singleton<DirectoryHolder>.Instance.user.authToken);
         post.Add("id", userId);
 
-        string path = ConstantData.CASINO_USERS_FORGIVE;
-
-        SetRequest(PostRequest(ConstantData.CASINO_PATH + path, post), responce);
+        SetRequest(PostRequest(ConstantData.CASINO_PATH + ConstantData.CASINO_USERS_FORGIVE, post), responce);
     }
 
     public void BlockSendGift(bool block)
@@ -2255,10 +2212,7 @@ public class ConnectionManager : MonoBehaviour
         post.Add("authToken", Singleton<DirectoryHolder>.Instance.user.authToken);
         post.Add("block_gifts", block ? "1" : "0");
 
-        System.Action<string> response = BlockResponce;
-        string path = ConstantData.CASINO_USERS_SETTINGS;
-
-        SetRequest(PostRequest(ConstantData.CASINO_PATH + path, post), response);
+        SetRequest(PostRequest(ConstantData.CASINO_PATH + ConstantData.CASINO_USERS_SETTINGS, post), BlockResponce);
     }
 
     public void BlockBuddyRequest(bool block)
@@ -2268,10 +2222,7 @@ public class ConnectionManager : MonoBehaviour
         post.Add("authToken", Singleton<DirectoryHolder>.Instance.user.authToken);
         post.Add("block_requests", block ? "1" : "0");
 
-        System.Action<string> response = BlockResponce;
-        string path = ConstantData.CASINO_USERS_SETTINGS;
-
-        SetRequest(PostRequest(ConstantData.CASINO_PATH + path, post), response);
+        SetRequest(PostRequest(ConstantData.CASINO_PATH + ConstantData.CASINO_USERS_SETTINGS, post), BlockResponce);
     }
 
     void BlockResponce(string responce)
@@ -2286,10 +2237,7 @@ public class ConnectionManager : MonoBehaviour
         post.Add("authToken", Singleton<DirectoryHolder>.Instance.user.authToken);
         post.Add("volume", block ? "100" : "0");
 
-        System.Action<string> response = VolumeResponce;
-        string path = ConstantData.CASINO_USERS_SETTINGS;
-
-        SetRequest(PostRequest(ConstantData.CASINO_PATH + path, post), response);
+        SetRequest(PostRequest(ConstantData.CASINO_PATH + ConstantData.CASINO_USERS_SETTINGS, post), VolumeResponce);
     }
 
     void VolumeResponce(string responce)
@@ -2304,9 +2252,7 @@ public class ConnectionManager : MonoBehaviour
         post.Add("authToken", Singleton<DirectoryHolder>.Instance.user.authToken);
         post.Add("type", type);
 
-        string path = ConstantData.CASINO_USERS_COLLECT;
-        System.Action<string> response = CollectBonusResponce;
-        SetRequest(PostRequest(ConstantData.CASINO_PATH + path, post), response);
+        SetRequest(PostRequest(ConstantData.CASINO_PATH + ConstantData.CASINO_USERS_COLLECT, post), CollectBonusResponce);
     }
 
     void CollectBonusResponce(string responce)
@@ -2337,9 +2283,7 @@ public class ConnectionManager : MonoBehaviour
         post.Add("authToken", Singleton<DirectoryHolder>.Instance.pockerUser.authToken);
         post.Add("data", requestData);
 
-        string path = ConstantData.SEND_PRIVATE_MESSAGE;
-        System.Action<string> response = PvpRequestResponce;
-        SetRequest(PostRequest(ConstantData.POCKER_PATH + path, post), response);
+        SetRequest(PostRequest(ConstantData.POCKER_PATH + ConstantData.SEND_PRIVATE_MESSAGE, post), PvpRequestResponce);
     }
 
     void PvpRequestResponce(string response)
@@ -2360,9 +2304,7 @@ public class ConnectionManager : MonoBehaviour
         post.Add("authToken", Singleton<DirectoryHolder>.Instance.pockerUser.authToken);
         post.Add("data", requestData);
 
-        string path = ConstantData.SEND_PRIVATE_MESSAGE;
-        System.Action<string> response = ProposalAcceptedResponce;
-        SetRequest(PostRequest(ConstantData.POCKER_PATH + path, post), response);
+        SetRequest(PostRequest(ConstantData.POCKER_PATH + ConstantData.SEND_PRIVATE_MESSAGE, post), ProposalAcceptedResponce);
     }
 
     void ProposalAcceptedResponce(string response)
@@ -2383,9 +2325,7 @@ public class ConnectionManager : MonoBehaviour
         post.Add("authToken", Singleton<DirectoryHolder>.Instance.pockerUser.authToken);
         post.Add("data", requestData);
 
-        string path = ConstantData.SEND_PRIVATE_MESSAGE;
-        System.Action<string> response = ProposalRefusedResponce;
-        SetRequest(PostRequest(ConstantData.POCKER_PATH + path, post), response);
+        SetRequest(PostRequest(ConstantData.POCKER_PATH + ConstantData.SEND_PRIVATE_MESSAGE, post), ProposalRefusedResponce);
     }
 
     void ProposalRefusedResponce(string response)
@@ -2408,9 +2348,7 @@ public class ConnectionManager : MonoBehaviour
         post.Add("authToken", Singleton<DirectoryHolder>.Instance.pockerUser.authToken);
         post.Add("data", requestData);
 
-        string path = ConstantData.SEND_PRIVATE_MESSAGE;
-        System.Action<string> response = RoomReadyResponse;
-        SetRequest(PostRequest(ConstantData.POCKER_PATH + path, post), response);
+        SetRequest(PostRequest(ConstantData.POCKER_PATH + ConstantData.SEND_PRIVATE_MESSAGE, post), RoomReadyResponse);
     }
 
     void RoomReadyResponse(string response)
@@ -2426,8 +2364,7 @@ public class ConnectionManager : MonoBehaviour
         post.Add("message", message);
 
         string path = ConstantData.SEND_MESSAGE.Replace("{game}", Singleton<PlayerHolder>.Instance.gameType);
-        System.Action<string> response = SendChatMsgResponse;
-        SetRequest(PostRequest(ConstantData.POCKER_PATH + path, post), response);
+        SetRequest(PostRequest(ConstantData.POCKER_PATH + path, post), SendChatMsgResponse);
     }
 
     void SendChatMsgResponse(string response)
@@ -2539,8 +2476,7 @@ public class ConnectionManager : MonoBehaviour
         post.Add("authToken", Singleton<DirectoryHolder>.Instance.user.authToken);
         post.Add("id", eventId);
 
-        System.Action<string> response = ReadEventResponce;
-        SetRequest(PostRequest(ConstantData.CASINO_PATH + ConstantData.CASINO_USERS_READ_EVENT, post), response);
+        SetRequest(PostRequest(ConstantData.CASINO_PATH + ConstantData.CASINO_USERS_READ_EVENT, post), ReadEventResponce);
     }
 
     void ReadEventResponce(string responce)
@@ -2553,9 +2489,8 @@ public class ConnectionManager : MonoBehaviour
         Dictionary<string, string> post = new Dictionary<string, string>();
 
         post.Add("authToken", Singleton<DirectoryHolder>.Instance.user.authToken);
-        string path = ConstantData.CASINO_ADS_NEWS;
 
-        SetRequest(GetRequest(ConstantData.CASINO_PATH + path, post), response);
+        SetRequest(GetRequest(ConstantData.CASINO_PATH + ConstantData.CASINO_ADS_NEWS, post), response);
     }
 
     #endregion InApp
@@ -2567,8 +2502,7 @@ public class ConnectionManager : MonoBehaviour
         post.Add("authToken", Singleton<DirectoryHolder>.Instance.user.authToken);
         post.Add("data", JsonConvert.SerializeObject(_data));
 
-        System.Action<string> response = ServerLogResponce;
-        SetRequest(PostRequest(ConstantData.CASINO_PATH + ConstantData.SERVER_LOG, post), response);
+        SetRequest(PostRequest(ConstantData.CASINO_PATH + ConstantData.SERVER_LOG, post), ServerLogResponce);
     }
 
     void ServerLogResponce(string responce)
@@ -2599,8 +2533,7 @@ public class ConnectionManager : MonoBehaviour
         post.Add("type", "onesignal");
         
 
-        System.Action<string> response = SetNotificationResponce;
-        SetRequest(PostRequest(ConstantData.CASINO_PATH + ConstantData.PUSH_NOTIFICATION, post), response);
+        SetRequest(PostRequest(ConstantData.CASINO_PATH + ConstantData.PUSH_NOTIFICATION, post), SetNotificationResponce);
     }
 
     void SetNotificationResponce(string responce)
