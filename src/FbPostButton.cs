@@ -108,9 +108,9 @@ public class FbPostButton : MonoBehaviour {
                                     break;
                                 case FbPost.chips_receive:
                                     if (!string.IsNullOrEmpty (feedImgUrl) && Singleton<ConfigurationData>.Instance.pokerConfiguration.feeds.feeds.ContainsKey (valueKey)) {
-                                        string newImgUrl = Singleton<ConfigurationData>.Instance.pokerConfiguration.feeds.feeds [valueKey];
-                                        if (!string.IsNullOrEmpty (newImgUrl)) {
-                                            msg.FeedPicture = feedImgUrl + newImgUrl;
+                                        string feedPicture = Singleton<ConfigurationData>.Instance.pokerConfiguration.feeds.feeds [valueKey];
+                                        if (!string.IsNullOrEmpty (feedPicture)) {
+                                            msg.FeedPicture = feedImgUrl + feedPicture;
                                             msg.FeedLink += "f/" + valueKey;
                                         }
                                     }
@@ -126,9 +126,9 @@ public class FbPostButton : MonoBehaviour {
                                     break;
                                 case FbPost.dailybonus:
                                     if (!string.IsNullOrEmpty (feedImgUrl) && Singleton<ConfigurationData>.Instance.pokerConfiguration.feeds.feeds.ContainsKey (valueKey)) {
-                                        string newImgUrl = Singleton<ConfigurationData>.Instance.pokerConfiguration.feeds.feeds [valueKey];
-                                        if (!string.IsNullOrEmpty (newImgUrl)) {
-                                            msg.FeedPicture = feedImgUrl + newImgUrl;
+                                        string feedPicture = Singleton<ConfigurationData>.Instance.pokerConfiguration.feeds.feeds [valueKey];
+                                        if (!string.IsNullOrEmpty (feedPicture)) {
+                                            msg.FeedPicture = feedImgUrl + feedPicture;
                                             msg.FeedLink += "f/" + valueKey;
                                         }
                                     }
@@ -137,9 +137,9 @@ public class FbPostButton : MonoBehaviour {
                                     if (!string.IsNullOrEmpty (feedImgUrl)) {
                                         msg.FeedLinkDescription = msg.FeedLinkDescription.Replace ("[winner]", userName);
                                         if (Singleton<ConfigurationData>.Instance.pokerConfiguration.feeds.feeds.ContainsKey (valueKey)) {
-                                            string newImgUrl = Singleton<ConfigurationData>.Instance.pokerConfiguration.feeds.feeds [valueKey];
-                                            if (!string.IsNullOrEmpty (newImgUrl)) {
-                                                msg.FeedPicture = feedImgUrl + newImgUrl;
+                                            string feedPicture = Singleton<ConfigurationData>.Instance.pokerConfiguration.feeds.feeds [valueKey];
+                                            if (!string.IsNullOrEmpty (feedPicture)) {
+                                                msg.FeedPicture = feedImgUrl + feedPicture;
                                                 msg.FeedLink += "f/" + valueKey;
                                             }
                                         }
@@ -148,9 +148,9 @@ public class FbPostButton : MonoBehaviour {
                                 case FbPost.new_level:
                                     msg.FeedLinkCaption = msg.FeedLinkCaption.Replace ("[level]", Singleton<PlayerHolder>.Instance.userInfo.level.ToString ());
                                     if (!string.IsNullOrEmpty (feedImgUrl) && Singleton<ConfigurationData>.Instance.pokerConfiguration.feeds.feeds.ContainsKey (valueKey)) {
-                                        string newImgUrl = Singleton<ConfigurationData>.Instance.pokerConfiguration.feeds.feeds [valueKey];
-                                        if (!string.IsNullOrEmpty (newImgUrl)) {
-                                            msg.FeedPicture = feedImgUrl + newImgUrl;
+                                        string feedPicture = Singleton<ConfigurationData>.Instance.pokerConfiguration.feeds.feeds [valueKey];
+                                        if (!string.IsNullOrEmpty (feedPicture)) {
+                                            msg.FeedPicture = feedImgUrl + feedPicture;
                                             msg.FeedLink += "f/" + valueKey;
                                         }
                                     }
@@ -159,9 +159,9 @@ public class FbPostButton : MonoBehaviour {
                                     if (!string.IsNullOrEmpty (feedImgUrl)) {
                                         msg.FeedLinkDescription = msg.FeedLinkDescription.Replace ("[winner]", userName);
                                         if (Singleton<ConfigurationData>.Instance.pokerConfiguration.feeds.feeds.ContainsKey (valueKey)) {
-                                            string newImgUrl = Singleton<ConfigurationData>.Instance.pokerConfiguration.feeds.feeds [valueKey];
-                                            if (!string.IsNullOrEmpty (newImgUrl)) {
-                                                msg.FeedPicture = feedImgUrl + newImgUrl;
+                                            string feedPicture = Singleton<ConfigurationData>.Instance.pokerConfiguration.feeds.feeds [valueKey];
+                                            if (!string.IsNullOrEmpty (feedPicture)) {
+                                                msg.FeedPicture = feedImgUrl + feedPicture;
                                                 msg.FeedLink += "f/" + valueKey;
                                             }
                                         }
@@ -169,27 +169,27 @@ public class FbPostButton : MonoBehaviour {
                                     break;
                                 case FbPost.timebonus:
                                     if (!string.IsNullOrEmpty (feedImgUrl) && Singleton<ConfigurationData>.Instance.pokerConfiguration.feeds.feeds.ContainsKey (valueKey)) {
-                                        string newImgUrl = Singleton<ConfigurationData>.Instance.pokerConfiguration.feeds.feeds [valueKey];
-                                        if (!string.IsNullOrEmpty (newImgUrl)) {
-                                            msg.FeedPicture = feedImgUrl + newImgUrl;
+                                        string feedPicture = Singleton<ConfigurationData>.Instance.pokerConfiguration.feeds.feeds [valueKey];
+                                        if (!string.IsNullOrEmpty (feedPicture)) {
+                                            msg.FeedPicture = feedImgUrl + feedPicture;
                                             msg.FeedLink += "f/" + valueKey;
                                         }
                                     }
                                     break;
                                 case FbPost.vip:
                                     if (!string.IsNullOrEmpty (feedImgUrl) && Singleton<ConfigurationData>.Instance.pokerConfiguration.feeds.feeds.ContainsKey (valueKey)) {
-                                        string newImgUrl = Singleton<ConfigurationData>.Instance.pokerConfiguration.feeds.feeds [valueKey];
-                                        if (!string.IsNullOrEmpty (newImgUrl)) {
-                                            msg.FeedPicture = feedImgUrl + newImgUrl;
+                                        string feedPicture = Singleton<ConfigurationData>.Instance.pokerConfiguration.feeds.feeds [valueKey];
+                                        if (!string.IsNullOrEmpty (feedPicture)) {
+                                            msg.FeedPicture = feedImgUrl + feedPicture;
                                             msg.FeedLink += "f/" + valueKey;
                                         }
                                     }
                                     break;
                                 case FbPost.welcome:
                                     if (!string.IsNullOrEmpty (feedImgUrl) && Singleton<ConfigurationData>.Instance.pokerConfiguration.feeds.feeds.ContainsKey (valueKey)) {
-                                        string newImgUrl = Singleton<ConfigurationData>.Instance.pokerConfiguration.feeds.feeds [valueKey];
-                                        if (!string.IsNullOrEmpty (newImgUrl)) {
-                                            msg.FeedPicture = feedImgUrl + newImgUrl;
+                                        string feedPicture = Singleton<ConfigurationData>.Instance.pokerConfiguration.feeds.feeds [valueKey];
+                                        if (!string.IsNullOrEmpty (feedPicture)) {
+                                            msg.FeedPicture = feedImgUrl + feedPicture;
                                             msg.FeedLink += "f/" + valueKey;
                                         }
                                     }
