@@ -1910,14 +1910,14 @@ public class ConnectionManager : MonoBehaviour
                             }
                         }
                     }
-                    Dictionary<string, string> msgData = Provider.Instance.FacebookPost.feedDataList;
-                    if (msgData.ContainsKey(nameKey) && msgData.ContainsKey(captionKey) && msgData.ContainsKey(descriptKey))
+                    Dictionary<string, string> feedData = Provider.Instance.FacebookPost.feedDataList;
+                    if (feedData.ContainsKey(nameKey) && feedData.ContainsKey(captionKey) && feedData.ContainsKey(descriptKey))
                     {
                         if (Singleton<ConfigurationData>.Instance.pokerConfiguration.feeds.feeds.ContainsKey(feedKey))
                         {
-                            msg.FeedLinkName = msgData[nameKey].Replace("[user]", Singleton<PlayerHolder>.Instance.userInfo.userName);
-                            msg.FeedLinkCaption = msgData[captionKey].Replace("[user]", Singleton<PlayerHolder>.Instance.userInfo.userName);
-                            msg.FeedLinkDescription = msgData[descriptKey].Replace("[user]", Singleton<PlayerHolder>.Instance.userInfo.userName);
+                            msg.FeedLinkName = feedData[nameKey].Replace("[user]", Singleton<PlayerHolder>.Instance.userInfo.userName);
+                            msg.FeedLinkCaption = feedData[captionKey].Replace("[user]", Singleton<PlayerHolder>.Instance.userInfo.userName);
+                            msg.FeedLinkDescription = feedData[descriptKey].Replace("[user]", Singleton<PlayerHolder>.Instance.userInfo.userName);
 
                             if (!string.IsNullOrEmpty(feedPicturePath) && Singleton<ConfigurationData>.Instance.pokerConfiguration.feeds.feeds.ContainsKey(feedKey))
                             {
@@ -2089,12 +2089,12 @@ public class ConnectionManager : MonoBehaviour
 
             if (Provider.Instance.FacebookPost.feedDataList != null && Provider.Instance.FacebookPost.feedDataList.Count > 0)
             {
-                Dictionary<string, string> msgData = Provider.Instance.FacebookPost.feedDataList;
-                if (msgData.ContainsKey(nameKey) && msgData.ContainsKey(captionKey) && msgData.ContainsKey(descriptKey) && Singleton<ConfigurationData>.Instance.pokerConfiguration.feeds.feeds.ContainsKey(feedKey))
+                Dictionary<string, string> feedData = Provider.Instance.FacebookPost.feedDataList;
+                if (feedData.ContainsKey(nameKey) && feedData.ContainsKey(captionKey) && feedData.ContainsKey(descriptKey) && Singleton<ConfigurationData>.Instance.pokerConfiguration.feeds.feeds.ContainsKey(feedKey))
                 {
-                    msg.FeedLinkName = msgData[nameKey].Replace("[user]", Singleton<PlayerHolder>.Instance.userInfo.userName);
-                    msg.FeedLinkCaption = msgData[captionKey].Replace("[user]", Singleton<PlayerHolder>.Instance.userInfo.userName);
-                    msg.FeedLinkDescription = msgData[descriptKey].Replace("[user]", Singleton<PlayerHolder>.Instance.userInfo.userName);
+                    msg.FeedLinkName = feedData[nameKey].Replace("[user]", Singleton<PlayerHolder>.Instance.userInfo.userName);
+                    msg.FeedLinkCaption = feedData[captionKey].Replace("[user]", Singleton<PlayerHolder>.Instance.userInfo.userName);
+                    msg.FeedLinkDescription = feedData[descriptKey].Replace("[user]", Singleton<PlayerHolder>.Instance.userInfo.userName);
                     msg.FeedLinkDescription = msg.FeedLinkDescription.Replace("[my_rank]", myRank).Replace("[friend_rank]", friendRank);
                     Debug.LogError("msg.FeedLinkDescription: " + msg.FeedLinkDescription);
 
