@@ -99,7 +99,7 @@ public class DillerChat : MonoBehaviour
     public void SetActive(bool enable)
     {
         // Converts true or false to alpha 1 or 0, the only values isActive treats as visible.
-        this.m_view.alpha = (float) Convert.ToInt32(enable);
+        this.m_view.alpha = Convert.ToInt32(enable);
         this.m_view.interactable = enable;
         this.m_view.blocksRaycasts = enable;
         Provider.Instance.EventManager.ShowDillerChat(enable);
